@@ -1,0 +1,9 @@
+/*
+ * An empty placeholder class with no cmdlet attribute or members.
+ */
+namespace CalriZa
+{
+    public class AnalyzeELOLogFileCmd
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace CalriZa.Attributes
+{
+   public class CheckSumAttribute:Attribute
+   {
+   }
+}

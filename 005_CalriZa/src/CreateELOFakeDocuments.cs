@@ -1,0 +1,6 @@
+namespace CalriZa
+{
+    public class CreateELOFakeDocuments
+    {
+    }
+}

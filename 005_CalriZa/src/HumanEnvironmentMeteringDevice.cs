@@ -1,0 +1,7 @@
+namespace CalriZa
+{
+    public abstract class HumanEnvironmentMeteringDevice
+    {
+        public virtual void DoMeasure() { }
+    }
+}

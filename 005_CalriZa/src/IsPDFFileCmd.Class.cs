@@ -1,0 +1,19 @@
+using System.Management.Automation;
+using Belveza.Runtime.Wrappers.ELOIndexServerBS.DocumentHelpers;
+
+namespace CalriZa
+{
+    [Cmdlet(VerbsCommon.Is, "PDF")]
+    public class IsPDFFileCmd : PSCmdlet
+    {
+        public string FileName
+        { get; set; }
+
+        // Methods
+        protected override void ProcessRecord()
+        {
+            base.ProcessRecord();
+            this.WriteObject(DocumentHelpers.IsMSGFile(this.FileName));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Belveza.Management.Services;
+using System.Management.Automation;
+using JalteTia.IndexServer;
+
+namespace CalriZa
+{
+    [Cmdlet(VerbsSecurity.Lock, "ELOUser")]
+    public class LockELOUserCmd : UserLockCmdlet
+    {
+    }
+}

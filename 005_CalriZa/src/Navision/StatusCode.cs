@@ -1,0 +1,8 @@
+namespace CalriZa.Navision
+{
+   public enum StatusCode
+   {
+      Unknown, Imported, Booked, PaymentProposal, Paid, Cancelled
+   }
+
+}

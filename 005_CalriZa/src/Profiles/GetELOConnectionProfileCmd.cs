@@ -1,0 +1,28 @@
+using JalteTia.IndexServer;
+using Belveza.DMS.EloNativeClient.Profiles;
+using System;
+using System.Linq;
+using System.Management.Automation;
+
+namespace CalriZa.Profiles
+{
+    [Cmdlet(VerbsCommon.Get, "ELOConnectionProfile")]
+    [OutputType(typeof(IXConnectionProfile))]
+    public class GetELOConnectionProfileCmd : PSCmdlet
+    {
+        [Parameter(Mandatory = false)]
+        public String Name { get; set; }
+
+        protected override void ProcessRecord()
+        {
+            base.ProcessRecord();
+
+            IXConnectionProfile[] profiles = IXConnectionProfile.LoadAll();
+            if (!String.IsNullOrEmpty(Name))
+            {
+                profiles = profiles.Where(i => i.MatchNameOrAliasOrId(Name)).ToArray();
+            }
+            foreach (var p in profiles) WriteObject(p);
+        }
+    }
+}

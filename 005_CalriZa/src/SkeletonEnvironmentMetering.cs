@@ -1,0 +1,9 @@
+namespace CalriZa
+{
+    public class SkeletonEnvironmentMetering
+    {
+        public static void Measure()
+        {
+        }
+    }
+}

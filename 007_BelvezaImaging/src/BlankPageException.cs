@@ -1,0 +1,9 @@
+using System;
+
+namespace Belveza.Imaging
+{
+	public class BlankPageException:Exception
+	{
+		public BlankPageException() : base() { }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Belveza.Imaging
+{
+	public class GenericScannerProfile : ScannerProfile
+	{
+		public GenericScannerProfile() : base() {}
+	}
+}
