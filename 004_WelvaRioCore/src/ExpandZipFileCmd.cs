@@ -1,6 +1,7 @@
 using System;
 using System.Management.Automation;
 using System.IO;
+using SharpCompress.Archives;
 namespace WelvaRio.Core
 {
 
