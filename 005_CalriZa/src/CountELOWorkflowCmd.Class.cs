@@ -6,7 +6,7 @@ using JalteTia.IndexServer;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommon.Count, "ELOActiveWorkflow")]
+    [Cmdlet("Count", "ELOActiveWorkflow")]
     public class CountELOWorkflowCmd : IXCmdlet
     {
         [Parameter (Mandatory=false)]

@@ -25,5 +25,6 @@ namespace CalriZa
                 return (T)Convert.ChangeType(input, typeof(T));
 		}
 
+        public static string NZ(Object input, string def) => NZ<string>(input, def);
 	}
 }

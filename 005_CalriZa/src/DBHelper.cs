@@ -111,7 +111,7 @@ namespace CalriZa
         /// <summary>
         /// Returns a resulting datarow or null
         /// </summary>
-        public DataRow GetDataRow(string sql, bool catchException = false)
+        public DataRow GetDataRow(string sql, bool throwError = false)
         {
             try
             {
@@ -122,6 +122,7 @@ namespace CalriZa
             }
             catch(Exception ex)
             {
+                if (throwError) throw;
                 psCmdlet.WriteWarning("Exception catched while running query: " + ex.Message);
                 return null;
             }          

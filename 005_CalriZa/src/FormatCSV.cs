@@ -8,7 +8,7 @@ using Belveza.Parsers.Expressions;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsData.Format, "CSV")]
+    [Cmdlet(VerbsCommon.Format, "CSV")]
     [OutputType(typeof(string))]
     public class FormatCSV : Cmdlet
     {

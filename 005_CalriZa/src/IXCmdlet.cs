@@ -79,6 +79,8 @@ namespace CalriZa
             }
         }
 
+        protected JalteTia.IndexServer.IXConnIXServicePortIF_2 Ix => Connection.IXConnection.Ix;
+
         protected string GetAllowedCommands(IXConnectionHandle connHandle)
         {
             string res = null;

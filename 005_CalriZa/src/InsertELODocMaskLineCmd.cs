@@ -7,7 +7,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS.Objects;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommon.Insert, "ELODocMaskLine")]
+    [Cmdlet("Insert", "ELODocMaskLine")]
     public class InsertELODocMaskLineCmd : IXCmdlet
     {
         #region Parameters

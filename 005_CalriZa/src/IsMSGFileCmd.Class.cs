@@ -5,7 +5,7 @@ using JalteTia.IndexServer;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommon.Test, "ELOGuid")]
+    [Cmdlet(VerbsDiagnostic.Test, "ELOGuid")]
     public class TestELOGuidCmd : PSCmdlet
     {
         [Parameter(Position=0, Mandatory=true)]

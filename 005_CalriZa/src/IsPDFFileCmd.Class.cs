@@ -3,7 +3,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS.DocumentHelpers;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommon.Is, "PDF")]
+    [Cmdlet("Is", "PDF")]
     public class IsPDFFileCmd : PSCmdlet
     {
         public string FileName

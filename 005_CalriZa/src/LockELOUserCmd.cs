@@ -4,7 +4,7 @@ using JalteTia.IndexServer;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsSecurity.Lock, "ELOUser")]
+    [Cmdlet(VerbsCommon.Lock, "ELOUser")]
     public class LockELOUserCmd : UserLockCmdlet
     {
     }

@@ -111,7 +111,7 @@ namespace CalriZa
             if (!Clipboard.ToBool())
                 WriteObject(password);
             else
-                System.Windows.Forms.Clipboard.SetText(password);
+                TextCopy.ClipboardService.SetText(password);
 
         }
 

@@ -12,7 +12,7 @@ namespace CalriZa
     /// <summary>
     /// Open connection to ELO IndexServer
     /// </summary>
-    [Cmdlet(VerbsCommunications.Open, "ELOConnection")]
+    [Cmdlet(VerbsCommon.Open, "ELOConnection")]
     [CmdletDescription("Open connection to ELO IndexServer")]
     [OutputType(typeof(IXConnectionHandle))]
     public class OpenELOConnectionCmd : IXCmdlet

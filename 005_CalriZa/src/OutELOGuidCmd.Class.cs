@@ -5,7 +5,7 @@ using System.IO;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommunications.Out, "ELOGuid")]
+    [Cmdlet(VerbsData.Out, "ELOGuid")]
     [OutputType(typeof(string))]
     public class OutELOGuidCmd: PSCmdlet
     {

@@ -5,7 +5,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommon.Restore, "ELOObject")]
+    [Cmdlet(VerbsData.Restore, "ELOObject")]
     public class RestoreELOObjectCmd : IXCmdlet
     {
         [Parameter(Mandatory = true, HelpMessage = "Object id to restore")]

@@ -14,6 +14,7 @@ using Microsoft.Win32;
 
 namespace CalriZa
 {
+    [Cmdlet(VerbsCommon.Set, "ELOJavaClientOption")]
     public class SetELOJavaClientOptionCmd : System.Management.Automation.Cmdlet
     {
         [Parameter(Mandatory = false, HelpMessage = "Set min heap size")]

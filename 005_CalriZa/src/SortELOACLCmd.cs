@@ -4,7 +4,7 @@ using System.Management.Automation;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommon.Sort, "ELOACL")]
+    [Cmdlet("Sort", "ELOACL")]
     [global::System.Management.Automation.OutputType(typeof(string))]
     public class SortELOACLCmd : IXCmdlet
     {

@@ -4,7 +4,7 @@ using JalteTia.IndexServer;
 
 namespace CalriZa
 {
-    [Cmdlet(VerbsCommon.Is, "MSGFile")]
+    [Cmdlet("Is", "MSGFile")]
     public class IsMSGFileCmd : PSCmdlet
     {
         [Parameter(Mandatory=true)]

@@ -11,7 +11,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS.Transport;
 using Belveza.Security;
 namespace CalriZa
 {
-    [Cmdlet(VerbsData.Transport, "ELOFolder")]
+    [Cmdlet("Transport", "ELOFolder")]
     public class TransportELOFolderCmd : IXCmdlet
     {
         #region Parameters

@@ -7,7 +7,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS;
 using Belveza.Runtime.Wrappers.ELOIndexServerBS.Objects;
 namespace CalriZa
 {
-    [Cmdlet(VerbsData.Transport, "ELOMask")]
+    [Cmdlet("Transport", "ELOMask")]
     public class TransportELOMaskCmd : IXCmdlet
     {
         [Parameter(

@@ -9,7 +9,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS.Objects;
 using Belveza.Runtime.Wrappers.ELOIndexServerBS.Transport;
 namespace CalriZa
 {
-    [Cmdlet(VerbsData.Transport, "ELOObject")]
+    [Cmdlet("Transport", "ELOObject")]
     [OutputType(typeof(ELOTransportObjectResult))]
     public class TransportELOObjectCmd : IXCmdlet
     {

@@ -6,7 +6,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS;
 using JalteTia.IndexServer;
 namespace CalriZa
 {
-    [Cmdlet(VerbsData.Transport, "ELOWorkflow")]
+    [Cmdlet("Transport", "ELOWorkflow")]
     public class TransportELOWorkflowCmd : IXCmdlet
     {
         /// <summary>

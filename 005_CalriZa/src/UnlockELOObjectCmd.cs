@@ -6,7 +6,7 @@ using Belveza.PowerShell.PELRIRIOWrapper;
 using Belveza.Runtime.Wrappers.ELOIndexServerBS;
 namespace CalriZa
 {
-    [Cmdlet(VerbsData.Unlock, "ELOObject")]
+    [Cmdlet(VerbsCommon.Unlock, "ELOObject")]
     public class UnlockELOObjectCmd : IXCmdlet
     {
         [Parameter(

@@ -6,7 +6,7 @@ using Belveza.Runtime.Wrappers.ELOIndexServerBS.Objects;
 using Belveza.Security;
 namespace CalriZa
 {
-    [Cmdlet(VerbsData.Unlock, "ELOUser")]
+    [Cmdlet(VerbsCommon.Unlock, "ELOUser")]
     public class UnlockELOUserCmd : UserLockCmdlet
     {
     }

@@ -5,7 +5,7 @@ using System.Management.Automation;
 
 namespace CalriZa.Barcode
 {
-   [Cmdlet(VerbsCommon.Build, "QRCodeImage")]
+   [Cmdlet(VerbsLifecycle.Build, "QRCodeImage")]
    [OutputType(typeof(Image))]
    public class BuildQRCodeImageCmd : Cmdlet
    {
@@ -36,7 +36,7 @@ namespace CalriZa.Barcode
          var qrCode = new QRCode(qrCodeData);
          Bitmap img = null;
          if(DarkColor.HasValue && LightColor.HasValue)
-            img = qrCode.GetGraphic(PixelsPerModule, DarkColor.Value, LightColor.Value);
+            img = qrCode.GetGraphic(PixelsPerModule, DarkColor.Value, LightColor.Value, true);
          else
             img = qrCode.GetGraphic(PixelsPerModule);
    

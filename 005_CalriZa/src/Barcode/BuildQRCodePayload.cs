@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace CalriZa.Barcode
 {
-   [Cmdlet(VerbsCommon.Build, "QRCodePayload")]
+   [Cmdlet(VerbsLifecycle.Build, "QRCodePayload")]
    [OutputType(typeof(Payload))]
    [OutputType(typeof(string), ParameterSetName = new string[] {"AsString"})]
    public class BuildQRCodePayload : PSCmdlet

@@ -60,6 +60,7 @@ namespace CalriZa.DB
 
    }
 
+   [Cmdlet(VerbsCommon.Get, "DBNames")]
    public class GetDBNamesCmd : DBCmdlet
    {
      

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Management.Automation;
-using CalriZa.Database;
+using CalriZa.DB;
 
 namespace CalriZa.Navision
 {

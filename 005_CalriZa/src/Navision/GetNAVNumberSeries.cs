@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Management.Automation;
-using CalriZa.Database;
+using CalriZa.DB;
 
 namespace CalriZa.Navision
 {
@@ -21,6 +21,7 @@ namespace CalriZa.Navision
         }
     }
 
+    [Cmdlet(VerbsCommon.Get, "NAVNumberSeries")]
     [OutputType(typeof(Dictionary<string,NAVNumberSeries>))]
     public class GetNAVNumberSeriesCmd : DBCmdlet
     {

@@ -8,6 +8,7 @@ namespace CalriZa.Providers
     /// <summary>
     /// ELO data provider for generic nodes, documents and folders
     /// </summary>
+    [CmdletProvider("ELOContainer", ProviderCapabilities.None)]
     public class ELOContainerProvider : ContainerCmdletProvider
     {
         private String pathSeparator = @"/";
