@@ -116,6 +116,13 @@ namespace Belveza.Imaging
 			}
 			headerg.Free();
 			m_filestream = stm;
+			// keep the image data of every directory for saving
+			foreach(TIFFDirectory dir in m_directories)
+			{
+				m_currentdirectory = dir;
+				dir.ImageData = GetImageData().ToArray();
+			}
+			SetFrameIndex(0);
 		}
 
 		/// <summary>
@@ -148,20 +155,24 @@ namespace Belveza.Imaging
 			gc.Free();
 			
 			// now put in all the image data...
-			foreach(TIFFDirectory dir in m_directories)
+			for(int d=0;d<m_directories.Count;d++)
 			{
+				TIFFDirectory dir = m_directories[d];
 				long pos = stm.Position;
 				stm.Write(dir.ImageData, 0, dir.ImageData.Length);
 				dir.Add(new TIFFDirectoryEntry(TIFFTag.StripByteCounts, dir.ImageData.Length));
 				dir.Add(new TIFFDirectoryEntry(TIFFTag.StripOffsets, (int)pos));
-				writeTiffDirectory(dir, stm);
+				// the strips were joined into one
+				if(dir[TIFFTag.ImageLength] != null)
+					dir.Add(new TIFFDirectoryEntry(TIFFTag.RowsPerStrip, Convert.ToInt32(dir[TIFFTag.ImageLength].Value)));
+				writeTiffDirectory(dir, stm, d + 1 < m_directories.Count ? m_directories[d + 1].ImageData.Length : -1);
 			}
 			// and flush
 			stm.Flush();
 		}
 
 		// writes the specified TIFF directory to the specified stream
-		private void writeTiffDirectory(TIFFDirectory dir, Stream stm)
+		private void writeTiffDirectory(TIFFDirectory dir, Stream stm, int nextImageLength)
 		{
 			// get the count 
 			short count = (short)dir.Count;
@@ -179,7 +190,7 @@ namespace Belveza.Imaging
 
 			// now iterate over all elements
 			int tmpoffset = 0;
-			long extoffset = stm.Position + (Marshal.SizeOf(typeof(IFDEntry)) * count);
+			long extoffset = stm.Position + (Marshal.SizeOf(typeof(IFDEntry)) * count) + 4;	// after the next directory offset
 			buffer = new byte[Marshal.SizeOf(typeof(IFDEntry))];
 			gc = GCHandle.Alloc(buffer, GCHandleType.Pinned);
 			ArrayList al = new ArrayList();				// for external data
@@ -196,6 +207,8 @@ namespace Belveza.Imaging
 						ifd.Offset = (short)entry.Value;
 					else if(entry.Value is int)
 						ifd.Offset = (int)entry.Value;
+					else if(entry.Value is string || entry.Value is Array)
+						ifd.Offset = BitConverter.ToInt32(getValueBytes(entry, 4), 0);
 				}
 				else
 				{
@@ -209,14 +222,28 @@ namespace Belveza.Imaging
 						al.Add(val);
 						extoffset += Marshal.SizeOf(typeof(RationalValue));
 					}
+					else
+					{
+						byte[] ext = getValueBytes(entry, entry.TotalLength);
+						al.Add(ext);
+						extoffset += ext.Length;
+					}
 				}
 				Marshal.StructureToPtr(ifd, gc.AddrOfPinnedObject(), false);
 				stm.Write(buffer, 0, buffer.Length);
 			}
 			gc.Free();
+			// offset of the next directory, which follows the next image data (0: last directory)
+			buffer = BitConverter.GetBytes(nextImageLength < 0 ? 0 : (int)extoffset + nextImageLength);
+			stm.Write(buffer, 0, buffer.Length);
 			object[] objs = al.ToArray();
 			for(int i=0;i<objs.Length;i++)
 			{
+				if(objs[i] is byte[])
+				{
+					stm.Write((byte[])objs[i], 0, ((byte[])objs[i]).Length);
+					continue;
+				}
 				buffer = new byte[Marshal.SizeOf(objs[i].GetType())];
 				gc = GCHandle.Alloc(buffer, GCHandleType.Pinned);
 				Marshal.StructureToPtr(objs[i], gc.AddrOfPinnedObject(), false);
@@ -224,6 +251,34 @@ namespace Belveza.Imaging
 				gc.Free();
 			}
 		}
+		// the bytes of a string or array value (strings ASCII with NUL, rationals as fractions), padded to length
+		private byte[] getValueBytes(TIFFDirectoryEntry entry, int length)
+		{
+			MemoryStream ms = new MemoryStream();
+			if(entry.Value is string)
+				ms.Write(ASCIIEncoding.ASCII.GetBytes((string)entry.Value), 0, ((string)entry.Value).Length);
+			else if(entry.Value is Array)
+			{
+				foreach(object o in (Array)entry.Value)
+				{
+					if(o is double)
+					{
+						Fraction f = new Fraction((double)o);
+						ms.Write(BitConverter.GetBytes((int)f.Numerator), 0, 4);
+						ms.Write(BitConverter.GetBytes((int)f.Denominator), 0, 4);
+					}
+					else if(o is byte)
+						ms.WriteByte((byte)o);
+					else if(o is short)
+						ms.Write(BitConverter.GetBytes((short)o), 0, 2);
+					else
+						ms.Write(BitConverter.GetBytes(Convert.ToInt32(o)), 0, 4);
+				}
+			}
+			ms.SetLength(Math.Max(length, 4));
+			return ms.ToArray();
+		}
+
 		private void readTiffDirectory(int offset, StreamReader reader)
 		{
 			long newoffset = offset;
@@ -278,6 +333,11 @@ namespace Belveza.Imaging
 				ifdhandle.Free();
 
 				m_directories.Add(oDir);
+
+				// the offset of the next directory follows the entries
+				int next = readInt32(reader);
+				if(next > 0 && next != offset)
+					readTiffDirectory(next, reader);
 			}
 		}
 		private short readInt16(StreamReader reader)
