@@ -37,7 +37,7 @@ namespace CalriZa
         {
             base.ProcessRecord();
 
-            var definitions = new FileDefinition();
+            var definitions = Newtonsoft.Json.JsonConvert.DeserializeObject<FileDefinition>(System.IO.File.ReadAllText(Definition));
 
             var folderMaskName = definitions.Name;
             var docMaskName = definitions.Name + " Dokument";
@@ -50,6 +50,8 @@ namespace CalriZa
                 folderMaskName = FolderMaskName;
             if (!string.IsNullOrEmpty(DocMaskName))
                 docMaskName = DocMaskName;
+            if (!string.IsNullOrEmpty(CatMaskName))
+                categoryMaskName = CatMaskName;
 
             foreach (string maskName in new string[] { folderMaskName, categoryMaskName, docMaskName })
             {
@@ -62,6 +64,7 @@ namespace CalriZa
                 catch (Exception)
                 {
                     existingDocMask = Connection.IXConnection.Ix.createDocMask(null);
+                    existingDocMask.name = maskName;
                 }
 
                 var newKeys = new List<DocMaskLine>();

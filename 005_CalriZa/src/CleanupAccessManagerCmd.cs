@@ -84,11 +84,11 @@ namespace CalriZa
                     // reset command
                     String sqlCmd = "AM LAST NEW USER";
                     sql = "SELECT MAX(userid) As LastUserId FROM " + GetFullTableName("userdata") + " WHERE userid <> 9999";
-                    dt = this.GetDataTable(sql);
+                    DataTable dtLast = this.GetDataTable(sql); // dt keeps the user records for the count below
                     int id = 0;
-                    if (dt.Rows.Count > 0)
+                    if (dtLast.Rows.Count > 0)
                     {
-                        id = Convert.ToInt32(dt.Rows[0]["LastUserId"]);
+                        id = Convert.ToInt32(dtLast.Rows[0]["LastUserId"]);
                     }
 
                     // finally set last user id to new value

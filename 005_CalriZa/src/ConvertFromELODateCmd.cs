@@ -28,22 +28,25 @@ namespace CalriZa
 
             // convert to datetime
             DateTime? dt = null;
+            // pipeline input arrives wrapped; each item gets its own date type
+            if (Input is PSObject) Input = ((PSObject)Input).BaseObject;
+            ELODateType dateType = DateType;
 
             // get dateType?
-            if (DateType == ELODateType.Auto)
+            if (dateType == ELODateType.Auto)
             {          
                 string inputVal = Convert.ToString(Input);                
                 if (inputVal.Contains("."))
-                    DateType = ELODateType.Timestamp;
+                    dateType = ELODateType.Timestamp;
                 else if (inputVal.StartsWith("1") || inputVal.StartsWith("2"))
-                    DateType = ELODateType.ISODate;
+                    dateType = ELODateType.ISODate;
                 else
-                    DateType = ELODateType.NumericDate;
+                    dateType = ELODateType.NumericDate;
             }
 
             // try to guess the datetype: numeric date, ISODate or string timestamp (with dots)
 
-            switch (DateType)
+            switch (dateType)
             {
                 case ELODateType.NumericDate:
                     dt = new DateTime(1899, 12, 30).AddMinutes(Convert.ToInt32(Input));

@@ -274,7 +274,7 @@ namespace CalriZa
             {
                 if (String.IsNullOrEmpty(ServerSetupPath))
                 {
-                    ServerSetupPath = Path.Combine(HomeDir, @"prog\serversetup");
+                    ServerSetupPath = Path.Combine(HomeDir, "prog", "serversetup");
                 }
                 if (String.IsNullOrEmpty(ArchivePath))
                 {
@@ -287,7 +287,7 @@ namespace CalriZa
             }
 
             // load language file
-            string langDir = Path.Combine(ServerSetupPath, @"configdata\configuration\languages");
+            string langDir = Path.Combine(ServerSetupPath, "configdata", "configuration", "languages");
             // override with complete path 
             string langFile = Path.Combine(langDir, Language + ".xml");
             if (!File.Exists(langFile))
@@ -347,13 +347,13 @@ namespace CalriZa
             string[] filesDM = new string[4] { "elodb7uni.txt", "elodm_mssql.txt", "eloft_mssql.txt", "pelririo_mssql.txt" };
             string[] filesAM = new string[1] { "eloam_mssql.txt" };
 
-            string sqlDir = Path.Combine(ServerSetupPath, @"configdata\configuration\mssqlserver");
+            string sqlDir = Path.Combine(ServerSetupPath, "configdata", "configuration", "mssqlserver");
             string sqlSeparator = "GO";
             Encoding enc = Encoding.Unicode;
 
             if (String.Compare(DatabaseType, "DB2", true) == 0)
             {
-                sqlDir = Path.Combine(ServerSetupPath, @"configdata\configuration\ibmdb2");
+                sqlDir = Path.Combine(ServerSetupPath, "configdata", "configuration", "ibmdb2");
                 filesDM = new string[4] { "elodb2uni.txt", "elodm_db2.txt", "eloft_db2.txt", "pelririo_db2.txt" };
                 filesAM = new string[1] { "eloam_db2.txt" };
                 sqlSeparator = "";
@@ -361,7 +361,7 @@ namespace CalriZa
             }
             else if (String.Compare(DatabaseType, "ORACLE", true) == 0)
             {
-                sqlDir = Path.Combine(ServerSetupPath, @"configdata\configuration\oracle");
+                sqlDir = Path.Combine(ServerSetupPath, "configdata", "configuration", "oracle");
                 filesDM = new string[4] { "elodb8uni.txt", "elodm_oracle.txt", "eloft_oracle.txt", "pelririo_oracle.txt" };
                 filesAM = new string[1] { "eloam_oracle.txt" };
                 sqlSeparator = "";
@@ -436,7 +436,7 @@ namespace CalriZa
                     }
                     else if (ndx == 1)
                     {
-                        string foundTypesOutputFile = Path.Combine(ServerSetupPath, @"configdata\configuration\fulltext-default.xml");
+                        string foundTypesOutputFile = Path.Combine(ServerSetupPath, "configdata", "configuration", "fulltext-default.xml");
 
                         XmlDocument doc = new XmlDocument();
                         doc.Load(foundTypesOutputFile);
@@ -483,7 +483,7 @@ namespace CalriZa
 
                         wr.WriteLine(String.Format("insert into profileopts (userid, optkey, optvalue) values (2147483647,'Elo.Search.indexdir', '{0}');", quoteLiteral(searchIndexPath)));
                         wr.WriteLine(sqlSeparator);
-                        wr.WriteLine(String.Format("insert into profileopts (userid, optkey, optvalue) values (2147483647,'Elo.Search.thesaurusdir', '{0}');", quoteLiteral(Path.Combine(DataPath, @"is\thesaurus"))));
+                        wr.WriteLine(String.Format("insert into profileopts (userid, optkey, optvalue) values (2147483647,'Elo.Search.thesaurusdir', '{0}');", quoteLiteral(Path.Combine(DataPath, "is", "thesaurus"))));
                         wr.WriteLine(sqlSeparator);
 
                         if (!Directory.Exists(searchIndexPath))

@@ -2,6 +2,8 @@ using System.IO;
 using System.Management.Automation;
 using System.Net.Mail;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CalriZa
 {
@@ -31,8 +33,9 @@ namespace CalriZa
                         new[] { typeof(Stream) },
                         null);
 
-                // Construct MailWriter object with our FileStream
-                var mailWriter = mailWriterContructor.Invoke(new object[] { fileStream });
+                // Construct MailWriter object with our FileStream (.NET: MailWriter(Stream, bool encodeDefault))
+                var mailWriter = mailWriterContructor != null ? mailWriterContructor.Invoke(new object[] { fileStream })
+                    : mailWriterType.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Stream), typeof(bool) }, null).Invoke(new object[] { fileStream, true });
 
                 // Get reflection info for Send() method on MailMessage
                 var sendMethod =
@@ -40,7 +43,11 @@ namespace CalriZa
                         "Send",
                         BindingFlags.Instance | BindingFlags.NonPublic);
 
-                // Call method passing in MailWriter
+                // Call method passing in MailWriter (.NET has SendAsync<TIOAdapter>(writer, sendEnvelope, allowUnicode, token) instead, synchronous with its SyncReadWriteAdapter)
+                if (sendMethod == null)
+                    ((Task)typeof(MailMessage).GetMethod("SendAsync", BindingFlags.Instance | BindingFlags.NonPublic).MakeGenericMethod(assembly.GetType("System.Net.SyncReadWriteAdapter"))
+                        .Invoke(Message, new[] { mailWriter, true, true, CancellationToken.None })).GetAwaiter().GetResult();
+                else
                 sendMethod.Invoke(
                     Message,
                     BindingFlags.Instance | BindingFlags.NonPublic,

@@ -40,6 +40,7 @@ namespace CalriZa
             }
             if (!int.TryParse(NodeId, out nodeId))
             {
+                nodeId = -1;
                 if (wfDiag == null)
                     wfDiag = (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).checkoutWorkFlow(flowId.ToString(), ExID.WFTypeC.ACTIVE, ExID.WFDiagramC.mbAll, ExID.LockC.NO);
                 foreach (var node in wfDiag.nodes)

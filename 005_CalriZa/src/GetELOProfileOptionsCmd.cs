@@ -73,6 +73,8 @@ namespace CalriZa
 
 					foreach (KeyValue kv in kvArray)
 					{
+						if (!String.IsNullOrEmpty(Key) && kv.key != Key)
+							continue;
 						WriteObject(new IXProfileOpt(kv, uProfile.userId, groupId[i], listTypeName[i]));
 					}
 				}

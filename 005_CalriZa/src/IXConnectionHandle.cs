@@ -413,7 +413,7 @@ namespace CalriZa
 
         public int SubsId
         {
-            get { return m_innerInfo.subsId; }
+            get { return m_sub != null ? m_sub.substituteId : m_innerInfo.subsId; }
             set {
                 if (m_sub != null)
                     m_sub.substituteId = value;

@@ -19,6 +19,7 @@ namespace CalriZa
 
         [Parameter(Mandatory = false, HelpMessage = "Regex for recognizing Version numbers")]
         public string VersionRegEx { get; set; } = "(?:(\\d+)\\.)?(?:(\\d+)\\.)?(?:(\\d+)\\.\\d+)";
+        [Parameter(Mandatory = true, HelpMessage = "Directory of the files to import")]
         public string InputDir { get; set; }
 
         [Parameter(Mandatory = true, HelpMessage = "Parent id for the import")]

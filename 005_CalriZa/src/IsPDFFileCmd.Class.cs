@@ -6,6 +6,7 @@ namespace CalriZa
     [Cmdlet("Is", "PDF")]
     public class IsPDFFileCmd : PSCmdlet
     {
+        [Parameter(Mandatory=true)]
         public string FileName
         { get; set; }
 
@@ -13,7 +14,7 @@ namespace CalriZa
         protected override void ProcessRecord()
         {
             base.ProcessRecord();
-            this.WriteObject(DocumentHelpers.IsMSGFile(this.FileName));
+            this.WriteObject(DocumentHelpers.IsPDFFile(this.FileName));
         }
     }
 }

@@ -71,18 +71,19 @@ namespace CalriZa
                 if (!dir.Exists)
                     throw new DirectoryNotFoundException("Cannot find configuration dir " + ConfigDir);
 
-                configList = dir.GetFiles("logback.xml", SearchOption.AllDirectories).Where(i => i.DirectoryName.ToLower().Contains("\\ix-")).Select(i => i.FullName).ToList();
+                configList = dir.GetFiles("logback.xml", SearchOption.AllDirectories).Where(i => i.DirectoryName.ToLower().Contains(Path.DirectorySeparatorChar + "ix-")).Select(i => i.FullName).ToList();
             }
 
             if (configList.Count == 0)
                 throw new Exception("Cannot find any logback.xml configuration files");
 
-            char backslash = '\\';
+            char backslash = Path.DirectorySeparatorChar;
             string appenderName = "FILE" + AppenderName.ToUpper();
 
             foreach (var configFile in configList)
             {
                 WriteVerbose("Processing config file " + configFile);
+                string logDir = LogDir, logFileName = LogFileName; // per file: a name taken from one file's appender is not carried to the next
                 var xDoc = new XmlDocument();
                 xDoc.Load(configFile);
 
@@ -106,19 +107,19 @@ namespace CalriZa
                 if (isNewNode)
                 {
                     string oldFileName = appenderNode.SelectSingleNode("file").InnerText.Replace('/', backslash);
-                    if (string.IsNullOrEmpty(LogDir))
-                        LogDir = Path.GetDirectoryName(oldFileName);
+                    if (string.IsNullOrEmpty(logDir))
+                        logDir = Path.GetDirectoryName(oldFileName);
 
-                    if (string.IsNullOrEmpty(LogFileName))
-                        LogFileName = Path.GetFileNameWithoutExtension(oldFileName) + "-" + AppenderName;
+                    if (string.IsNullOrEmpty(logFileName))
+                        logFileName = Path.GetFileNameWithoutExtension(oldFileName) + "-" + AppenderName;
                     else
-                        LogFileName = Path.GetFileNameWithoutExtension(LogFileName);
+                        logFileName = Path.GetFileNameWithoutExtension(logFileName);
                 }
 
                 // modify new or existing nodes
-                if (!string.IsNullOrEmpty(LogDir) && !string.IsNullOrEmpty(LogFileName))
+                if (!string.IsNullOrEmpty(logDir) && !string.IsNullOrEmpty(logFileName))
                 {
-                    var logFile = Path.Combine(LogDir, LogFileName) + ".log";
+                    var logFile = Path.Combine(logDir, logFileName) + ".log";
 
                     string datePattern = "%d{yyyy-MM-dd}";
                     if (Hourly.ToBool())

@@ -40,7 +40,7 @@ namespace CalriZa
             }
             else
             {
-                doc.AppendChild(doc.CreateDocumentType("properties", null, "http://java.sun.com/dtd/properties.dtd", "<!DOCTYPE properties SYSTEM>"));
+                doc.AppendChild(doc.CreateDocumentType("properties", null, "http://java.sun.com/dtd/properties.dtd", null));
                 doc.AppendChild(doc.CreateElement("properties"));
                 propertiesNode = doc.DocumentElement;
             }

@@ -18,33 +18,6 @@ namespace Toolbox4ELO
 {
     public partial class FormMain : DevExpress.XtraEditors.XtraForm
     {
-        private DevExpress.XtraEditors.ComboBoxEdit cmbJavaClientProfile;
-        private DevExpress.XtraEditors.TextEdit txtIndexServerURL;
-        private DevExpress.XtraEditors.CheckEdit chkUseBypsAuth;
-        private DevExpress.XtraEditors.SimpleButton simpleButton1;
-        private DevExpress.XtraEditors.SimpleButton btnWebClient;
-        private DevExpress.XtraEditors.SimpleButton cmdTestIXConnection;
-        private DevExpress.XtraEditors.TextEdit txtUserName;
-        private DevExpress.XtraEditors.TextEdit txtZone;
-        private DevExpress.XtraEditors.LabelControl lblZoneWarning;
-        private DevExpress.XtraEditors.TextEdit txtProxyRepositoryPath;
-        private DevExpress.XtraEditors.TextEdit txtProxyInstallDirectory;
-        private DevExpress.XtraEditors.TextEdit txtProxyServiceName;
-        private DevExpress.XtraEditors.TextEdit txtProxyInstalledVersion;
-        private DevExpress.XtraEditors.TextEdit txtProxyLatestVersion;
-        private DevExpress.XtraEditors.TextEdit txtProxyPackagePath;
-        private DevExpress.XtraEditors.TextEdit txtProxyHostName;
-        private DevExpress.XtraEditors.ComboBoxEdit cmbProxyProtocol;
-        private DevExpress.XtraEditors.CheckedListBoxControl listProxyApplications;
-        private DevExpress.XtraEditors.MemoEdit memoProxyStatus;
-        private DevExpress.XtraEditors.LabelControl lblSummaryStatus;
-        private DevExpress.XtraEditors.MemoEdit memoSummarySystem;
-        private DevExpress.XtraGrid.GridControl gridSummaryComponents;
-        private DevExpress.XtraGrid.Views.Grid.GridView viewSummaryComponents;
-        private DevExpress.XtraGrid.GridControl gridSummaryDrives;
-        private DevExpress.XtraGrid.Views.Grid.GridView viewSummaryDrives;
-        private BindingList<SummaryComponentRow> summaryComponents;
-        private BindingList<SummaryDriveRow> summaryDrives;
 
         private void BuildProxyTab(XtraTabPage tabPage)
         {

@@ -42,7 +42,7 @@ namespace Toolbox4ELO {
             }
         }
 
-        private static void AddRunnerRoot(string displayName, string path, HashSet<string> seen, List<RunnerRootInfo> results, List<string> logLines) {
+        private static void AddRunnerRoot(string displayName, string path, List<RunnerRootInfo> results, HashSet<string> seen, IList<string> logLines) {
             if (string.IsNullOrWhiteSpace(path)) return;
             string rootPath = path;
             if (File.Exists(path)) {

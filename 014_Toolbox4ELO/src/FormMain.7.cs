@@ -29,23 +29,6 @@ namespace Toolbox4ELO
 {
     public partial class FormMain : XtraForm
     {
-        private ComboBoxEdit cmbXcType;
-        private TextEdit txtXcClientId;
-        private ButtonEdit txtXcCertificateThumbprint;
-        private ComboBoxEdit cmbXcAuthMode;
-        private TextEdit txtXcRepositoryDirectory;
-        private TextEdit txtXcAuthAppId;
-        private TextEdit txtXcAuthTenantId;
-        private TextEdit txtXcAuthClientSecret;
-        private GridView viewXcMailboxes;
-
-        private ComboBoxEdit cmbDatabaseType;
-        private TextEdit txtDatabaseOracleHome;
-        private TextEdit txtDatabaseTnsAdmin;
-        private MemoEdit memoDatabaseServerStatus;
-        private MemoEdit memoDatabaseConnectionString;
-
-        private BindingList<EloXcMailboxRow> xcMailboxes;
 
         private void LoadEloXcConfiguration()
         {

@@ -7,6 +7,7 @@ using System.Net;
 using System.Text;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using Belveza.Forms;
 
 namespace Toolbox4ELO;
 

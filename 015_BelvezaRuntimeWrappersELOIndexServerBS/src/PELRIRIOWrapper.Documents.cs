@@ -127,7 +127,7 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
             DocVersion dv = string.IsNullOrEmpty(docId)
                 ? CurrentVersion(ei.document)
                 : ei.document.docs.FirstOrDefault(d => d.id.ToString() == docId || d.guid == docId) ?? ei.document.docs[0];
-            if (dv.ext == null || !TEXT_EXTENSIONS.Contains(dv.ext.ToLowerInvariant()))
+            if (dv?.ext == null || !TEXT_EXTENSIONS.Contains(dv.ext.ToLowerInvariant()))
                 return null;
             string path = DownloadToTempFile(dv.url, dv.ext);
             try

@@ -85,6 +85,8 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
                         tix.restoreSord(existing.id.ToString(), new RestoreOptions());
                         result.Action = ELOTransportAction.Restored;
                     }
+                    if (existing.parentId.ToString() != targetParentId)
+                        target.MoveObject(existing.id.ToString(), targetParentId);
                     sord = tix.checkoutSord(existing.id.ToString(), SordC.mbAll, LockC.NO);
                     if (mask != null && string.Compare(sord.maskName, mask, StringComparison.OrdinalIgnoreCase) != 0 && sord.mask.ToString() != mask)
                         sord = tix.changeSordMask(sord, mask, EditInfoC.mbSord).sord;

@@ -156,8 +156,8 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
         }
 
         /// <summary>
-        /// The ids of the users of the nodes of an object's active and/or finished workflows: the
-        /// nodes that are next (active), with history also those that were entered; optionally only
+        /// The ids of the users of the nodes (not start or end) of an object's active and/or finished
+        /// workflows: the nodes that are next (active), with history also those that were entered; optionally only
         /// nodes with an enter and/or exit date.
         /// </summary>
         public int[] GetAllWorkflowUserIds(string objId, bool activeFlows, bool finishedFlows, bool history, bool mustHaveEnterDate, bool mustHaveExitDate)
@@ -182,7 +182,7 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
                         {
                             bool entered = !string.IsNullOrEmpty(node.enterDateIso);
                             bool exited = !string.IsNullOrEmpty(node.exitDateIso);
-                            if (node.userId < 0 || !(node.isNext == 1 || (history && entered)))
+                            if (node.userId < 0 || node.type == WFNodeC.TYPE_BEGIN || node.type == WFNodeC.TYPE_END || !(node.isNext == 1 || (history && entered)))
                                 continue;
                             if ((mustHaveEnterDate && !entered) || (mustHaveExitDate && !exited))
                                 continue;

@@ -35,7 +35,7 @@ namespace CalriZa.Jvm
             string path = String.Empty;
 
             // Open the Java key and iterate all sub keys
-            RegistryKey regJavaKey = Registry.LocalMachine.OpenSubKey(JAVA_RTL_KEY);
+            RegistryKey regJavaKey = OperatingSystem.IsWindows() ? Registry.LocalMachine.OpenSubKey(JAVA_RTL_KEY) : null;
             if (regJavaKey != null)
             {
                 foreach (string key in regJavaKey.GetSubKeyNames())
@@ -86,6 +86,19 @@ namespace CalriZa.Jvm
                 }
             }
 
+            // Off Windows (no registry, no jvm.dll): the java of JRE_HOME, JAVA_HOME or the PATH, at its real location (<home>/bin/java)
+            if (string.IsNullOrEmpty(path) && !OperatingSystem.IsWindows())
+            {
+                string java = new[] { "JRE_HOME", "JAVA_HOME" }.Select(Environment.GetEnvironmentVariable).Where(h => !string.IsNullOrEmpty(h)).Select(h => Path.Combine(h, "bin"))
+                    .Concat((Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator)).Select(d => Path.Combine(d, "java")).FirstOrDefault(File.Exists);
+                if (java != null)
+                {
+                    java = new FileInfo(java).ResolveLinkTarget(true)?.FullName ?? java;
+                    return getJavaExePath ? Path.Combine(Path.GetDirectoryName(java), Path.GetFileNameWithoutExtension(javaExeName))
+                        : Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(java)), "lib", "server", "libjvm.so");
+                }
+            }
+
             if (!string.IsNullOrEmpty(path) & getJavaExePath)
             {
                 path = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(path)), javaExeName);
@@ -112,7 +125,7 @@ namespace CalriZa.Jvm
 
             string result = null;
 
-            sb.Append("-cp \"" + string.Join(";", libFiles) + "\"");
+            sb.Append("-cp \"" + string.Join(Path.PathSeparator.ToString(), libFiles) + "\"");
             sb.Append(" eu.belveza.elo.easyapi.ELOPasswordGenerator");
 
             if (!string.IsNullOrEmpty(pwd))
@@ -168,7 +181,7 @@ namespace CalriZa.Jvm
 
             string result = null;
 
-            sb.Append("-cp \"" + string.Join(";", libFiles) + "\"");
+            sb.Append("-cp \"" + string.Join(Path.PathSeparator.ToString(), libFiles) + "\"");
 
 
             sb.Append(" eu.belveza.elo.easyapi.ELOPasswordGenerator");

@@ -31,6 +31,19 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS.DocumentHelpers
             return IndexOf(data, MSG_PROPERTY_STREAM) >= 0;
         }
 
+        /// <summary>
+        /// True if the file is a PDF document: it begins with the header "%PDF-".
+        /// </summary>
+        public static bool IsPDFFile(string fileName)
+        {
+            if (string.IsNullOrEmpty(fileName) || !File.Exists(fileName))
+                return false;
+
+            byte[] header = new byte[5];
+            using (var fs = File.OpenRead(fileName))
+                return fs.Read(header, 0, header.Length) == header.Length && Encoding.ASCII.GetString(header) == "%PDF-";
+        }
+
         private static int IndexOf(byte[] data, byte[] pattern)
         {
             for (int i = 0; i <= data.Length - pattern.Length; i++)

@@ -95,16 +95,20 @@ namespace JalteTia.IndexServer
 	}
 	public class WFTypeC
 	{
-		public static WFTypeZ ACTIVE => new WFTypeZ(1);
-		public static WFTypeZ FINISHED => new WFTypeZ(2);
-		public static WFTypeZ TEMPLATE => new WFTypeZ(4);
+		public static readonly WFTypeZ ACTIVE = new WFTypeZ(1);
+		public static readonly WFTypeZ FINISHED = new WFTypeZ(2);
+		public static readonly WFTypeZ TEMPLATE = new WFTypeZ(4);
 	}
 	public class KeywordC
 	{
 		public static KeywordZ mbEdit => new KeywordZ(1);
 		public static KeywordZ mbView => new KeywordZ(2);
 	}
-	public class NoteC { public static NoteZ mbAll => new NoteZ(-1L); }
+	public class NoteC
+	{
+		public const int TYPE_NORMAL = 1, TYPE_PERSONAL = 2, TYPE_STAMP = 3;
+		public static NoteZ mbAll => new NoteZ(-1L);
+	}
 	public class CopySordC
 	{
 		public static CopySordZ MOVE => new CopySordZ(1);

@@ -133,6 +133,8 @@ namespace JalteTia.IndexServer
 		internal int NewId() => ++nextId;
 		internal static string NewGuid() => "(" + Guid.NewGuid().ToString().ToUpperInvariant() + ")";
 		internal static string Now() => DateTime.Now.ToString("yyyyMMddHHmmss");
+		/// <summary>A time stamp (tStamp) as the server writes it: UTC, "yyyy.MM.dd.HH.mm.ss".</summary>
+		internal static string TStampNow() => DateTime.UtcNow.ToString("yyyy.MM.dd.HH.mm.ss", System.Globalization.CultureInfo.InvariantCulture);
 		internal static T Clone<T>(T o) => o == null ? default(T) : JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(o));
 		internal static IXServerException NotFound(string what) => new IXServerException("[ELOIX:5023]", "Entry not found: " + what);
 		internal static IXServerException Denied(string what) => new IXServerException("[ELOIX:5021]", "Access denied: " + what);
@@ -182,20 +184,20 @@ namespace JalteTia.IndexServer
 			PluginVersion = seed.pluginBuildVersion; fulltext = seed.fulltext ?? new UpdaterConfig();
 			foreach (var u in seed.users ?? new List<UserInfo>())
 			{
-				u.guid = u.guid ?? NewGuid(); u.tStamp = Now(); u.groupList = u.groupList ?? new int[0];
+				u.guid = u.guid ?? NewGuid(); u.tStamp = TStampNow(); u.groupList = u.groupList ?? new int[0];
 				u.userProps = PadProps(u.userProps);
 				users[u.id] = u;
 			}
 			foreach (var s in seed.sords ?? new List<Sord>())
 			{
-				s.guid = s.guid ?? NewGuid(); s.IDateIso = s.IDateIso ?? Now(); s.TStamp = Now(); s.objKeys = s.objKeys ?? new ObjKey[0];
+				s.guid = s.guid ?? NewGuid(); s.IDateIso = s.IDateIso ?? Now(); s.TStamp = TStampNow(); s.objKeys = s.objKeys ?? new ObjKey[0];
 				s.details = s.details ?? new SordDetails();
 				s.aclItems = s.aclItems ?? new AclItem[0];
 				sords[s.id] = new SordRec { s = s };
 				nextId = Math.Max(nextId, s.id);
 			}
 			sords[1].s.name = Name;
-			foreach (var m in seed.masks ?? new List<DocMask>()) { m.guid = m.guid ?? NewGuid(); m.TStamp = Now(); m.lines = m.lines ?? new DocMaskLine[0]; masks[m.id] = m; }
+			foreach (var m in seed.masks ?? new List<DocMask>()) { m.guid = m.guid ?? NewGuid(); m.TStamp = TStampNow(); m.lines = m.lines ?? new DocMaskLine[0]; masks[m.id] = m; }
 			foreach (var rec in sords.Values)
 			{
 				FillMask(rec.s);
@@ -203,7 +205,7 @@ namespace JalteTia.IndexServer
 				rec.s.acl = AclToString(rec.s.aclItems);
 			}
 			lineTemplates.AddRange(seed.lineTemplates ?? new List<DocMaskLineTemplate>());
-			foreach (var kl in seed.keywordLists ?? new List<KeywordList>()) { kl.guid = kl.guid ?? NewGuid(); kl.tStamp = Now(); keywordLists[kl.id] = kl; }
+			foreach (var kl in seed.keywordLists ?? new List<KeywordList>()) { kl.guid = kl.guid ?? NewGuid(); kl.tStamp = TStampNow(); keywordLists[kl.id] = kl; }
 			colors.AddRange(seed.colors ?? new List<ColorData>());
 			string root = Path.Combine(Path.GetTempPath(), "ixstandin", System.Diagnostics.Process.GetCurrentProcess().Id + "-" + System.Text.RegularExpressions.Regex.Replace(Url, "[^A-Za-z0-9]+", "_"));
 			foreach (var st in seed.storages ?? new List<StoreInfo>())
@@ -215,20 +217,22 @@ namespace JalteTia.IndexServer
 			foreach (var c in seed.counters ?? new Dictionary<string, int>()) counters[c.Key] = c.Value;
 			foreach (var t in seed.workflowTemplates ?? new List<WFDiagram>())
 			{
-				t.guid = t.guid ?? NewGuid(); t.type = WFTypeC.TEMPLATE; t.tStamp = Now(); t.templateId = t.id; t.templateName = t.name;
+				t.guid = t.guid ?? NewGuid(); t.type = WFTypeC.TEMPLATE; t.tStamp = TStampNow(); t.templateId = t.id; t.templateName = t.name;
 				templates[t.id] = t;
 			}
 			foreach (var p in seed.profileOptions ?? new Dictionary<string, Dictionary<string, string>>()) profiles[p.Key] = p.Value;
 			subs.AddRange(seed.substitutions ?? new List<SubsInfo>());
-			foreach (var p in seed.packages ?? new List<PackageData>()) { p.guid = p.guid ?? NewGuid(); p.tStamp = Now(); packages.Add(p); }
+			foreach (var p in seed.packages ?? new List<PackageData>()) { p.guid = p.guid ?? NewGuid(); p.tStamp = TStampNow(); packages.Add(p); }
 			foreach (var p in seed.plugins ?? new List<PluginInfo>()) plugins.Add(new PluginRec { info = p });
 			foreach (var d in seed.mapDomains ?? new List<string>()) maps[d] = new Dictionary<string, Dictionary<string, MapValue>>();
 		}
 
+		/// <summary>User properties as the server keeps them: at least 10, an unset one is "".</summary>
 		internal static string[] PadProps(string[] p)
 		{
 			var r = new string[Math.Max(10, p?.Length ?? 0)];
 			if (p != null) Array.Copy(p, r, p.Length);
+			for (int i = 0; i < r.Length; i++) r[i] = r[i] ?? "";
 			return r;
 		}
 
@@ -422,14 +426,14 @@ namespace JalteTia.IndexServer
 			return (granted & access) == access;
 		}
 
-		// ACL strings: items "U<id>:<rights>" (type 0, user), "G<id>:<rights>" (type 1, group) or "K<id>:<rights>" (type 10, key)
+		// ACL strings: items "U<id>:<rights>" (type 1, user), "G<id>:<rights>" (type 0, group) or "K<id>:<rights>" (type 10, key)
 		// joined by ","; rights letters R W D E L P.
 		const string RightLetters = "RWDELP";
 
 		internal string AclToString(AclItem[] items)
 		{
 			if (items == null) return "";
-			return string.Join(",", items.Select(a => (a.type == 10 ? "K" : a.type == 1 ? "G" : "U") + a.id + ":" +
+			return string.Join(",", items.Select(a => (a.type == 10 ? "K" : a.type == 0 ? "G" : "U") + a.id + ":" +
 				new string(RightLetters.Where((c, i) => (a.access & (1 << i)) != 0).ToArray())));
 		}
 
@@ -443,7 +447,7 @@ namespace JalteTia.IndexServer
 				if (p.Length != 2 || p[0].Length < 2 || !int.TryParse(p[0].Substring(1), out id)) throw Invalid("ACL " + acl);
 				char kind = char.ToUpperInvariant(p[0][0]);
 				if (kind != 'U' && kind != 'G' && kind != 'K') throw Invalid("ACL " + acl);
-				var item = new AclItem { id = id, type = kind == 'K' ? 10 : kind == 'G' ? 1 : 0 };
+				var item = new AclItem { id = id, type = kind == 'K' ? 10 : kind == 'G' ? 0 : 1 };
 				foreach (char c in p[1].ToUpperInvariant()) { int i = RightLetters.IndexOf(c); if (i >= 0) item.access |= 1 << i; }
 				UserInfo u; KeyInfo k;
 				if (kind != 'K' && users.TryGetValue(id, out u)) item.name = u.name;
@@ -715,7 +719,7 @@ namespace JalteTia.IndexServer
 				var old = packages.FirstOrDefault(x => string.Equals(x.name, p.name, StringComparison.OrdinalIgnoreCase) || p.guid != null && x.guid == p.guid);
 				var n = Clone(p);
 				n.guid = old?.guid ?? p.guid ?? NewGuid();
-				n.tStamp = Now();
+				n.tStamp = TStampNow();
 				if (old != null) packages.Remove(old);
 				packages.Add(n);
 				return n.guid;

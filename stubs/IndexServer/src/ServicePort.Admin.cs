@@ -80,7 +80,7 @@ namespace JalteTia.IndexServer
 				target.name = u.name ?? target.name; target.desc = u.desc; target.type = u.type; target.flags = u.flags; target.flags2 = u.flags2;
 				target.groupList = (u.groupList ?? new int[0]).Where(r.users.ContainsKey).ToArray();
 				target.userProps = PadProps(u.userProps); target.superiorId = u.superiorId; target.parent = u.parent;
-				target.ldapProperties = u.ldapProperties; target.packageName = u.packageName; target.tStamp = Now();
+				target.ldapProperties = u.ldapProperties; target.packageName = u.packageName; target.tStamp = TStampNow();
 				ids.Add(target.id);
 			}
 			return ids.ToArray();
@@ -156,11 +156,16 @@ namespace JalteTia.IndexServer
 
 		static KeyValue[] Options(Dictionary<string, string> d) => d == null ? new KeyValue[0] : d.Select(kv => new KeyValue(kv.Key, kv.Value)).ToArray();
 
-		/// <summary>Profile options of a user: the user's own, those of its groups and the defaults, each as stored.</summary>
+		/// <summary>Profile options of a user: the user's own, those of its groups and the defaults, each as stored.
+		/// User id 2147483647 (all users) is the defaults' own profile: its options are the defaults, it has no groups or defaults below.</summary>
 		public UserProfile checkoutUserProfile(UserProfile p, LockZ l) => Do(me =>
 		{
-			var u = string.IsNullOrEmpty(p?.userId) ? me : r.FindUser(p.userId);
 			Dictionary<string, string> d;
+			if (p?.userId == int.MaxValue.ToString())
+				return new UserProfile { userId = p.userId, userOptions = Options(r.profiles.TryGetValue("default", out d) ? d : null),
+					groupOptions = p.excludeGroupValues ? null : new KeyValue[0], defaultOptions = p.excludeDefaultValues ? null : new KeyValue[0],
+					excludeDefaultValues = p.excludeDefaultValues, excludeGroupValues = p.excludeGroupValues };
+			var u = string.IsNullOrEmpty(p?.userId) ? me : r.FindUser(p.userId);
 			var res = new UserProfile { userId = u.id.ToString(), groupId = p?.groupId ?? 0, excludeDefaultValues = p?.excludeDefaultValues ?? false, excludeGroupValues = p?.excludeGroupValues ?? false };
 			res.userOptions = Options(r.profiles.TryGetValue(u.id.ToString(), out d) ? d : null);
 			if (!res.excludeGroupValues)
@@ -219,7 +224,7 @@ namespace JalteTia.IndexServer
 				r.Unlock("K" + k.id, s, l);
 				KeywordList kl;
 				if (!r.keywordLists.TryGetValue(k.id, out kl)) r.keywordLists[k.id] = kl = new KeywordList { id = k.id, guid = NewGuid() };
-				kl.children = Clone(k.children); kl.tStamp = Now();
+				kl.children = Clone(k.children); kl.tStamp = TStampNow();
 				res.Add(kl.id);
 			}
 			return res.ToArray();
@@ -229,7 +234,7 @@ namespace JalteTia.IndexServer
 		{
 			if (string.IsNullOrEmpty(kl?.id)) throw Invalid("keyword list id is empty");
 			r.Unlock("K" + kl.id, s, l);
-			var c = Clone(kl); c.guid = c.guid ?? NewGuid(); c.tStamp = Now();
+			var c = Clone(kl); c.guid = c.guid ?? NewGuid(); c.tStamp = TStampNow();
 			r.keywordLists[c.id] = c;
 		});
 
@@ -298,7 +303,7 @@ namespace JalteTia.IndexServer
 			foreach (var line in c.lines ?? new DocMaskLine[0])
 				if (line.id < 0 || !seen.Add(line.id)) { line.id = next++; seen.Add(line.id); }
 			c.lines = c.lines ?? new DocMaskLine[0];
-			c.TStamp = Now();
+			c.TStamp = TStampNow();
 			r.masks[c.id] = c;
 			foreach (var rec in r.sords.Values.Where(x => x.s.mask == c.id)) r.FillMask(rec.s);
 			return c.id;
@@ -405,8 +410,6 @@ namespace JalteTia.IndexServer
 			return new FulltextConfig { indexerConfig = new IndexerConfig { updaterConfig = u } };
 		});
 
-		public OcrResult processOcr(OcrInfo info) => Do<OcrResult>(me => throw new IXServerException("[ELOIX:5030]", "OCR service not available on this server"));
-
 		public FindResult findFirstReportInfos(FindReportInfo i, int max) => Do(me =>
 		{
 			if (!IsAdminUser(me)) throw Denied("report, user " + me.name);
@@ -480,7 +483,7 @@ namespace JalteTia.IndexServer
 				var lines = m.lines.ToList();
 				int after = lines.FindIndex(x => x.id.ToString() == Convert.ToString(a[1]));
 				if (Convert.ToBoolean(a[2]) || after < 0) lines.Add(line); else lines.Insert(after + 1, line);
-				m.lines = lines.ToArray(); m.TStamp = Now();
+				m.lines = lines.ToArray(); m.TStamp = TStampNow();
 				foreach (var rec in r.sords.Values.Where(x => x.s.mask == m.id)) r.FillMask(rec.s);
 				return AnyToObject.FromObject(new object[] { true, "" });
 			}

@@ -37,7 +37,7 @@ namespace JalteTia.IndexServer
 				if (string.IsNullOrEmpty(docId)) docs = rec.docs.Where(d => d.workVersion && !d.deleted);
 				else if (docId == "-1") docs = rec.docs.Where(d => !d.deleted).OrderByDescending(d => d.id);
 				else docs = rec.docs.Where(d => d.id.ToString() == docId || d.guid == docId);
-				ei.document = new Document { objId = rec.s.id.ToString(), docs = docs.Select(d => r.VersionOut(rec, d, phys)).ToArray() };
+				ei.document = new Document { objId = rec.s.id.ToString(), docs = docs.Select(d => r.VersionOut(rec, d, phys)).ToArray(), previews = rec.previews.Select(d => r.VersionOut(rec, d, phys)).ToArray() };
 				if ((b & EditInfoC.mbAttachmentBit) != 0) ei.document.atts = rec.atts.Where(d => !d.deleted).Select(d => r.VersionOut(rec, d, phys)).ToArray();
 			}
 			if ((b & EditInfoC.mbNotesBit) != 0) ei.notes = rec.notes.Select(Clone).ToArray();
@@ -126,13 +126,13 @@ namespace JalteTia.IndexServer
 				n.IDateIso = n.IDateIso ?? Now();
 				n.details = n.details ?? new SordDetails();
 				n.objKeys = n.objKeys ?? new ObjKey[0];
-				if (!string.IsNullOrEmpty(sord.acl) && (sord.aclItems == null || sord.aclItems.Length == 0)) n.aclItems = r.AclFromString(sord.acl);
+				if (!string.IsNullOrEmpty(sord.acl) && ((b & SordC.mbAclItemsBit) == 0 || sord.aclItems == null || sord.aclItems.Length == 0)) n.aclItems = r.AclFromString(sord.acl);
 				n.aclItems = n.aclItems ?? Clone(parent.s.aclItems);
 				n.acl = r.AclToString(n.aclItems);
 				n.deleted = false; n.deleteDateIso = null; n.docVersion = null; n.refPaths = null;
 				if (n.type <= 0) n.type = 1;
 				r.FillMask(n);
-				n.TStamp = Now();
+				n.TStamp = TStampNow();
 				r.sords[n.id] = new SordRec { s = n };
 				r.Report(s, 10, "Insert", n.id, n.name);
 				return n.id;
@@ -165,7 +165,7 @@ namespace JalteTia.IndexServer
 			r.FillMask(o);
 			if (b != 0)
 			{
-				o.TStamp = Now();
+				o.TStamp = TStampNow();
 				var me = r.users[s.userId];
 				rec.hist.Add(new SordHist { histKeys = hist.ToArray(), timeStampLocal = Now(), userName = me.name, userNo = me.id });
 				r.Report(s, 11, "Update", o.id, o.name);
@@ -193,6 +193,8 @@ namespace JalteTia.IndexServer
 					n.name = part.name;
 					if (((z?.bset ?? 0) & 16) != 0 && part.details != null) n.details.sortOrder = part.details.sortOrder;
 					if (part.objKeys != null) n.objKeys = part.objKeys;
+					if (((z?.bset ?? 0) & SordC.mbAclItemsBit) != 0 && part.aclItems != null && part.aclItems.Length > 0) n.aclItems = Clone(part.aclItems);
+					else if (((z?.bset ?? 0) & SordC.mbAclBit) != 0 && !string.IsNullOrEmpty(part.acl)) n.aclItems = r.AclFromString(part.acl);
 					child = r.sords[StoreSord(n, SordC.mbAll)];
 				}
 				ids.Add(child.s.id);
@@ -236,7 +238,7 @@ namespace JalteTia.IndexServer
 				r.Report(s, 13, "Delete finally", rec.s.id, rec.s.name);
 				return true;
 			}
-			rec.s.deleted = true; rec.s.deleteDateIso = Now();
+			foreach (var id in Subtree(rec.s.id).Where(x => !r.sords[x].s.deleted)) { r.sords[id].s.deleted = true; r.sords[id].s.deleteDateIso = Now(); }
 			foreach (var other in r.sords.Values) other.refs.Remove(rec.s.id);
 			r.Report(s, 12, "Delete", rec.s.id, rec.s.name);
 			return true;
@@ -308,6 +310,7 @@ namespace JalteTia.IndexServer
 				var to = r.FindSord(t);
 				if (!from.links.Contains(to.s.id)) from.links.Add(to.s.id);
 				if (!to.links.Contains(from.s.id)) to.links.Add(from.s.id);
+				r.Report(s, 16, "Link", from.s.id, to.s.id.ToString());
 			}
 		});
 
@@ -346,7 +349,7 @@ namespace JalteTia.IndexServer
 			StoreVersions(rec, rec.atts, d.atts, true);
 			StoreVersions(rec, rec.previews, d.previews, false);
 			StoreVersions(rec, rec.sigs, d.sigs, false);
-			rec.s.TStamp = Now();
+			rec.s.TStamp = TStampNow();
 			return new Document { objId = objId.ToString(), docs = rec.docs.Where(x => !x.deleted).OrderByDescending(x => x.id).Select(x => r.VersionOut(rec, x, false)).ToArray() };
 		});
 
@@ -438,6 +441,7 @@ namespace JalteTia.IndexServer
 				n.id = r.NewId(); n.guid = NewGuid(); n.objId = rec.s.id; n.objGuid = rec.s.guid; n.receiverId = u.id; n.receiverName = u.name;
 				n.senderId = me.id; n.senderName = me.name; n.createDateIso = n.createDateIso ?? Now();
 				r.reminders.Add(n);
+				r.Report(s, 31, "Reminder", rec.s.id, u.name + ": " + n.desc);
 				ids.Add(n.id);
 			}
 			return ids.ToArray();

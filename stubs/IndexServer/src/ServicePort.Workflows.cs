@@ -1,7 +1,7 @@
 // Stand-in for the IndexServer client library: workflows (templates, active and finished flows,
 // their nodes, forwarding and termination), done on the in-memory repository. A flow is a copy of
 // its template; node 0 is the start node; person nodes wait for their user, the other node types
-// pass on by themselves; a flow ends when its end node is reached or it is terminated.
+// pass on by themselves; a flow ends when no node is left active (its end reached on every branch) or it is terminated.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,8 @@ namespace JalteTia.IndexServer
 		{
 			var c = Clone(d);
 			if ((z?.bset ?? -1) == 1) { c.nodes = null; c.matrix = null; }
+			c.timeLimitEscalations = c.timeLimitEscalations ?? new WFTimeLimit[0];
+			foreach (var n in c.nodes ?? new WFNode[0]) n.timeLimitEscalations = n.timeLimitEscalations ?? new WFTimeLimit[0];
 			return c;
 		}
 
@@ -46,7 +48,7 @@ namespace JalteTia.IndexServer
 			if ((z?.bset ?? -1) == 0) { if (known) r.Unlock("W" + d.id, s, l); return d.id; }
 			if (known) r.Unlock("W" + d.id, s, l);
 			var c = Clone(d);
-			c.tStamp = Now();
+			c.tStamp = TStampNow();
 			c.nodes = c.nodes ?? new WFNode[0];
 			c.matrix = c.matrix ?? new WFNodeMatrix { assocs = new WFNodeAssoc[0] };
 			if (r.flows.ContainsKey(d.id) && !IsType(d.type, WFTypeC.TEMPLATE))
@@ -99,17 +101,19 @@ namespace JalteTia.IndexServer
 			var f = Clone(template);
 			f.id = r.NewId(); f.guid = NewGuid(); f.name = string.IsNullOrEmpty(name) ? template.name : name;
 			f.type = WFTypeC.ACTIVE; f.templateId = template.id; f.templateName = template.name; f.objId = rec.s.id.ToString();
-			f.ownerId = me.id; f.ownerName = me.name; f.startDateIso = Now(); f.tStamp = Now();
+			f.ownerId = me.id; f.ownerName = me.name; f.startDateIso = Now(); f.tStamp = TStampNow();
 			foreach (var n in f.nodes) { n.isNext = 0; n.enterDateIso = null; n.exitDateIso = null; if (n.designDepartment == 0 && n.userId != 0) n.designDepartment = n.userId; }
 			r.flows[f.id] = f;
 			var start = f.nodes.FirstOrDefault(n => n.id == 0) ?? throw Invalid("workflow " + template.name + " has no start node");
 			start.enterDateIso = Now();
 			Leave(f, start, null);
+			if (!f.nodes.Any(n => n.isNext == 1)) Finish(f);
 			r.Report(s, 40, "Start workflow", rec.s.id, f.name);
 			return f;
 		}
 
-		/// <summary>Leaves a node and enters the given successors (all when none are given); nodes that are not person nodes pass on at once.</summary>
+		/// <summary>Leaves a node and enters the given successors (all when none are given); nodes that are not person nodes pass on at once.
+		/// The caller finishes the flow when no node is active any more (end reached on every branch, or a dead end).</summary>
 		void Leave(WFDiagram f, WFNode node, int[] succ)
 		{
 			node.isNext = 0;
@@ -118,8 +122,7 @@ namespace JalteTia.IndexServer
 			var targets = succ != null && succ.Length > 0 ? assocs.Where(a => succ.Contains(a.nodeTo)).ToList() : assocs;
 			if (node.type == WFNodeC.TYPE_DECISION && targets.Count > 1)
 			{
-				bool yes = string.IsNullOrEmpty(node.yesNoCondition) || !string.Equals(node.yesNoCondition.Trim(), "false", StringComparison.OrdinalIgnoreCase);
-				targets = new List<WFNodeAssoc> { yes ? targets[0] : targets[1] };
+				targets = new List<WFNodeAssoc> { Condition(f, node.yesNoCondition) ? targets[0] : targets[1] };
 			}
 			foreach (var a in targets)
 			{
@@ -127,11 +130,25 @@ namespace JalteTia.IndexServer
 				if (next == null) continue;
 				a.done = true;
 				next.enterDateIso = Now(); next.exitDateIso = null;
-				if (next.type == WFNodeC.TYPE_END) { next.exitDateIso = Now(); if (!f.nodes.Any(n => n.isNext == 1)) Finish(f); continue; }
+				if (next.type == WFNodeC.TYPE_END) { next.exitDateIso = Now(); continue; }
 				if (next.type == WFNodeC.TYPE_PERSONNODE) { next.isNext = 1; continue; }
 				Leave(f, next, null);
 			}
-			if (!f.nodes.Any(n => n.isNext == 1) && !assocs.Any()) Finish(f);
+		}
+
+		/// <summary>A decision: empty or "true" is yes, "false" no, else "KEY op value" (op one of >= <= <> = > <) on the object's index value, as numbers where both are.</summary>
+		bool Condition(WFDiagram f, string cond)
+		{
+			cond = (cond ?? "").Trim();
+			if (cond.Length == 0 || string.Equals(cond, "true", StringComparison.OrdinalIgnoreCase)) return true;
+			var op = new[] { ">=", "<=", "<>", "=", ">", "<" }.FirstOrDefault(cond.Contains);
+			if (op == null) return !string.Equals(cond, "false", StringComparison.OrdinalIgnoreCase);
+			var parts = cond.Split(new[] { op }, 2, StringSplitOptions.None);
+			var key = r.sords[int.Parse(f.objId)].s.objKeys?.FirstOrDefault(k => string.Equals(k.name, parts[0].Trim(), StringComparison.OrdinalIgnoreCase));
+			string a = key?.data != null && key.data.Length > 0 ? key.data[0] : "", b = parts[1].Trim();
+			decimal x, y;
+			int c = decimal.TryParse(a, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out x) && decimal.TryParse(b, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out y) ? x.CompareTo(y) : string.Compare(a, b, StringComparison.Ordinal);
+			return op == ">=" ? c >= 0 : op == "<=" ? c <= 0 : op == "<>" ? c != 0 : op == "=" ? c == 0 : op == ">" ? c > 0 : c < 0;
 		}
 
 		void Finish(WFDiagram f)
@@ -158,7 +175,9 @@ namespace JalteTia.IndexServer
 			}
 			nodes.Add(new WFNode { id = end, name = "End", type = WFNodeC.TYPE_END });
 			var template = new WFDiagram { id = 0, name = name, nodes = nodes.ToArray(), matrix = new WFNodeMatrix { assocs = assocs.ToArray() } };
-			return NewFlow(template, name, objId, me).id;
+			var f = NewFlow(template, name, objId, me);
+			f.templateId = -1; f.templateName = null;
+			return f.id;
 		});
 
 		public WFEditNode beginEditWorkFlowNode(int flowId, int nodeId, LockZ l) => Do(me =>
@@ -181,6 +200,7 @@ namespace JalteTia.IndexServer
 			node.comment = comment; node.userName = node.userName ?? me.name;
 			if (terminate) { node.exitDateIso = Now(); Finish(f); return; }
 			Leave(f, node, succNodeIds);
+			if (!f.nodes.Any(n => n.isNext == 1)) Finish(f);
 			r.Report(s, 41, "Forward workflow", int.Parse(f.objId), node.name);
 		});
 

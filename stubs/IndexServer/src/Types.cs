@@ -22,7 +22,7 @@ namespace JalteTia.IndexServer
 	public class KeyValue { public string key; public string value; public KeyValue() { } public KeyValue(string k, string v) { key = k; value = v; } }
 
 	public class AclItem { public int access; public int id; public string name; public int type; }
-	public class AclItemC { public const int TYPE_USER = 0, TYPE_GROUP = 1, TYPE_KEY = 10; }
+	public class AclItemC { public const int TYPE_GROUP = 0, TYPE_USER = 1, TYPE_KEY = 10; } // as UserInfo.type, the way the module reads it
 	public class Any { public int type; public string stringValue; public Any[] anyArray; public bool booleanValue; public int intValue; public long longValue; public double doubleValue; }
 	public class IdName { public int id; public string guid; public string name; }
 	public class ArcPath { public IdName[] path; public string pathAsString; }
@@ -36,7 +36,8 @@ namespace JalteTia.IndexServer
 	public class AspectAssoc { public string name; public int aspectId; }
 	public class DocMask
 	{
-		public int id; public string guid; public string name; public string text; public string TStamp;
+		// id, guid and name are properties: exports name their files after a property the user picks (default id)
+		public int id { get; set; } public string guid { get; set; } public string name { get; set; } public string text; public string TStamp;
 		public int dataOrganisation; public DocMaskLine[] lines; [XmlIgnore] public IDictionary<string, AspectAssoc> aspectAssocs;
 		public string acl; public AclItem[] aclItems;
 	}
@@ -106,7 +107,7 @@ namespace JalteTia.IndexServer
 	public class KeywordsDynamicInfo
 	{
 		public Sord sord; public DocMaskLine maskLineFocus; public AspectAssoc aspectAssocFocus; public string mapLineFocus; public string mapScriptName;
-		public IDictionary<string, string> mapData;
+		public IDictionary<string, string> mapData = new Dictionary<string, string>();
 	}
 	public class KeywordsDynamicResult { public string title; public IList<string> header; public IList<string> keyNames; public IList<IList<string>> table; }
 	public class MapValue { public string key; public string value; public FileData blobValue; }
@@ -153,13 +154,14 @@ namespace JalteTia.IndexServer
 	public class WFNodeMatrix { public WFNodeAssoc[] assocs; }
 	public class WFNodeAssoc { public int nodeFrom; public int nodeTo; public bool done; }
 	public class WFTimeLimit { public int userId; public string userName; public int timeLimit; }
+	// Properties (not fields): the export names its files after one of them, looked up by name.
 	public class WFDiagram
 	{
-		public int id; public string guid; public string name; public string nameTranslationKey; public int ownerId; public string ownerName; public string objId;
-		public string startDateIso; public string tStamp; public int templateId; public string templateName; public WFTypeZ type;
-		public string acl; public AclItem[] aclItems; public string activeAcl; public AclItem[] activeAclItems;
-		public int timeLimit; public string timeLimitIso; public WFTimeLimit[] timeLimitEscalations;
-		public WFNode[] nodes; public WFNodeMatrix matrix; [XmlIgnore] public IDictionary<int, WFDiagram> subWorkflows; public string completionDateIso;
+		public int id { get; set; } public string guid { get; set; } public string name { get; set; } public string nameTranslationKey { get; set; } public int ownerId { get; set; } public string ownerName { get; set; } public string objId { get; set; }
+		public string startDateIso { get; set; } public string tStamp { get; set; } public int templateId { get; set; } public string templateName { get; set; } public WFTypeZ type { get; set; }
+		public string acl { get; set; } public AclItem[] aclItems { get; set; } public string activeAcl { get; set; } public AclItem[] activeAclItems { get; set; }
+		public int timeLimit { get; set; } public string timeLimitIso { get; set; } public WFTimeLimit[] timeLimitEscalations { get; set; }
+		public WFNode[] nodes { get; set; } public WFNodeMatrix matrix { get; set; } [XmlIgnore] public IDictionary<int, WFDiagram> subWorkflows { get; set; } public string completionDateIso { get; set; }
 	}
 	public class WFNode
 	{
@@ -208,7 +210,7 @@ namespace JalteTia.ec
 
 namespace de.elo.ix.client.subs
 {
-	public enum SubstitutionStatus { ACTIVE, INACTIVE, PLANNED }
+	public enum SubstitutionStatus { INACTIVE, ACTIVE, PLANNED } // the default (first) is "not active", as the module reads it
 	public class SubstitutionSettings { public bool canAccessPersonalTasks; public bool canAccessPostbox; }
 	public class Substitution
 	{
