@@ -74,6 +74,7 @@ namespace CalriZa
                             catch (Exception)
                             {
                             }
+                            Directory.CreateDirectory(InstallPath); // purged: extract into a fresh folder
                         }
                     }
 
@@ -85,7 +86,7 @@ namespace CalriZa
                             {
                                 if (!entry.IsDirectory)
                                 {
-                                    entry.WriteToDirectory(InstallPath, null);
+                                    entry.WriteToDirectory(InstallPath, new SharpCompress.Common.ExtractionOptions { ExtractFullPath = true, Overwrite = true }); // keep the zip's folders (Modules\...)
                                 }
                             }
                         }

@@ -45,6 +45,7 @@ namespace CalriZa
                 serviceInstaller.MachineName = MachineName;
                 serviceInstaller.ServiceName = ServiceName;
                 serviceInstaller.Dependencies = Dependencies;
+                serviceInstaller.WellKnownUserSid = UserSid;
 
                 if (!serviceInstaller.ServiceExists())
                     serviceInstaller.Install();

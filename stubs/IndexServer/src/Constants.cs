@@ -43,7 +43,7 @@ namespace JalteTia.IndexServer
 			mbDocVersion = 1L << 55, mbPhysPath = 1L << 56, mbRefPaths = 1L << 59, mbAcl = 1L << 27, mbAclItems = 1L << 50;
 		public const long mbDocVersionBit = 1L << 55, mbPhysPathBit = 1L << 56, mbAclItemsBit = 1L << 50, mbAclBit = 1L << 27, mbRefPathsBit = 1L << 59;
 		public const long LSSO_ARCPATH = 1L << 59, LSS_REFPATHCHANGE = 1L << 58;
-		public static SordZ mbAll => new SordZ(((1L << 50) - 1) | mbDocVersionBit | SordZ.ARCHIVE);
+		public static SordZ mbAll => new SordZ(((1L << 50) - 1) | mbDocVersionBit | mbRefPathsBit | SordZ.ARCHIVE);
 		public static SordZ mbLean => new SordZ((1L << 28) - 1);
 		public static SordZ mbMinDocVersion => new SordZ(((1L << 28) - 1) | mbDocVersionBit);
 		public static SordZ mbOnlyGuid => new SordZ(2);

@@ -336,7 +336,7 @@ namespace JalteTia.IndexServer
 		internal void Report(Session s, int actionNo, string action, int objId, string text)
 		{
 			report.Add(new ReportInfo { id = (report.Count + 1).ToString(), actTimeISO = Now(), action = action, actionNo = actionNo, objId = objId,
-				userName = s != null && users.ContainsKey(s.userId) ? users[s.userId].name : null, text = text });
+				userName = s != null && users.ContainsKey(s.userId) ? users[s.userId].name : "", comment = "", text = text ?? "" });
 		}
 
 		// ---- HTTP in process: the helper plugin's token path, document content, uploads ----

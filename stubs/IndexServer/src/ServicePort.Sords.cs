@@ -122,11 +122,13 @@ namespace JalteTia.IndexServer
 				var n = Clone(sord);
 				n.id = r.NewId();
 				n.guid = string.IsNullOrEmpty(n.guid) ? NewGuid() : n.guid;
-				n.ownerId = s.userId;
+				n.ownerId = sord.ownerId > 0 && r.users.ContainsKey(sord.ownerId) ? sord.ownerId : s.userId;
 				n.IDateIso = n.IDateIso ?? Now();
 				n.details = n.details ?? new SordDetails();
 				n.objKeys = n.objKeys ?? new ObjKey[0];
-				if (!string.IsNullOrEmpty(sord.acl) && ((b & SordC.mbAclItemsBit) == 0 || sord.aclItems == null || sord.aclItems.Length == 0)) n.aclItems = r.AclFromString(sord.acl);
+				// the ACL the caller changed from the parent's wins: its items, else its ACL string
+				string parentAcl = r.AclToString(parent.s.aclItems);
+				if (!string.IsNullOrEmpty(sord.acl) && (sord.aclItems == null || sord.aclItems.Length == 0 || r.AclToString(sord.aclItems) == parentAcl && sord.acl != parentAcl)) n.aclItems = r.AclFromString(sord.acl);
 				n.aclItems = n.aclItems ?? Clone(parent.s.aclItems);
 				n.acl = r.AclToString(n.aclItems);
 				n.deleted = false; n.deleteDateIso = null; n.docVersion = null; n.refPaths = null;

@@ -84,7 +84,7 @@ namespace JalteTia.IndexServer
 	public class FindReportInfo { public string endDateIso; public string objId; public string orderBy; public string startDateIso; public int totalCount; public string userId; }
 	public class ReportInfo
 	{
-		public string actTimeISO; public string action; public int actionNo; public string comment; public string extra1; public string extra2;
+		public string actTimeISO; public string action; public int actionNo; public string comment; public int extra1; public int extra2;
 		public string id; public int objId; public string text; public string userName;
 	}
 	public class FindResult
