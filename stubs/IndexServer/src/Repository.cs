@@ -128,6 +128,7 @@ namespace JalteTia.IndexServer
 		internal readonly Dictionary<string, string> exportFiles = new Dictionary<string, string>();
 		internal readonly Dictionary<string, int> locks = new Dictionary<string, int>();
 		internal UpdaterConfig fulltext;
+		internal bool AdminMode;
 		int nextId = 1000;
 
 		internal int NewId() => ++nextId;
@@ -287,6 +288,8 @@ namespace JalteTia.IndexServer
 
 		LoginResult NewSession(UserInfo u, ClientInfo ci, string computer, string app)
 		{
+			if (AdminMode && (u.flags & FlagMainAdmin) == 0)
+				throw new IXServerException("[ELOIX:2000]", "Login failed: the server is in administration mode, user " + u.name);
 			var s = new Session { ticket = Guid.NewGuid().ToString("N").ToUpperInvariant(), userId = u.id, computer = computer, app = app, startIso = Now(), ci = Clone(ci) ?? new ClientInfo() };
 			s.ci.ticket = s.ticket;
 			sessions[s.ticket] = s;

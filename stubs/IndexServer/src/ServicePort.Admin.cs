@@ -393,6 +393,10 @@ namespace JalteTia.IndexServer
 		{
 			if (!IsAdminUser(me)) throw Denied("admin mode, user " + me.name);
 			s.adminMode = mode;
+			// admin mode on: the sessions of other users end and only administrators may log in until it is off
+			r.AdminMode = mode != 0;
+			if (r.AdminMode)
+				foreach (var o in r.sessions.Values.Where(x => !IsAdminUser(r.users[x.userId])).ToList()) r.Logout(o);
 		});
 
 		public void reload() => Do(me => { if (!IsAdminUser(me)) throw Denied("reload, user " + me.name); });
