@@ -85,9 +85,15 @@ namespace CalriZa
                     if (value is string)
                         m_indexValue.stringValue=Convert.ToString(value);
                     else if (value is Int32 || value is Int64 || value is Int16)
+                    {
+                        m_indexValue.type=JalteTia.IndexServer.IndexValueTypeC.INT;
                         m_indexValue.intValue=Convert.ToInt32(value);
+                    }
                     else if (value is Double|| value is Single)
+                    {
+                        m_indexValue.type=JalteTia.IndexServer.IndexValueTypeC.DOUBLE;
                         m_indexValue.doubleValue=Convert.ToDouble(value);
+                    }
 
                 }
             }

@@ -34,6 +34,7 @@ namespace CalriZa
                     if (items.Count > 0)
                     {
                         kwd.text = items[0].ToString();
+                        kwd.id = thisLevelId;
                         var children = new List<object>();
                         for (var j = 1; j < items.Count; j++)
                         {
@@ -61,7 +62,7 @@ namespace CalriZa
 
         protected override void ProcessRecord()
         {
-            ProcessFile(null, true);
+            ProcessFile(FileName, true);
 
         }
 

@@ -22,9 +22,10 @@ namespace CalriZa
 
         protected override void ProcessRecord()
         {
-            JalteTia.IndexServer.IndexValue idxVal = new JalteTia.IndexServer.IndexValue() ;
+            IXIndexValue idxVal = new IXIndexValue() { Name = this.Name, AspectName = this.AspectName, Value = this.Value };
 
             base.ProcessRecord();
+            this.WriteObject(idxVal);
         }
     }
 }
