@@ -159,6 +159,14 @@ namespace CalriZa
         }
 
         /// <summary>
+        /// Deletes the file this profile was read from
+        /// </summary>
+        public void Delete()
+        {
+            File.Delete(m_fileName);
+        }
+
+        /// <summary>
         /// Saves this IXConnectionProfile to a given stream
         /// </summary>
         /// <param name="stm"></param>

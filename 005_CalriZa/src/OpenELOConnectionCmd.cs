@@ -127,7 +127,7 @@ namespace CalriZa
                         profile  = IXConnectionProfile.LoadFromDir(this.ConfigPath, Profile, false);
                         if (profile == null)
                         {
-                            allProfiles = IXConnectionProfile.LoadAll();
+                            allProfiles = IXConnectionProfile.LoadAll(this.ConfigPath);
                             profile = allProfiles.Where(i => i.MatchNameOrAliasOrId(this.Profile)).FirstOrDefault();
                         }
                         parameterDone = true;

@@ -13,11 +13,14 @@ namespace CalriZa.Profiles
         [Parameter(Mandatory = false)]
         public String Name { get; set; }
 
+        [Parameter(Mandatory = false, HelpMessage = "Config path where profiles are stored")]
+        public String ConfigPath { get; set; }
+
         protected override void ProcessRecord()
         {
             base.ProcessRecord();
 
-            IXConnectionProfile[] profiles = IXConnectionProfile.LoadAll();
+            IXConnectionProfile[] profiles = IXConnectionProfile.LoadAll(ConfigPath);
             if (!String.IsNullOrEmpty(Name))
             {
                 profiles = profiles.Where(i => i.MatchNameOrAliasOrId(Name)).ToArray();

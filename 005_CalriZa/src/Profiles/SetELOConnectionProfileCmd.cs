@@ -105,7 +105,7 @@ namespace CalriZa.Profiles
             }
             IXConnectionProfile profile = null;
 
-            IXConnectionProfile[] profiles = IXConnectionProfile.LoadAll();
+            IXConnectionProfile[] profiles = IXConnectionProfile.LoadAll(this.ConfigPath);
 
             // on guid find
             profile = profiles.Where(i => i.MatchNameOrAliasOrId(Id, false)).FirstOrDefault();

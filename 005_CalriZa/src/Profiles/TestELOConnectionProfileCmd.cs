@@ -36,13 +36,16 @@ namespace CalriZa.Profiles
         [Parameter(Mandatory = false)]
         public String UserName { get; set; }
 
+        [Parameter(Mandatory = false, HelpMessage = "Config path where profiles are stored")]
+        public String ConfigPath { get; set; }
+
         protected override void ProcessRecord()
         {
             Boolean success = false;
 
             base.ProcessRecord();
 
-            IXConnectionProfile[] profiles = IXConnectionProfile.LoadAll();
+            IXConnectionProfile[] profiles = IXConnectionProfile.LoadAll(ConfigPath);
             IXConnectionProfile profile = profiles.Where(i => i.MatchNameOrAliasOrId(Name)).FirstOrDefault();
 
             if (profile != null)

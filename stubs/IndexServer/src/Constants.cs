@@ -52,8 +52,8 @@ namespace JalteTia.IndexServer
 	}
 	public class EditInfoC
 	{
-		// bits: 1 sord, 2 document versions, 4 mask names, 128 attachments, 512 replication names, 2048 notes
-		public const long mbSordBit = 1, mbDocumentBit = 2, mbMaskNamesBit = 4, mbAttachmentBit = 128, mbNotesBit = 2048;
+		// bits: 1 sord, 2 document versions, 4 mask names, 8 the sord's mask, 128 attachments, 512 replication names, 2048 notes
+		public const long mbSordBit = 1, mbDocumentBit = 2, mbMaskNamesBit = 4, mbMaskBit = 8, mbAttachmentBit = 128, mbNotesBit = 2048;
 		public static EditInfoZ mbAll => new EditInfoZ(-1L, SordC.mbAll);
 		public static EditInfoZ mbDocument => new EditInfoZ(mbDocumentBit, new SordZ(0));
 		public static EditInfoZ mbOnlyId => new EditInfoZ(mbSordBit, SordC.mbOnlyId);

@@ -41,6 +41,7 @@ namespace JalteTia.IndexServer
 				if ((b & EditInfoC.mbAttachmentBit) != 0) ei.document.atts = rec.atts.Where(d => !d.deleted).Select(d => r.VersionOut(rec, d, phys)).ToArray();
 			}
 			if ((b & EditInfoC.mbNotesBit) != 0) ei.notes = rec.notes.Select(Clone).ToArray();
+			if ((b & EditInfoC.mbMaskBit) != 0 && r.masks.ContainsKey(rec.s.mask)) ei.mask = Clone(r.masks[rec.s.mask]);
 			return ei;
 		}
 

@@ -64,7 +64,7 @@ namespace JalteTia.IndexServer
 	}
 	public class Document { public string objId; public DocVersion[] docs; public DocVersion[] atts; public DocVersion[] previews; public DocVersion[] sigs; }
 	public class MaskName { public int id; public string name; public string guid; public bool folderMask; public bool documentMask; }
-	public class EditInfo { public Sord sord; public Document document; public MaskName[] maskNames; public Note[] notes; }
+	public class EditInfo { public Sord sord; public Document document; public MaskName[] maskNames; public Note[] notes; public DocMask mask; }
 	public class ExportExtOptions
 	{
 		public string dateEndIso; public string dateStartIso; public bool exportAttachments; public bool exportDocs; public bool exportDocsVersions;
