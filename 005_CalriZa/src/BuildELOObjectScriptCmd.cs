@@ -49,7 +49,7 @@ namespace CalriZa
         private string getByteArray(byte[] data)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("[byte[]] ");
+            sb.Append("[byte[]] @(");
 
             for (int i = 0; i < data.Length; i++)
             {
@@ -62,7 +62,7 @@ namespace CalriZa
                 }
             }
 
-            return sb.ToString();
+            return sb.Append(")").ToString();
         }
 
         private bool isPowerShellVariable(string expr)
@@ -164,7 +164,7 @@ namespace CalriZa
                 if (path.path.Length == 0)
                     script.AppendLine("$targetIds.Add(1) | Out-Null");
                 else
-                    script.AppendLine("$targetIds.Add(Create-ELOPath -ArcPath \"" + escapePowerShellString(path.pathAsString) + "\") | Out-Null");
+                    script.AppendLine("$targetIds.Add((Create-ELOPath -ArcPath \"" + escapePowerShellString(path.pathAsString) + "\")) | Out-Null");
             }
 
             script.AppendLine("");

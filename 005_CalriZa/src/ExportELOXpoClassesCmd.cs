@@ -52,7 +52,7 @@ namespace CalriZa
             Dictionary<string, string> subgrids = new Dictionary<string, string>();
 
 
-            EditInfo ei = ((IXServicePortIFAuth)Connection.IXConnection.Ix).checkoutSord(this.ObjectID, EditInfoC.mbSordDoc, LockC.NO);
+            EditInfo ei = ((IXServicePortIFAuth)Connection.IXConnection.Ix).checkoutSord(this.ObjectID, EditInfoC.mbAll, LockC.NO);
 
             MapData md = ((IXServicePortIFAuth)Connection.IXConnection.Ix).checkoutMap("objekte", ei.sord.id.ToString(), null, LockC.NO);
             

@@ -45,7 +45,7 @@ namespace CalriZa
             JalteTia.IndexServer.Sord sord = einfo.sord;
 
             // get doc mask object - get properties and types
-            JalteTia.IndexServer.DocMask docMask = null;
+            JalteTia.IndexServer.DocMask docMask = einfo.mask;
             if (docMask != null && docMask.lines != null)
             {
                 // check
@@ -129,7 +129,7 @@ namespace CalriZa
 
                 // write
                 fileName = Alphaleonis.Win32.Filesystem.Path.Combine(exportPath, fileName);
-                Alphaleonis.Win32.Filesystem.File.WriteAllText(fileName, classSrc);
+                System.IO.File.WriteAllText(fileName, classSrc);
 
             }
         }
