@@ -371,7 +371,9 @@ namespace Toolbox4ELO
             var systemSummary = BuildSystemSummary(drives);
 
             var detectionNotes = new List<string>();
-            var discoveredTargets = DiscoverEloTomcatTargets(detectionNotes).ToList();
+            var discoveredTargets = new List<EloTomcatTargetRow>();
+            try { discoveredTargets = DiscoverEloTomcatTargets(detectionNotes).ToList(); }
+            catch (Exception ex) { detectionNotes.Add("ELO Tomcat discovery (WMI) failed: " + ex.Message); }
             foreach (var target in discoveredTargets)
             {
                 components.Add(new SummaryComponentRow
@@ -409,7 +411,7 @@ namespace Toolbox4ELO
             {
                 Components = orderedComponents,
                 Drives = drives,
-                SystemSummary = systemSummary
+                SystemSummary = string.Join(Environment.NewLine, new[] { systemSummary }.Concat(detectionNotes))
             };
         }
 

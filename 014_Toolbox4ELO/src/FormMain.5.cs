@@ -219,8 +219,8 @@ namespace Toolbox4ELO
 
         private EloSyncDiscoveryResult DiscoverEloSyncConfig()
         {
-            EloSyncDiscoveryResult result = new EloSyncDiscoveryResult();
             string syncExe = null;
+            string serviceName = null;
             List<string> serviceNames = new List<string> { "ELO-Sync", "ELOSync" };
 
             using(ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Name, DisplayName, PathName FROM Win32_Service"))
@@ -236,9 +236,21 @@ namespace Toolbox4ELO
                     }
 
                     syncExe = this.NormalizeServicePath(item["PathName"] as string);
-                    result.LogLines.Add("ELO-Sync service: " + name);
+                    serviceName = name;
                     break;
                 }
+            }
+
+            return this.DiscoverEloSyncConfig(serviceName, syncExe);
+        }
+
+        /// <summary>From the ELO-Sync service's program (found by WMI) to its version and appsettings.json.</summary>
+        private EloSyncDiscoveryResult DiscoverEloSyncConfig(string serviceName, string syncExe)
+        {
+            EloSyncDiscoveryResult result = new EloSyncDiscoveryResult();
+            if(serviceName != null)
+            {
+                result.LogLines.Add("ELO-Sync service: " + serviceName);
             }
 
             if(string.IsNullOrWhiteSpace(syncExe))
@@ -305,7 +317,6 @@ namespace Toolbox4ELO
 
         private AuthConfigDiscoveryResult DiscoverAuthConfig()
         {
-            AuthConfigDiscoveryResult result = new AuthConfigDiscoveryResult();
             string ixExe = null;
             string serviceName = null;
 
@@ -331,6 +342,13 @@ namespace Toolbox4ELO
                 }
             }
 
+            return this.DiscoverAuthConfig(serviceName, ixExe);
+        }
+
+        /// <summary>From the IX service's program (found by WMI) to its Tomcat, the IX context descriptors and the auth config.</summary>
+        private AuthConfigDiscoveryResult DiscoverAuthConfig(string serviceName, string ixExe)
+        {
+            AuthConfigDiscoveryResult result = new AuthConfigDiscoveryResult();
             result.LogLines.Add("IX service: " + (serviceName ?? "not found"));
             result.LogLines.Add("IX executable: " + (ixExe ?? "not found"));
             result.IxExePath = ixExe;

@@ -295,7 +295,19 @@ namespace Toolbox4ELO
         {
             try
             {
-                EloSyncDiscoveryResult discovery = DiscoverEloSyncConfig();
+                LoadEloSyncConfiguration(DiscoverEloSyncConfig());
+            }
+            catch (Exception ex)
+            {
+                memoSyncDiscovery.Text = "ELOSync discovery failed:" + Environment.NewLine + ex;
+            }
+        }
+
+        /// <summary>Shows the discovery and reads its appsettings.json into the tab.</summary>
+        private void LoadEloSyncConfiguration(EloSyncDiscoveryResult discovery)
+        {
+            try
+            {
                 txtSyncExePath.Text = discovery.ExePath ?? string.Empty;
                 txtSyncVersion.Text = discovery.VersionText ?? string.Empty;
                 txtSyncConfigPath.Text = discovery.ConfigPath ?? string.Empty;

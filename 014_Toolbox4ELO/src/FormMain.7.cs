@@ -60,6 +60,7 @@ namespace Toolbox4ELO
                 SetEditorText(txtXcAuthAppId, (string)root["authAppId"] ?? string.Empty);
                 SetEditorText(txtXcAuthTenantId, (string)root["authTenantId"] ?? string.Empty);
                 SetEditorText(txtXcAuthClientSecret, (string)root["authClientSecret"] ?? string.Empty);
+                xcAzureEndpoint = (string)root["azureEndpoint"];
 
                 JArray mailboxes = root["mailboxes"] as JArray;
                 if (mailboxes != null)
@@ -111,6 +112,8 @@ namespace Toolbox4ELO
                     mailboxes.Add(new JObject { ["emailAddress"] = row.EmailAddress.Trim() });
                 }
                 root["mailboxes"] = mailboxes;
+                if (!string.IsNullOrWhiteSpace(xcAzureEndpoint))
+                    root["azureEndpoint"] = xcAzureEndpoint;
 
                 string configPath = GetEloXcConfigPath();
                 string directory = Path.GetDirectoryName(configPath);

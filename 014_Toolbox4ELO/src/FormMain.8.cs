@@ -247,7 +247,7 @@ namespace Toolbox4ELO
             openLocalClientLogButton.Click += BtnOpenLocalClientLog_Click;
             collectLogsButton.Click += BtnCollectLogs_Click;
 
-            tabPage.Tag = Tuple.Create(localClientLogPath, computersEdit, userNamesEdit, filterModeCombo, fromDate, toDate, collectModeCombo);
+            tabPage.Tag = new { LocalPath = localClientLogPath, ComputersControl = computersEdit, UsersControl = userNamesEdit, FilterControl = filterModeCombo, FromControl = fromDate, ToControl = toDate, CollectMethod = collectModeCombo };
 
             return panel;
         }

@@ -150,16 +150,25 @@ namespace Toolbox4ELO
             SetEditorText(txtServerCertAltNames, (string)config["alternativeNames"] ?? string.Empty);
         }
 
+        /// <summary>"azureEndpoint" of the ELO XC config: one base address for sign-in and Graph (&lt;it&gt;v1.0/); unset: Azure's own.</summary>
+        private string xcAzureEndpoint;
+
         /// <summary>The sign-in of the ELO XC tab: the auth app, its tenant and, in client secret mode, its secret.</summary>
         private AzureAuthenticationConfig CreateEloXcAzureConfig()
         {
-            return new AzureAuthenticationConfig
+            var config = new AzureAuthenticationConfig
             {
                 TenantId = GetEditorText(txtXcAuthTenantId).Trim(),
                 ClientId = GetEditorText(txtXcAuthAppId).Trim(),
                 ClientSecret = GetEditorText(txtXcAuthClientSecret),
                 UseClientSecret = GetEditorText(cmbXcAuthMode).StartsWith("Client Secret", StringComparison.OrdinalIgnoreCase)
             };
+            if (!string.IsNullOrWhiteSpace(xcAzureEndpoint))
+            {
+                config.Instance = xcAzureEndpoint;
+                config.GraphEndpoint = xcAzureEndpoint.TrimEnd('/') + "/v1.0/";
+            }
+            return config;
         }
 
         private X509Certificate2 GetCertificateFromLocalMachineStore(string thumbprint)

@@ -90,7 +90,9 @@ public partial class FormMain
 
             var dnsName = NormalizeCertificateDnsName(GetEditorText(txtXcClientId));
             var cert = CertificateTools.CreateSelfSignedCertificate(dnsName, 0, 3650);
-            var certificate = new X509Certificate2(cert.Export(X509ContentType.Pfx));
+            // a password for the transfer (Mono reads no PFX without one); the key kept in the machine's key store
+            var transferPassword = Guid.NewGuid().ToString("N");
+            var certificate = new X509Certificate2(cert.Export(X509ContentType.Pfx, transferPassword), transferPassword, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
 
             using (var store = new X509Store(StoreName.My, StoreLocation.LocalMachine))
             {

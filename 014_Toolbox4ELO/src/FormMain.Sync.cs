@@ -14,7 +14,10 @@ namespace Toolbox4ELO
 {
     public partial class FormMain
     {
-        /// <summary>Writes the profiles of the grid into de.elo.ix.plugin.auth.json (other settings of a profile are kept).</summary>
+        /// <summary>
+        /// Writes the profiles of the grid into de.elo.ix.plugin.auth.json: a profile removed from the grid is removed
+        /// from the file; other settings of a profile and of the file are kept.
+        /// </summary>
         private void SaveAuthProfiles()
         {
             string configPath = txtAuthConfigPath.Text.Trim();
@@ -30,9 +33,11 @@ namespace Toolbox4ELO
                 viewAuthProfiles?.UpdateCurrentRow();
 
                 JObject config = File.Exists(configPath) ? JObject.Parse(File.ReadAllText(configPath, Encoding.UTF8)) : new JObject();
+                foreach (JProperty removed in config.Properties().Where(x => x.Value is JObject && !authProfiles.Any(r => r.ProfileName?.Trim() == x.Name)).ToList())
+                    removed.Remove();
                 foreach (AuthProfileRow row in authProfiles.Where(x => !string.IsNullOrWhiteSpace(x.ProfileName)))
                 {
-                    JObject profile = config[row.ProfileName] as JObject ?? new JObject();
+                    JObject profile = config[row.ProfileName.Trim()] as JObject ?? new JObject();
                     SetOrRemove(profile, "mapping", row.Mapping);
                     SetOrRemove(profile, "api", row.Api);
                     SetOrRemove(profile, "appKey", row.AppKey);
@@ -69,8 +74,10 @@ namespace Toolbox4ELO
                 }
 
                 JObject root = File.Exists(configPath) ? JObject.Parse(File.ReadAllText(configPath, Encoding.UTF8)) : new JObject();
-                JObject azureAd = root["AzureAd"] as JObject ?? new JObject();
-                root["AzureAd"] = azureAd;
+                // a JObject put back where it is would be put in as a copy: only new ones are added
+                JObject azureAd = root["AzureAd"] as JObject;
+                if (azureAd == null)
+                    root["AzureAd"] = azureAd = new JObject();
                 azureAd["Instance"] = txtSyncAzureInstance.Text.Trim();
                 azureAd["Domain"] = txtSyncAzureDomain.Text.Trim();
                 azureAd["ClientId"] = txtSyncAzureClientId.Text.Trim();
@@ -103,8 +110,9 @@ namespace Toolbox4ELO
                 root["Database"] = database;
                 if (!string.IsNullOrWhiteSpace(database))
                 {
-                    JObject connectionStrings = root["ConnectionStrings"] as JObject ?? new JObject();
-                    root["ConnectionStrings"] = connectionStrings;
+                    JObject connectionStrings = root["ConnectionStrings"] as JObject;
+                    if (connectionStrings == null)
+                        root["ConnectionStrings"] = connectionStrings = new JObject();
                     connectionStrings[database] = txtSyncConnectionString.Text.Trim();
                 }
 
@@ -112,17 +120,20 @@ namespace Toolbox4ELO
                 JObject fileSink = writeTo?.OfType<JObject>().FirstOrDefault(x => string.Equals((string)x["Name"], "File", StringComparison.OrdinalIgnoreCase));
                 if (fileSink == null && !string.IsNullOrWhiteSpace(txtSyncSerilogPath.Text))
                 {
-                    JObject serilog = root["Serilog"] as JObject ?? new JObject();
-                    root["Serilog"] = serilog;
-                    writeTo = serilog["WriteTo"] as JArray ?? new JArray();
-                    serilog["WriteTo"] = writeTo;
+                    JObject serilog = root["Serilog"] as JObject;
+                    if (serilog == null)
+                        root["Serilog"] = serilog = new JObject();
+                    writeTo = serilog["WriteTo"] as JArray;
+                    if (writeTo == null)
+                        serilog["WriteTo"] = writeTo = new JArray();
                     fileSink = new JObject { ["Name"] = "File" };
                     writeTo.Add(fileSink);
                 }
                 if (fileSink != null)
                 {
-                    JObject args = fileSink["Args"] as JObject ?? new JObject();
-                    fileSink["Args"] = args;
+                    JObject args = fileSink["Args"] as JObject;
+                    if (args == null)
+                        fileSink["Args"] = args = new JObject();
                     args["path"] = txtSyncSerilogPath.Text.Trim();
                     args["rollingInterval"] = cmbSyncSerilogRollingInterval.Text;
                 }

@@ -5,9 +5,12 @@
  */
 using System;
 using System.IO;
-using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using Belveza.Security.Certificates;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.X509;
 
 namespace Belveza.Security
 {
@@ -19,24 +22,19 @@ namespace Belveza.Security
         /// </summary>
         public static X509Certificate2 CreateSelfSignedCertificate(string dnsName, int validFromDays, int validDays)
         {
-            using (RSA rsa = RSA.Create(2048))
-            {
-                CertificateRequest req = new CertificateRequest("CN=" + dnsName, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                req.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
-                req.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyEncipherment, true));
-                req.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.2"), new Oid("1.3.6.1.5.5.7.3.1") }, false));
-                SubjectAlternativeNameBuilder san = new SubjectAlternativeNameBuilder();
-                san.AddDnsName(dnsName);
-                req.CertificateExtensions.Add(san.Build());
-                req.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(req.PublicKey, false));
+            AsymmetricCipherKeyPair key = CertificateBuilder.CreateRsaKey(2048);
+            X509Name subject = new X509Name("CN=" + dnsName);
+            DateTime notBefore = DateTime.UtcNow.Date.AddDays(validFromDays);
+            X509V3CertificateGenerator generator = CertificateBuilder.Start(subject, subject, key.Public, notBefore, notBefore.AddDays(validDays));
+            generator.AddExtension(X509Extensions.BasicConstraints, false, new BasicConstraints(false));
+            generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment));
+            generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(KeyPurposeID.id_kp_clientAuth, KeyPurposeID.id_kp_serverAuth));
+            generator.AddExtension(X509Extensions.SubjectAlternativeName, false, new GeneralNames(new GeneralName(GeneralName.DnsName, dnsName)));
+            Org.BouncyCastle.X509.X509Certificate certificate = CertificateBuilder.Sign(generator, key.Private, "SHA256");
 
-                DateTimeOffset notBefore = DateTimeOffset.UtcNow.Date.AddDays(validFromDays);
-                using (X509Certificate2 cert = req.CreateSelfSigned(notBefore, notBefore.AddDays(validDays)))
-                {
-                    // re-import so that the key is persisted and exportable on every platform
-                    return new X509Certificate2(cert.Export(X509ContentType.Pfx), (string)null, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
-                }
-            }
+            // through a PFX so that the key is persisted and exportable on every platform
+            string transferPassword = Guid.NewGuid().ToString("N");
+            return new X509Certificate2(CertificateBuilder.ExportPfx(key.Private, new[] { certificate }, transferPassword), transferPassword, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
         }
 
         public static void ExportToPEM(X509Certificate2 certificate, string fileName)

@@ -109,7 +109,7 @@ namespace Belveza.Azure.Graph
             using (X509Store store = new X509Store(StoreName.My, StoreLocation.LocalMachine))
             {
                 store.Open(OpenFlags.ReadOnly);
-                X509Certificate2Collection found = store.Certificates.Find(X509FindType.FindByThumbprint, thumbprint ?? string.Empty, false);
+                X509Certificate2Collection found = store.Certificates.Find(X509FindType.FindByThumbprint, System.Text.RegularExpressions.Regex.Replace(thumbprint ?? string.Empty, "[^0-9A-Fa-f]", string.Empty), false);
                 if (found.Count == 0)
                     throw new InvalidOperationException("Certificate " + thumbprint + " was not found in LocalMachine\\My.");
                 return found[0];

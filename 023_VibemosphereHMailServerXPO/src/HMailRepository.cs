@@ -16,7 +16,7 @@ namespace Vibemosphere.hMailServer.XPO
     public class HMailRepository : IDisposable
     {
         /// <summary>hm_accounts.accountpwencryption of passwords stored as salt + SHA256(salt + password).</summary>
-        public const byte PasswordEncryptionSha256 = 3;
+        private const byte PasswordEncryptionSha256 = 3;
 
         private readonly DbConnection connection;
 
@@ -157,7 +157,7 @@ namespace Vibemosphere.hMailServer.XPO
         }
 
         /// <summary>hMailServer's salted SHA256: a 6-character salt followed by SHA256(salt + password) in hex.</summary>
-        public static string CreateSha256Hash(string password)
+        private static string CreateSha256Hash(string password)
         {
             byte[] saltBytes = new byte[3];
             using (RandomNumberGenerator random = RandomNumberGenerator.Create())

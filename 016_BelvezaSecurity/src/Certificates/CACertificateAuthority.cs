@@ -8,16 +8,14 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.X509;
 
 namespace Belveza.Security.Certificates
 {
     public class CACertificateAuthority
     {
-        private const string SERVER_AUTH_OID = "1.3.6.1.5.5.7.3.1";
-        private const string CLIENT_AUTH_OID = "1.3.6.1.5.5.7.3.2";
-
         private readonly string m_caPfxFileName;
         private readonly string m_name;
         private readonly string m_password;
@@ -48,43 +46,17 @@ namespace Belveza.Security.Certificates
             if (Exists && !overwrite)
                 throw new IOException("The certificate authority already exists: " + m_caPfxFileName);
 
-            string subject = subjectName ?? "CN=" + m_name;
-            DateTimeOffset notBefore = DateTimeOffset.UtcNow.AddDays(-1);
-            DateTimeOffset notAfter = notBefore.AddYears(20);
-            X509Certificate2 caCert;
+            X509Name subject = new X509Name(subjectName ?? "CN=" + m_name);
+            DateTime notBefore = DateTime.UtcNow.AddDays(-1);
+            AsymmetricCipherKeyPair key = CertificateGlobals.UseRSA ? CertificateBuilder.CreateRsaKey(4096) : CertificateBuilder.CreateEcKey("P-384");
+            X509V3CertificateGenerator generator = CertificateBuilder.Start(subject, subject, key.Public, notBefore, notBefore.AddYears(20));
+            generator.AddExtension(X509Extensions.BasicConstraints, true, new BasicConstraints(true));
+            generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.KeyCertSign | KeyUsage.CrlSign | KeyUsage.DigitalSignature));
+            X509Certificate caCert = CertificateBuilder.Sign(generator, key.Private, CertificateGlobals.UseRSA ? "SHA256" : "SHA384");
 
-            if (CertificateGlobals.UseRSA)
-            {
-                using (RSA key = RSA.Create(4096))
-                {
-                    CertificateRequest req = new CertificateRequest(subject, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                    AddCAExtensions(req);
-                    caCert = req.CreateSelfSigned(notBefore, notAfter);
-                }
-            }
-            else
-            {
-                using (ECDsa key = ECDsa.Create(ECCurve.NamedCurves.nistP384))
-                {
-                    CertificateRequest req = new CertificateRequest(subject, key, HashAlgorithmName.SHA384);
-                    AddCAExtensions(req);
-                    caCert = req.CreateSelfSigned(notBefore, notAfter);
-                }
-            }
-
-            using (caCert)
-            {
-                string dir = Path.GetDirectoryName(Path.GetFullPath(m_caPfxFileName));
-                Directory.CreateDirectory(dir);
-                File.WriteAllBytes(m_caPfxFileName, caCert.Export(X509ContentType.Pfx, m_password));
-            }
-        }
-
-        private static void AddCAExtensions(CertificateRequest req)
-        {
-            req.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
-            req.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.CrlSign | X509KeyUsageFlags.DigitalSignature, true));
-            req.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(req.PublicKey, false));
+            string dir = Path.GetDirectoryName(Path.GetFullPath(m_caPfxFileName));
+            Directory.CreateDirectory(dir);
+            File.WriteAllBytes(m_caPfxFileName, CertificateBuilder.ExportPfx(key.Private, new[] { caCert }, m_password));
         }
 
         /// <summary>
@@ -102,72 +74,36 @@ namespace Belveza.Security.Certificates
             string password = pfxPassword ?? m_password;
             string target = outputFileName ?? Path.Combine(Path.GetDirectoryName(Path.GetFullPath(m_caPfxFileName)), hostName + ".pfx");
 
-            using (X509Certificate2 ca = new X509Certificate2(m_caPfxFileName, m_password, X509KeyStorageFlags.Exportable))
+            X509Certificate ca;
+            AsymmetricKeyParameter caKey = CertificateBuilder.ReadPfx(m_caPfxFileName, m_password, out ca);
+            AsymmetricCipherKeyPair key = CertificateGlobals.UseRSA ? CertificateBuilder.CreateRsaKey(2048) : CertificateBuilder.CreateEcKey("P-256");
+            DateTime notBefore = DateTime.UtcNow.AddDays(-1);
+            DateTime notAfter = notBefore.AddYears(2);
+            if (notAfter > ca.NotAfter)
+                notAfter = ca.NotAfter;
+
+            X509V3CertificateGenerator generator = CertificateBuilder.Start(ca.SubjectDN, new X509Name("CN=" + hostName), key.Public, notBefore, notAfter);
+            generator.AddExtension(X509Extensions.BasicConstraints, false, new BasicConstraints(false));
+            generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(CertificateGlobals.UseRSA
+                ? KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment
+                : KeyUsage.DigitalSignature | KeyUsage.KeyAgreement));
+            generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, clientCertificate
+                ? new ExtendedKeyUsage(KeyPurposeID.id_kp_serverAuth, KeyPurposeID.id_kp_clientAuth)
+                : new ExtendedKeyUsage(KeyPurposeID.id_kp_serverAuth));
+
+            var names = new System.Collections.Generic.List<GeneralName> { new GeneralName(GeneralName.DnsName, hostName) };
+            foreach (string alt in alternativeNames ?? new string[0])
             {
-                X509SignatureGenerator generator;
-                RSA caRsa = ca.GetRSAPrivateKey();
-                ECDsa caEc = caRsa == null ? ca.GetECDsaPrivateKey() : null;
-                if (caRsa != null)
-                    generator = X509SignatureGenerator.CreateForRSA(caRsa, RSASignaturePadding.Pkcs1);
-                else if (caEc != null)
-                    generator = X509SignatureGenerator.CreateForECDsa(caEc);
-                else
-                    throw new CryptographicException("The CA file holds no private key: " + m_caPfxFileName);
-
-                AsymmetricAlgorithm key = CertificateGlobals.UseRSA ? (AsymmetricAlgorithm)RSA.Create(2048) : ECDsa.Create(ECCurve.NamedCurves.nistP256);
-                try
-                {
-                    CertificateRequest req = key is RSA
-                        ? new CertificateRequest("CN=" + hostName, (RSA)key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-                        : new CertificateRequest("CN=" + hostName, (ECDsa)key, HashAlgorithmName.SHA256);
-
-                    req.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
-                    req.CertificateExtensions.Add(new X509KeyUsageExtension(key is RSA
-                        ? X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyEncipherment
-                        : X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyAgreement, true));
-                    OidCollection usages = new OidCollection { new Oid(SERVER_AUTH_OID) };
-                    if (clientCertificate)
-                        usages.Add(new Oid(CLIENT_AUTH_OID));
-                    req.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(usages, false));
-
-                    SubjectAlternativeNameBuilder san = new SubjectAlternativeNameBuilder();
-                    san.AddDnsName(hostName);
-                    foreach (string alt in alternativeNames ?? new string[0])
-                    {
-                        IPAddress ip;
-                        if (IPAddress.TryParse(alt, out ip))
-                            san.AddIpAddress(ip);
-                        else if (!string.Equals(alt, hostName, StringComparison.OrdinalIgnoreCase))
-                            san.AddDnsName(alt);
-                    }
-                    req.CertificateExtensions.Add(san.Build());
-                    req.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(req.PublicKey, false));
-
-                    DateTimeOffset notBefore = DateTimeOffset.UtcNow.AddDays(-1);
-                    DateTimeOffset notAfter = notBefore.AddYears(2);
-                    if (notAfter > ca.NotAfter)
-                        notAfter = ca.NotAfter;
-
-                    byte[] serial = new byte[16];
-                    using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
-                        rng.GetBytes(serial);
-                    serial[0] &= 0x7F;
-
-                    using (X509Certificate2 issued = req.Create(ca.SubjectName, generator, notBefore, notAfter, serial))
-                    using (X509Certificate2 withKey = key is RSA ? issued.CopyWithPrivateKey((RSA)key) : issued.CopyWithPrivateKey((ECDsa)key))
-                    using (X509Certificate2 caPublic = new X509Certificate2(ca.RawData))
-                    {
-                        X509Certificate2Collection chain = new X509Certificate2Collection { withKey, caPublic };
-                        File.WriteAllBytes(target, chain.Export(X509ContentType.Pfx, password));
-                    }
-                }
-                finally
-                {
-                    key.Dispose();
-                    caRsa?.Dispose();
-                    caEc?.Dispose();
-                }
+                IPAddress ip;
+                if (IPAddress.TryParse(alt, out ip))
+                    names.Add(new GeneralName(GeneralName.IPAddress, alt));
+                else if (!string.Equals(alt, hostName, StringComparison.OrdinalIgnoreCase))
+                    names.Add(new GeneralName(GeneralName.DnsName, alt));
             }
+            generator.AddExtension(X509Extensions.SubjectAlternativeName, false, new GeneralNames(names.ToArray()));
+
+            X509Certificate issued = CertificateBuilder.Sign(generator, caKey, "SHA256");
+            File.WriteAllBytes(target, CertificateBuilder.ExportPfx(key.Private, new[] { issued, ca }, password));
             return target;
         }
     }

@@ -29,7 +29,7 @@ namespace Belveza.Management.ELO
         public string IndexServerURL { get; private set; }
 
         /// <summary>The Web Client of the repository: .../ix-NAME/ix becomes .../web-NAME/.</summary>
-        public string WebClientURL
+        private string WebClientURL
         {
             get
             {
@@ -70,7 +70,9 @@ namespace Belveza.Management.ELO
         public void StartWebClient(string browserPath, string browserArguments, bool useSso)
         {
             string url = WebClientURL + (useSso ? "pages/startup.jsp?useSSO=true" : string.Empty);
-            if (string.IsNullOrWhiteSpace(browserPath))
+            if (string.IsNullOrWhiteSpace(browserPath) && Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false }); // the desktop's default browser (Mono's shell execute gives up on URLs)
+            else if (string.IsNullOrWhiteSpace(browserPath))
                 Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
             else
                 Process.Start(browserPath, ((browserArguments ?? string.Empty) + " \"" + url + "\"").Trim());

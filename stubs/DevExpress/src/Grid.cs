@@ -205,6 +205,7 @@ namespace DevExpress.XtraGrid.Views.Base
     {
         private object dataSource;
         private int focusedRowHandle = -1;
+        private IBindingList boundList;
 
         protected ColumnView(GridControl gridControl) : base(gridControl)
         {
@@ -277,10 +278,30 @@ namespace DevExpress.XtraGrid.Views.Base
         internal override void Bind(object source)
         {
             dataSource = source;
+            if (!ReferenceEquals(boundList, List as IBindingList))
+            {
+                if (boundList != null)
+                    boundList.ListChanged -= SuspendNewRowForFirstItem;
+                boundList = List as IBindingList;
+                if (boundList != null)
+                    boundList.ListChanged += SuspendNewRowForFirstItem;
+            }
             BuildColumns();
             Grid.DataSource = source;
             focusedRowHandle = Grid.CurrentCell != null && Grid.CurrentCell.RowIndex < DataRowCount ? Grid.CurrentCell.RowIndex : -1;
             OnFocusedRowChanged(new FocusedRowChangedEventArgs(-1, focusedRowHandle));
+        }
+
+        // Mono's DataGridView, with its new-item row on, steps onto that row when the first item comes into an empty bound
+        // list and fails (ArgumentOutOfRangeException from MoveCurrentCell): the row is off for that add, on again when idle.
+        private void SuspendNewRowForFirstItem(object sender, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType != ListChangedType.ItemAdded || DataRowCount != 1 || !Grid.AllowUserToAddRows)
+                return;
+            Grid.AllowUserToAddRows = false;
+            EventHandler restore = null;
+            restore = (s, a) => { Application.Idle -= restore; if (!Grid.IsDisposed) Grid.AllowUserToAddRows = true; };
+            Application.Idle += restore;
         }
 
         /// <summary>Creates the DataGridView columns: check boxes for bool properties, combo boxes for combo editors.</summary>

@@ -116,24 +116,12 @@ namespace Oracle.ManagedDataAccess.Client
         public bool BindByName { get; set; }
         public OracleParameterCollection Parameters { get; private set; }
 
-        public object ExecuteScalar()
-        {
-            EnsureOpen();
-            return null;
-        }
-
+        /// <summary>Needs an open connection, which the stand-in never has (it cannot open one).</summary>
         public int ExecuteNonQuery()
         {
-            EnsureOpen();
-            return 0;
+            throw new InvalidOperationException("Connection must be open for this operation.");
         }
 
         public void Dispose() { }
-
-        private void EnsureOpen()
-        {
-            if (Connection == null || Connection.State != ConnectionState.Open)
-                throw new InvalidOperationException("Connection must be open for this operation.");
-        }
     }
 }

@@ -49,15 +49,14 @@ namespace Belveza.Forms
 				PictureBox picture = new PictureBox { Image = icon.ToBitmap(), Size = new Size(32, 32), Location = new Point(12, 12) };
 				Label text = allowHtml ? CreateHtmlLabel(message) : new Label { Text = message };
 				text.Name = "lblMessage";
-				text.AutoSize = true;
-				text.MaximumSize = new Size(560, 0);
+				text.Size = TextRenderer.MeasureText(text.Text, Font, new Size(560, int.MaxValue), TextFormatFlags.WordBreak) + new Size(8, 4);
 				text.Location = new Point(56, 12);
 
 				Button ok = new Button { Name = "btnOk", Text = "OK", DialogResult = DialogResult.OK, Width = 90 };
 				Controls.Add(picture);
 				Controls.Add(text);
 				Controls.Add(ok);
-				ok.Location = new Point(Math.Max(56 + text.PreferredSize.Width - ok.Width, 56), Math.Max(text.PreferredSize.Height, 32) + 24);
+				ok.Location = new Point(Math.Max(56 + text.Width - ok.Width, 56), Math.Max(text.Height, 32) + 24);
 				AcceptButton = ok;
 				CancelButton = ok;
 			}
