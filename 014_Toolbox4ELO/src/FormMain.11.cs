@@ -144,12 +144,12 @@ namespace Toolbox4ELO
             viewSyncRepositories.OptionsView.NewItemRowPosition = NewItemRowPosition.Bottom;
             viewSyncRepositories.OptionsView.ShowGroupPanel = false;
             viewSyncRepositories.OptionsBehavior.EditorShowMode = DevExpress.Utils.EditorShowMode.Click;
-            viewSyncRepositories.Columns.AddVisible(nameof(SyncRepositoryRow.Name), "name");
-            viewSyncRepositories.Columns.AddVisible(nameof(SyncRepositoryRow.Key), "key");
-            viewSyncRepositories.Columns.AddVisible(nameof(SyncRepositoryRow.Url), "url");
-            viewSyncRepositories.Columns.AddVisible(nameof(SyncRepositoryRow.WebClientUrl), "webclienturl");
-            viewSyncRepositories.Columns.AddVisible(nameof(SyncRepositoryRow.OAuthCallbackUrl), "oauthcallbackurl");
-            var loginModeColumn = viewSyncRepositories.Columns.AddVisible(nameof(SyncRepositoryRow.LoginMode), "loginmode");
+            viewSyncRepositories.Columns.AddVisible(nameof(EloSyncRepositoryRow.Name), "name");
+            viewSyncRepositories.Columns.AddVisible(nameof(EloSyncRepositoryRow.Key), "key");
+            viewSyncRepositories.Columns.AddVisible(nameof(EloSyncRepositoryRow.Url), "url");
+            viewSyncRepositories.Columns.AddVisible(nameof(EloSyncRepositoryRow.WebClientUrl), "webclienturl");
+            viewSyncRepositories.Columns.AddVisible(nameof(EloSyncRepositoryRow.OAuthCallbackUrl), "oauthcallbackurl");
+            var loginModeColumn = viewSyncRepositories.Columns.AddVisible(nameof(EloSyncRepositoryRow.LoginMode), "loginmode");
             var loginModeEdit = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
             loginModeEdit.Items.AddRange(new object[] { "ELOauth", "ELOauth2" });
             gridSyncRepositories.RepositoryItems.Add(loginModeEdit);
@@ -166,9 +166,9 @@ namespace Toolbox4ELO
             viewSyncCertificates.OptionsView.NewItemRowPosition = NewItemRowPosition.Bottom;
             viewSyncCertificates.OptionsView.ShowGroupPanel = false;
             viewSyncCertificates.OptionsBehavior.EditorShowMode = DevExpress.Utils.EditorShowMode.Click;
-            viewSyncCertificates.Columns.AddVisible(nameof(SyncAzureCertificateRow.SourceType), "SourceType");
-            viewSyncCertificates.Columns.AddVisible(nameof(SyncAzureCertificateRow.CertificateDiskPath), "CertificateDiskPath");
-            viewSyncCertificates.Columns.AddVisible(nameof(SyncAzureCertificateRow.CertificatePassword), "CertificatePassword");
+            viewSyncCertificates.Columns.AddVisible(nameof(EloSyncCertificateRow.SourceType), "SourceType");
+            viewSyncCertificates.Columns.AddVisible(nameof(EloSyncCertificateRow.CertificateDiskPath), "CertificateDiskPath");
+            viewSyncCertificates.Columns.AddVisible(nameof(EloSyncCertificateRow.CertificatePassword), "CertificatePassword");
 
             txtSyncSerilogPath = new TextEdit { Dock = DockStyle.Fill };
             cmbSyncSerilogRollingInterval = new ComboBoxEdit { Dock = DockStyle.Left, Width = 180 };
@@ -327,7 +327,7 @@ namespace Toolbox4ELO
             viewXcMailboxes.OptionsView.NewItemRowPosition = NewItemRowPosition.Bottom;
             viewXcMailboxes.OptionsView.ShowGroupPanel = false;
             viewXcMailboxes.OptionsBehavior.EditorShowMode = DevExpress.Utils.EditorShowMode.Click;
-            viewXcMailboxes.Columns.AddVisible(nameof(MailboxIntegrationRow.EmailAddress), "E-Mail Address");
+            viewXcMailboxes.Columns.AddVisible(nameof(EloXcMailboxRow.EmailAddress), "E-Mail Address");
 
             root.Controls.Add(form, 0, 0);
             root.Controls.Add(gridXcMailboxes, 0, 1);

@@ -7,3 +7,4 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo { }
 namespace DevExpress.XtraGrid.Views.Layout { }
 namespace EloCmd { }
 namespace Toolbox4ELO.Code { }
+namespace Toolbox4ELO.Class { }
