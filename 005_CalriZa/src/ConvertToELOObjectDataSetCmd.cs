@@ -2,6 +2,7 @@ using JalteTia.IndexServer;
 using Belveza.Runtime.Wrappers.ELOIndexServerBS;
 using Belveza.Runtime.Wrappers.ELOIndexServerBS.Objects;
 using System.Data.Common;
+using System.Linq;
 using System.Management.Automation;
 using System.Windows.Forms;
 
@@ -29,6 +30,15 @@ namespace CalriZa
                 {
                     rn = new ELORepositoryNode(Sord, null, null);
                 }
+            }
+            if (rn != null)
+            {
+                var values = rn.GetMetaData(IndexValueType.OBJECT_KEYS, null, null);
+                ds = new System.Data.DataSet();
+                var table = ds.Tables.Add(rn.ShortName);
+                foreach (var name in values.Keys)
+                    table.Columns.Add(name, typeof(object));
+                table.Rows.Add(values.Values.ToArray());
             }
 
             // write object

@@ -51,7 +51,7 @@ namespace CalriZa
 
                 if (String.IsNullOrEmpty(fileName))
                 {
-                    fileName = Path.Combine(ExportPath, this.EvalNamingProperty(maskInfo)) + ".xml";
+                    fileName = Path.Combine(ExportPath, this.EvalNamingProperty(maskInfo)) + GetExtension();
                 }
 
                 this.SerializeToFile(maskInfo, fileName);

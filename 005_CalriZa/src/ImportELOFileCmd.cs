@@ -82,6 +82,8 @@ namespace CalriZa
                         long ba = 0L;
                         if (!string.IsNullOrEmpty(TargetArcPath)) ba |= 1L;
 
+                        var upload = Connection.IXConnection.Ix.checkinDocBegin(new JalteTia.IndexServer.Document { docs = new[] { new JalteTia.IndexServer.DocVersion { ext = "zip" } } });
+                        Connection.IXConnection.Upload(upload.docs[0].url, ImportPath);
                         string id = Connection.IXConnection.Ix.startImport(TargetArcPath, 1, ba);
                         var js = Connection.IXConnection.Ix.queryJobState(id, true, true, true);
                         while (js != null && js.jobRunning)
@@ -90,6 +92,8 @@ namespace CalriZa
                             System.Threading.Thread.Sleep(1000);
                             js = Connection.IXConnection.Ix.queryJobState(js.jobGuid, true, true, true);
                         }
+                        if (js != null)
+                            WriteObject(string.Format("Import status status: processed --> {0}, errors --> {1}", js.countProcessed, js.countErrors));
                     }
                     else
                     {

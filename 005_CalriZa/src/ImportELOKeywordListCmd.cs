@@ -62,7 +62,10 @@ namespace CalriZa
 
         protected override void ProcessRecord()
         {
-            ProcessFile(FileName, true);
+            if (this.Keywords == null && string.IsNullOrEmpty(FileName))
+                base.ProcessRecord();
+            else
+                ProcessFile(FileName, true);
 
         }
 

@@ -132,7 +132,7 @@ namespace CalriZa
 
             public int CompareTo(VersionEntry other)
             {
-                return other.Version.CompareTo(this.Version);
+                return this.Version.CompareTo(other.Version);
             }
         }
     }

@@ -36,6 +36,8 @@ namespace CalriZa
             if (File.Exists(this.FileName) && !NewFile.ToBool())
             {
                 doc.Load(this.FileName);
+                if (doc.DocumentType != null && doc.DocumentType.InternalSubset == "")   // written back as "[]", which Java's loadFromXML refuses
+                    doc.ReplaceChild(doc.CreateDocumentType(doc.DocumentType.Name, doc.DocumentType.PublicId, doc.DocumentType.SystemId, null), doc.DocumentType);
                 propertiesNode = doc.DocumentElement;
             }
             else

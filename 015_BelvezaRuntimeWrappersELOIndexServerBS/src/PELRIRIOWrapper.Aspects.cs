@@ -17,8 +17,6 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
         internal const string ASPECT_DOMAIN = "eloaspects";
         internal const string ASPECT_DEFINITIONS_ID = "definitions";
 
-        private Dictionary<string, ELOAspect> m_aspects;
-
         /// <summary>The definition of an aspect, null if there is none of that name.</summary>
         public ELOAspect ReadAspect(string aspectName)
         {
@@ -39,7 +37,6 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
 
             string json = JsonConvert.SerializeObject(aspect);
             m_ix.checkinMap(ASPECT_DOMAIN, ASPECT_DEFINITIONS_ID, ASPECT_DEFINITIONS_ID, new[] { ToMapValue(aspect.Name, json, true) }, LockC.NO);
-            m_aspects = null;
         }
 
         internal IEnumerable<ELOAspect> ReadAllAspects()
@@ -64,11 +61,9 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
             m_ix.checkinMap(aspectName, objId.ToString(), objId.ToString(), values.Select(v => ToMapValue(v.Key, v.Value, false)).ToArray(), LockC.NO);
         }
 
+        /// <summary>The aspect definitions as the repository holds them now: read anew each time, since other wrappers of the session write them too.</summary>
         private Dictionary<string, ELOAspect> Aspects()
         {
-            if (m_aspects != null)
-                return m_aspects;
-
             var aspects = new Dictionary<string, ELOAspect>(StringComparer.OrdinalIgnoreCase);
             MapData data;
             try
@@ -90,7 +85,7 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
                     aspects[aspect.Name] = aspect;
                 }
             }
-            return m_aspects = aspects;
+            return aspects;
         }
 
         private void EnsureMapDomain(string domainName)

@@ -59,7 +59,6 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
             m_maskCache = null;
             m_userNames.Clear();
             m_keywordLists.Clear();
-            m_aspects = null;
         }
 
         #region lookups

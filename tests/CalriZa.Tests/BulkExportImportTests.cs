@@ -102,6 +102,11 @@ namespace CalriZa.Tests
 			foreach (string name in new[] { "\"Invoices\"", "\"2024\"", "\"Doc A\"", "\"Doc B\"", "\"4711\"" })
 				Assert.Contains(name, json);
 			Assert.Equal(3, zip.Entries.Count(e => e.FullName.StartsWith("files/")));
+
+			using var target = Target();
+			var status = target.Run("Import-ELOFile -Zip $true -ZipFormat ELOFormat -ImportPath $args[0] -ParentId 1 -TargetArcPath 'ARCPATH:¶Public'", P("native.zip"));
+			Assert.Equal("Import status status: processed --> 4, errors --> 0", status.Last().ToString());
+			Assert.Equal("beta 2", File.ReadAllText(new Uri(Sord(target, "ARCPATH:¶Public¶Invoices¶Doc B").docVersion.url).LocalPath));
 			Assert.Throws<InvalidOperationException>(() => host.Run("Export-ELONative -FileName $args[0] -SourceList 'ARCPATH:¶Nope'", P("none.zip")));
 		}
 
@@ -249,12 +254,16 @@ namespace CalriZa.Tests
 		}
 
 		[Fact]
-		public void ConvertToELOObjectDataSetTakesASordAndANodeAndWritesNothing()
+		public void ConvertToELOObjectDataSetGivesATableWithTheIndexFieldsOfTheObject()
 		{
 			using var host = new ModuleHost();
-			string id = AddDoc(host, "Inv 1", "x", "ARCPATH:¶Invoices");
-			var res = host.Run("$n = Get-ELOObject -ObjectID $args[0] -AsRepositoryNode; ConvertTo-ELOObjectDataSet -Sord $n.Sord -RepNode $n", id);
-			Assert.Empty(res);
+			string id = host.Run("Set-ELOObjectKey -NewObject -ParentId 6 -MaskId Invoice -ObjectType 254 -ShortName 'Inv 1' -MetaData @{INVOICE_NO='4711'; VENDOR=@('Acme','Apex')}").Single().ToString();
+			var ds = (System.Data.DataSet)host.Run("$n = Get-ELOObject -ObjectID $args[0] -AsRepositoryNode; ConvertTo-ELOObjectDataSet -Sord $n.Sord -RepNode $n", id).Single().BaseObject;
+			var table = Assert.Single(ds.Tables.Cast<System.Data.DataTable>());
+			Assert.Equal("Inv 1", table.TableName);
+			var row = Assert.Single(table.Rows.Cast<System.Data.DataRow>());
+			Assert.Equal("4711", row["INVOICE_NO"]);
+			Assert.Equal(new[] { "Acme", "Apex" }, (string[])row["VENDOR"]);
 		}
 
 		// ---- rules the export rests on ----

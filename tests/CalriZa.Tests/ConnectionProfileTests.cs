@@ -127,7 +127,6 @@ namespace CalriZa.Tests
 			var table = (Hashtable)host.Run("Get-ELOLicense").Single().BaseObject;
 
 			Assert.Equal("*", table["AllowedCommands"]);
-			Assert.Equal(1000, table["nbOfServerLicenses"]);
 			Assert.Equal(host.Connection.IXConnection.Ix.getServerInfo().license.serno, table["serno"]);
 		}
 

@@ -180,6 +180,7 @@ namespace CalriZa.Tests
 			var tool = Versions(host, "FSPATH[8]:/Tool.zip");
 			Assert.Equal(new[] { "1.0.0", "1.1.0", "2.0.0" }, tool.Select(v => v.version).OrderBy(v => v));
 			Assert.Equal("Tool1.1.0.zip", Content(tool.Single(v => v.version == "1.1.0").url));
+			Assert.Equal("2.0.0", Sord(host, "FSPATH[8]:/Tool.zip").docVersion.version);
 			Assert.Equal("3.2", Assert.Single(Versions(host, "FSPATH[8]:/Setup.msi")).version);
 			Assert.Equal(2, host.Connection.IXConnection.Ix.findFirstSords(new FindInfo { findChildren = new FindChildren { parentId = "8" } }, 10, SordC.mbLean).sords.Length);
 

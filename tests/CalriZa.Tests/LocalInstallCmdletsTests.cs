@@ -119,7 +119,7 @@ namespace CalriZa.Tests
 			host.Run("Set-ELOPropertiesEntry -FileName $args[0] -Name ixUrl,amUrl -Value http://127.0.0.1:9090/ix -Comment 'made by test'", file);
 			host.Run("Set-ELOPropertiesEntry -FileName $args[0] -Name ixUrl -Value http://127.0.0.1:9091/ix", file);
 			var doc = Xml(file);
-			Assert.Equal("http://java.sun.com/dtd/properties.dtd", doc.DocumentType.SystemId);
+			Assert.Contains("<!DOCTYPE properties SYSTEM \"http://java.sun.com/dtd/properties.dtd\">", File.ReadAllText(file));
 			Assert.Equal("made by test", doc.SelectSingleNode("properties/comment").InnerText);
 			Assert.Equal(new[] { "ixUrl=http://127.0.0.1:9091/ix", "amUrl=http://127.0.0.1:9090/ix" },
 				doc.SelectNodes("properties/entry").Cast<XmlElement>().Select(e => e.GetAttribute("key") + "=" + e.InnerText));

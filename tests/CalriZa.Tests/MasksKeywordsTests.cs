@@ -77,8 +77,8 @@ namespace CalriZa.Tests
 		public void ImportELODocMaskCreatesAMaskFromAnExportedFile()
 		{
 			using var host = new ModuleHost();
-			host.Run("Export-ELODocMask -ItemId Invoice -ExportPath $args[0]; Export-ELODocMask -ItemId Contract -FileName $args[1]", dir, Path.Combine(dir, "con.json"));
-			host.Run("Import-ELODocMask -FileName $args[0] -Name 'Invoice 2'; Import-ELODocMask -FileName $args[1] -Name 'Contract 2'", Path.Combine(dir, "3.xml"), Path.Combine(dir, "con.json"));
+			host.Run("Export-ELODocMask -ItemId Invoice -ExportPath $args[0] -Json; Export-ELODocMask -ItemId Contract -FileName $args[1]", dir, Path.Combine(dir, "con.xml"));
+			host.Run("Import-ELODocMask -FileName $args[0] -Name 'Invoice 2'; Import-ELODocMask -FileName $args[1] -Name 'Contract 2'", Path.Combine(dir, "3.json"), Path.Combine(dir, "con.xml"));
 
 			DocMask orig = Mask(host, "Invoice"), copy = Mask(host, "Invoice 2");
 			Assert.NotEqual((orig.id, orig.guid), (copy.id, copy.guid));
@@ -164,7 +164,7 @@ namespace CalriZa.Tests
 			using var host = new ModuleHost();
 			string before = List(host, "Departments");
 			host.Run("Export-ELOKeywordList -ItemId Departments -ExportPath $args[0]; Rename-ELOKeywordList -Source Departments -Destination Old | Out-Null", dir);
-			host.Run("Import-ELOKeywordList -FileName $args[0]; Import-ELOKeywordList -FileName $args[0] -ItemId Copy", Path.Combine(dir, "Departments.xml"));
+			host.Run("Import-ELOKeywordList -ImportPath $args[0]; Import-ELOKeywordList -FileName $args[1] -ItemId Copy", dir, Path.Combine(dir, "Departments.xml"));
 
 			Assert.Equal(before, List(host, "Departments"));
 			Assert.Equal(before, List(host, "Copy"));

@@ -46,8 +46,10 @@ namespace CalriZa.Tests
 		public void GetELOMetaDataReturnsTheObjectKeysAndAspectValuesOfAnObject()
 		{
 			using var host = new ModuleHost();
+			string id = NewInvoice(host, "Inv 1", "@{INVOICE_NO='4711'; VENDOR=@('Acme Ltd','Apex GmbH')}");
+			Assert.DoesNotContain("invoice_Customer.CUSTNO", Meta(host, "-ObjectId $args[0]", id).Keys);
 			NewCustomerAspect(host);
-			string id = NewInvoice(host, "Inv 1", "@{INVOICE_NO='4711'; VENDOR=@('Acme Ltd','Apex GmbH')}", "@{'invoice_Customer.CUSTNO'='C-100'}");
+			host.Run("Set-ELOObjectKey -ObjectID $args[0] -MetaData @{'invoice_Customer.CUSTNO'='C-100'}", id);
 
 			var meta = Meta(host, "-ObjectId $args[0]", id);
 			Assert.Equal("4711", meta["INVOICE_NO"]);

@@ -318,9 +318,15 @@ namespace CalriZa.Tests
 			Assert.Contains("not empty", Assert.Single(host.Errors).Exception.Message);
 			host.RunWithErrors("Remove-ELOObject -ObjectID $args[0] -Finally", doc);
 			Assert.Contains("must be deleted", Assert.Single(host.Errors).Exception.Message);
+			void DeleteDate(string date) { var d = Sord(host, doc); d.deleteDateIso = date; host.Connection.IXConnection.Ix.checkinSord(d, SordC.mbAll, LockC.NO); }
+			DeleteDate(DateTime.Now.AddDays(1).ToString("yyyyMMdd"));
 			host.Run("Remove-ELOObject -ObjectID $args[0] -ExpiredOnly", doc);
 			Assert.Contains("Unable to delete object", host.Shell.Streams.Warning.Single().Message);
 			Assert.False(Sord(host, doc).deleted);
+			DeleteDate(DateTime.Now.AddDays(-1).ToString("yyyyMMdd"));
+			host.Run("Remove-ELOObject -ObjectID $args[0] -ExpiredOnly", doc);
+			Assert.True(Sord(host, doc).deleted);
+			host.Run("Restore-ELOObject -ObjectID $args[0]", doc);
 
 			host.Run("Remove-ELOObject -ObjectID $args[0]; Remove-ELOObject -ObjectID $args[0] -Finally", folder);
 			host.RunWithErrors("Get-ELOObject -ObjectID $args[0]; Restore-ELOObject -ObjectID $args[0]", doc);

@@ -285,18 +285,25 @@ namespace CalriZa.Tests
 			using var h = new ModuleHost();
 			int inv = Start(h, "Invoice approval", "6", "Invoice 9");
 			h.Run("Terminate-ELOWorkflow -WorkflowID $args[0]", inv.ToString());
-			int restored = (int)h.Run("Restore-ELOWorkflow -FlowId $args[0] -CompletedNodeName End", inv.ToString()).Single().BaseObject;
+			int restored = (int)h.Run("Restore-ELOWorkflow -FlowId $args[0]", inv.ToString()).Single().BaseObject;
 			var flow = Flow(h, restored);
 			Assert.False(Finished(h, restored));
 			Assert.Equal(("Invoice 9", "Invoice approval"), (flow.name, flow.templateName));
-			Assert.Equal(new[] { "Start", "Check invoice", "Approve" }, flow.nodes.Select(n => n.name));
-			Assert.DoesNotContain(flow.matrix.assocs, a => a.nodeTo == 3);
+			Assert.Equal(new[] { "Start", "Check invoice", "Approve", "End" }, flow.nodes.Select(n => n.name));
+			Assert.DoesNotContain(flow.matrix.assocs, a => a.nodeTo == 4);
+			Assert.Equal(new[] { "Check invoice" }, ActiveNodes(h, restored));
+			Forward(h, restored, "Check invoice");
+			Forward(h, restored, "Approve");
+			int reopened = (int)h.Run("Restore-ELOWorkflow -FlowId $args[0]", restored.ToString()).Single().BaseObject;
+			Assert.Equal(new[] { "Approve" }, ActiveNodes(h, reopened));
+			Forward(h, reopened, "Approve");
+			Assert.True(Finished(h, reopened));
 
 			int adHoc = (int)h.Run("Start-ELOWorkflowAdHoc -Name 'Ad hoc 1' -ObjectId 8 -UserIDList jdoe -NodeName x").Single().BaseObject;
 			h.Run("Terminate-ELOWorkflow -WorkflowID $args[0]", adHoc.ToString());
 			int again = (int)h.Run("Restore-ELOWorkflow -FlowId $args[0]", adHoc.ToString()).Single().BaseObject;
 			Assert.Equal(("Ad hoc 1", "8", 3), (Flow(h, again).name, Flow(h, again).objId, Flow(h, again).nodes.Length));
-			Assert.Contains("Entry not found", Assert.Throws<InvalidOperationException>(() => h.Run("Restore-ELOWorkflow -FlowId $args[0]", restored.ToString())).Message);
+			Assert.Contains("Entry not found", Assert.Throws<InvalidOperationException>(() => h.Run("Restore-ELOWorkflow -FlowId $args[0]", again.ToString())).Message);
 		}
 
 		[Fact]

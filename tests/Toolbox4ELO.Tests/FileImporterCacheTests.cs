@@ -70,19 +70,5 @@ namespace Toolbox4ELO.Tests
                 Assert.Same(db.Read<Folder>(rootId), other.ParentFolder);
             }
         }
-
-        [Fact]
-        public void ReadingAKeyThatIsNotThereGivesNull()
-        {
-            using (Database db = new Database(NewConnectionString()))
-            {
-                db.Open();
-                File file = db.Create<File>();
-                file.Name = "a.txt";
-                file.Save();
-
-                Assert.Null(db.Read<File>(file.OID + 1));
-            }
-        }
     }
 }

@@ -481,6 +481,7 @@ namespace Toolbox4ELO.Tests
                     try
                     {
                         List<string> messages = CollectMessages(() => ClickButton(page, "Open local log"));
+                        Assert.NotEmpty(messages);
                         Assert.All(messages, x => Assert.StartsWith("Alert|Error opening local log: ", x));
                         Assert.DoesNotContain(messages, x => x.Contains("LocalPath"));
                     }

@@ -154,7 +154,7 @@ namespace JalteTia.IndexServer
 			if ((b & 512) != 0 && sord.type > 0) o.type = sord.type;
 			if ((b & 1024) != 0) o.kind = sord.kind;
 			if ((b & 8) != 0 && sord.ownerId > 0) o.ownerId = sord.ownerId;
-			if ((b & 2048) != 0) { if (sord.XDateIso != null) o.XDateIso = sord.XDateIso; if (sord.IDateIso != null) o.IDateIso = sord.IDateIso; }
+			if ((b & 2048) != 0) { if (sord.XDateIso != null) o.XDateIso = sord.XDateIso; if (sord.IDateIso != null) o.IDateIso = sord.IDateIso; if (sord.deleteDateIso != null) o.deleteDateIso = sord.deleteDateIso; }
 			if ((b & (SordC.mbAclItemsBit | SordC.mbAclBit)) != 0)
 			{
 				AclItem[] items = (b & SordC.mbAclItemsBit) != 0 && sord.aclItems != null ? sord.aclItems : (b & SordC.mbAclBit) != 0 && sord.acl != null ? r.AclFromString(sord.acl) : null;
@@ -229,7 +229,7 @@ namespace JalteTia.IndexServer
 			}
 			if (rec.s.id == 1) throw Invalid("the root folder cannot be deleted");
 			if (o.folderMustBeEmpty && r.Children(rec.s.id, true, false).Any()) throw new IXServerException("[ELOIX:5025]", "Folder is not empty: " + objId);
-			if (o.deleteExpiredOnly) return false;
+			if (o.deleteExpiredOnly && (string.IsNullOrEmpty(rec.s.deleteDateIso) || string.CompareOrdinal(rec.s.deleteDateIso, Now()) > 0)) return false;
 			if (o.deleteFinally)
 			{
 				if (!rec.s.deleted) throw Invalid("objId=" + objId + " must be deleted before it is removed finally");

@@ -151,9 +151,14 @@ namespace JalteTia.IndexServer
 			return op == ">=" ? c >= 0 : op == "<=" ? c <= 0 : op == "<>" ? c != 0 : op == "=" ? c == 0 : op == ">" ? c > 0 : c < 0;
 		}
 
-		void Finish(WFDiagram f)
+		/// <summary>Ends a flow. The nodes it ended on stay marked, each linked to a completion node "Workflow abgeschlossen":
+		/// Restore-ELOWorkflow drops that node and resumes the flow at them.</summary>
+		void Finish(WFDiagram f, params WFNode[] last)
 		{
-			foreach (var n in f.nodes) n.isNext = 0;
+			foreach (var n in f.nodes) n.isNext = last.Contains(n) ? 1 : 0;
+			int done = f.nodes.Max(n => n.id) + 1;
+			f.nodes = f.nodes.Concat(new[] { new WFNode { id = done, name = "Workflow abgeschlossen", type = WFNodeC.TYPE_END, enterDateIso = Now(), exitDateIso = Now() } }).ToArray();
+			f.matrix.assocs = f.matrix.assocs.Concat(last.Select(n => new WFNodeAssoc { nodeFrom = n.id, nodeTo = done })).ToArray();
 			f.type = WFTypeC.FINISHED;
 			f.completionDateIso = Now();
 		}
@@ -198,9 +203,9 @@ namespace JalteTia.IndexServer
 			var node = f.nodes.FirstOrDefault(n => n.id == nodeId) ?? throw NotFound("node " + nodeId + " of workflow " + flowId);
 			if (node.isNext != 1) throw Invalid("node " + node.name + " of workflow " + flowId + " is not active");
 			node.comment = comment; node.userName = node.userName ?? me.name;
-			if (terminate) { node.exitDateIso = Now(); Finish(f); return; }
+			if (terminate) { node.exitDateIso = Now(); Finish(f, f.nodes.Where(n => n.isNext == 1).ToArray()); return; }
 			Leave(f, node, succNodeIds);
-			if (!f.nodes.Any(n => n.isNext == 1)) Finish(f);
+			if (!f.nodes.Any(n => n.isNext == 1)) Finish(f, node);
 			r.Report(s, 41, "Forward workflow", int.Parse(f.objId), node.name);
 		});
 
@@ -209,7 +214,7 @@ namespace JalteTia.IndexServer
 			var f = FindFlow(flowId, WFTypeC.ACTIVE);
 			if ((f.type.bset & WFTypeC.ACTIVE.bset) == 0) throw Invalid("workflow " + flowId + " is not active");
 			r.Unlock("W" + f.id, s, l);
-			Finish(f);
+			Finish(f, f.nodes.Where(n => n.isNext == 1).ToArray());
 			r.Report(s, 42, "Terminate workflow", int.Parse(f.objId), f.name);
 			return f.id;
 		});
