@@ -139,7 +139,7 @@ namespace Belveza.Runtime.COMInterop
 
 			memberID = this.LookupMemberID(propertyName);
       DISPPARAMS	paramDesc   = new DISPPARAMS();
-      VARIANT     paramData;
+      VARIANT     paramData = new VARIANT();
       paramData.vt    = VARENUM.VT_EMPTY;
 			paramData.wReserved1 = 0;
 			paramData.wReserved2 = 0;

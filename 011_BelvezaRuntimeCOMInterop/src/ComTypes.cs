@@ -4,7 +4,8 @@ using System.Runtime.InteropServices;
 namespace Belveza.Runtime.COMInterop
 {
   /// <summary>
-  /// VARIANT as it is passed to IDispatch::Invoke: the type tag, three reserved words and the data.
+  /// VARIANT as it is passed to IDispatch::Invoke: the type tag, three reserved words and the data,
+  /// a union of two pointers' size (24 bytes in all on 64-bit, 16 on 32-bit).
   /// </summary>
   [StructLayout(LayoutKind.Sequential)]
   public struct VARIANT
@@ -14,6 +15,7 @@ namespace Belveza.Runtime.COMInterop
     public ushort wReserved2;
     public ushort wReserved3;
     public IntPtr Data;
+    public IntPtr Data2;
   }
 
   /// <summary>

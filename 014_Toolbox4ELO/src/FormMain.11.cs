@@ -45,7 +45,7 @@ namespace Toolbox4ELO
             top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 130F));
             top.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 330F));
-            top.ColumnStyles[2] = new ColumnStyle(SizeType.Absolute, 420F);
+            top.ColumnStyles[2] = new ColumnStyle(SizeType.Absolute, 600F);
             for (var i = 0; i < 4; i++) top.RowStyles.Add(new RowStyle(SizeType.Absolute, i == 0 ? 32F : 22F));
 
             txtSyncExePath = new TextEdit { Dock = DockStyle.Fill, Properties = { ReadOnly = true } };

@@ -98,7 +98,7 @@ namespace Toolbox4ELO.Tests
         {
             string name = m_names[dispid - 1];
             DISPPARAMS dp = (DISPPARAMS)Marshal.PtrToStructure(dispParams, typeof(DISPPARAMS));
-            int size = Marshal.SizeOf(typeof(VARIANT));
+            int size = 8 + 2 * IntPtr.Size;  // a VARIANT as COM lays it out: 8 bytes of type and reserved words, then two pointers' union
             object[] args = new object[dp.cArgs];
             for (int i = 0; i < dp.cArgs; i++)  // rgvarg holds the arguments last to first
                 args[dp.cArgs - 1 - i] = FromVariant((VARIANT)Marshal.PtrToStructure(new IntPtr(dp.rgvarg.ToInt64() + i * size), typeof(VARIANT)));

@@ -242,6 +242,10 @@ namespace Toolbox4ELO.Tests
             {
                 using (FormMain form = Open())
                 {
+                    form.Show();
+                    form.Controls.OfType<XtraTabControl>().Single().SelectedTabPage = Page(form, "ELOSync");
+                    Control fill = Descendants(Page(form, "ELOSync")).Single(c => c.Text == "Fill repos from SSO");
+                    Assert.True(fill.Right <= fill.Parent.ClientSize.Width, fill.Bounds + " outside " + fill.Parent.ClientSize);
                     Call(form, "LoadAuthProfiles", Call(form, "DiscoverAuthConfig", "ELO-archive-IX", ixExe));
                     Assert.Equal(authFile, Field<TextEdit>(form, "txtAuthConfigPath").Text);
                     string log = Field<MemoEdit>(form, "memoAuthDiscovery").Text;
@@ -378,6 +382,10 @@ namespace Toolbox4ELO.Tests
             {
                 using (FormMain form = Open())
                 {
+                    form.Show();
+                    form.Controls.OfType<XtraTabControl>().Single().SelectedTabPage = Page(form, "ELOSync");
+                    Control fill = Descendants(Page(form, "ELOSync")).Single(c => c.Text == "Fill repos from SSO");
+                    Assert.True(fill.Right <= fill.Parent.ClientSize.Width, fill.Bounds + " outside " + fill.Parent.ClientSize);
                     Call(form, "LoadAuthProfiles", Call(form, "DiscoverAuthConfig", "ELO-archive-IX", ixExe));
                     Call(form, "LoadEloSyncConfiguration", Call(form, "DiscoverEloSyncConfig", "ELO-Sync", exe));
                     Call(form, "BtnFillRepos_Click", null, EventArgs.Empty);
