@@ -86,14 +86,13 @@ namespace CalriZa
                         Connection.IXConnection.Upload(upload.docs[0].url, ImportPath);
                         string id = Connection.IXConnection.Ix.startImport(TargetArcPath, 1, ba);
                         var js = Connection.IXConnection.Ix.queryJobState(id, true, true, true);
-                        while (js != null && js.jobRunning)
+                        while (js != null)
                         {
                             WriteObject(string.Format("Import status status: processed --> {0}, errors --> {1}", js.countProcessed, js.countErrors));
+                            if (!js.jobRunning) break;
                             System.Threading.Thread.Sleep(1000);
                             js = Connection.IXConnection.Ix.queryJobState(js.jobGuid, true, true, true);
                         }
-                        if (js != null)
-                            WriteObject(string.Format("Import status status: processed --> {0}, errors --> {1}", js.countProcessed, js.countErrors));
                     }
                     else
                     {

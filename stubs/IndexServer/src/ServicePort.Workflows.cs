@@ -151,14 +151,13 @@ namespace JalteTia.IndexServer
 			return op == ">=" ? c >= 0 : op == "<=" ? c <= 0 : op == "<>" ? c != 0 : op == "=" ? c == 0 : op == ">" ? c > 0 : c < 0;
 		}
 
-		/// <summary>Ends a flow. The nodes it ended on stay marked, each linked to a completion node "Workflow abgeschlossen":
-		/// Restore-ELOWorkflow drops that node and resumes the flow at them.</summary>
-		void Finish(WFDiagram f, params WFNode[] last)
+		/// <summary>Ends a flow. The nodes it ended on (those active) stay marked, each linked to a completion node
+		/// "Workflow abgeschlossen": Restore-ELOWorkflow drops that node and resumes the flow at them.</summary>
+		void Finish(WFDiagram f)
 		{
-			foreach (var n in f.nodes) n.isNext = last.Contains(n) ? 1 : 0;
 			int done = f.nodes.Max(n => n.id) + 1;
+			f.matrix.assocs = f.matrix.assocs.Concat(f.nodes.Where(n => n.isNext == 1).Select(n => new WFNodeAssoc { nodeFrom = n.id, nodeTo = done })).ToArray();
 			f.nodes = f.nodes.Concat(new[] { new WFNode { id = done, name = "Workflow abgeschlossen", type = WFNodeC.TYPE_END, enterDateIso = Now(), exitDateIso = Now() } }).ToArray();
-			f.matrix.assocs = f.matrix.assocs.Concat(last.Select(n => new WFNodeAssoc { nodeFrom = n.id, nodeTo = done })).ToArray();
 			f.type = WFTypeC.FINISHED;
 			f.completionDateIso = Now();
 		}
@@ -203,9 +202,9 @@ namespace JalteTia.IndexServer
 			var node = f.nodes.FirstOrDefault(n => n.id == nodeId) ?? throw NotFound("node " + nodeId + " of workflow " + flowId);
 			if (node.isNext != 1) throw Invalid("node " + node.name + " of workflow " + flowId + " is not active");
 			node.comment = comment; node.userName = node.userName ?? me.name;
-			if (terminate) { node.exitDateIso = Now(); Finish(f, f.nodes.Where(n => n.isNext == 1).ToArray()); return; }
+			if (terminate) { node.exitDateIso = Now(); Finish(f); return; }
 			Leave(f, node, succNodeIds);
-			if (!f.nodes.Any(n => n.isNext == 1)) Finish(f, node);
+			if (!f.nodes.Any(n => n.isNext == 1)) { node.isNext = 1; Finish(f); }
 			r.Report(s, 41, "Forward workflow", int.Parse(f.objId), node.name);
 		});
 
@@ -214,7 +213,7 @@ namespace JalteTia.IndexServer
 			var f = FindFlow(flowId, WFTypeC.ACTIVE);
 			if ((f.type.bset & WFTypeC.ACTIVE.bset) == 0) throw Invalid("workflow " + flowId + " is not active");
 			r.Unlock("W" + f.id, s, l);
-			Finish(f, f.nodes.Where(n => n.isNext == 1).ToArray());
+			Finish(f);
 			r.Report(s, 42, "Terminate workflow", int.Parse(f.objId), f.name);
 			return f.id;
 		});
