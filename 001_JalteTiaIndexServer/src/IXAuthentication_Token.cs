@@ -50,7 +50,7 @@ namespace JalteTia.IndexServer
 
 			LoginResult lr = null;
 
-			string path = "plugin/eu.belveza.elo.ix.helperplugins/tokenauth?token=" + token;
+			string path = "plugin/eu.belveza.elo.ix.helperplugins/tokenauth?token=" + Uri.EscapeDataString(token);
 			string httpUrl = url + path;
 
 			wireClient.httpGet(httpUrl, new BAsyncResult<ByteBuffer>((ByteBuffer buf, Exception e) =>
@@ -62,7 +62,15 @@ namespace JalteTia.IndexServer
 				else
 				{
 					string resultJson = System.Text.Encoding.UTF8.GetString(buf.array());
-					lr = JsonConvert.DeserializeObject<LoginResult>(resultJson);
+					try
+					{
+						lr = JsonConvert.DeserializeObject<LoginResult>(resultJson);
+					}
+					catch (JsonException ex)
+					{
+						asyncResult(false, ex);
+						return;
+					}
 
 					// The login result is stored before success is signalled, so code continuing
 					// on success already sees it.
