@@ -151,6 +151,9 @@ internal unsafe partial class Module1 {
 	}while ( (int)1 * *k != (int)'\0' );
     }
     int m = (int)((nint)k - (nint)input - (nint)j - (nint)1);
+    if ( len <= m ){
+	return (int)-1;
+    }
     strncpy(output, input + (int)1 + j, (uint)((nint)m));
     *(output + m) = (sbyte)0;
     return (int)0;
