@@ -492,7 +492,7 @@ internal partial class Module1 {
                 ch = ch - 11;
             } else if((uint)(ch - 75) <= 4) {
                 ch = ch + 16;
-            } else if((uint)(ch - 80) <= 3) {
+            } else if((uint)(ch - 80) <= 4) {
                 ch = ch + 43;
             } else if(ch == 85) {
                 ch = 0;
