@@ -605,7 +605,7 @@ internal sealed partial class Module1
 		int neighbours = 0;
 		int column;
 		int mask;
-		if (@byte != 0 || bit != 0)
+		if (@byte != 0 || bit != 128)
 		{
 			if (bit == 128)
 			{
@@ -622,7 +622,7 @@ internal sealed partial class Module1
 				neighbours = 1;
 			}
 		}
-		if (@byte < image_width_bytes || bit > 1)
+		if (@byte < image_width_bytes - 1 || bit > 1)
 		{
 			if (bit == 1)
 			{
@@ -1075,7 +1075,7 @@ internal sealed partial class Module1
 		if (node != null)
 		{
 			rundata* next = *(rundata**)((byte*)node + 12);
-			while (next != null)
+			while (node != null)
 			{
 				if (*(int*)((byte*)node + 8) == row)
 				{
@@ -1083,7 +1083,10 @@ internal sealed partial class Module1
 					return *(ushort**)node;
 				}
 				node = next;
-				next = *(rundata**)((byte*)node + 12);
+				if (node != null)
+				{
+					next = *(rundata**)((byte*)node + 12);
+				}
 			}
 		}
 		return null;
