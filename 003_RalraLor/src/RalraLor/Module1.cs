@@ -449,6 +449,10 @@ namespace RalraLor
 						return -1;
 					}
 				}
+				else if (mode == 9)
+				{
+					eew(hBarcode, qr, 8);
+				}
 				else if (mode != 5)
 				{
 					break;
@@ -741,7 +745,12 @@ namespace RalraLor
 			}
 			else
 			{
-				char* ptr = ege(lpBuffer);
+				int wideCount = MultiByteToWideChar(0u, 0u, lpBuffer, -1, null, 0);
+				char* ptr = (char*)malloc((uint)(wideCount << 1));
+				if (ptr != null)
+				{
+					MultiByteToWideChar(0u, 0u, lpBuffer, -1, ptr, wideCount);
+				}
 				uint num2 = GetShortPathNameW(ptr, null, 0u);
 				char* ptr2 = (char*)calloc(num2, 2u);
 				GetShortPathNameW(ptr, ptr2, num2);
@@ -770,7 +779,7 @@ namespace RalraLor
 					ptr++;
 				}
 				int length = (int)(ptr - lpFileName);
-				strncpy_s(lpBuffer, (uint)(length + 1), lpFileName, nBufferLength);
+				strncpy_s(lpBuffer, nBufferLength, lpFileName, (uint)(length + 1));
 			}
 			return 1u;
 		}
