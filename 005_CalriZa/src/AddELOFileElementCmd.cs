@@ -115,11 +115,12 @@ namespace CalriZa
             {
                 var ok = new ObjKey();               
                 ok.name = Convert.ToString(de.Key);
-                ok.data = new string[] { de.Value.ToString() };
+                ok.data = new string[] { Convert.ToString(de.Value) };
 
                 folderObjKeys.Add(ok);                            
             }
-            folderToSave.name = ShortName;
+            if (!string.IsNullOrEmpty(ShortName))
+                folderToSave.name = ShortName;
             folderToSave.objKeys = folderObjKeys.ToArray();
             Connection.IXConnection.Ix.checkinSord(folderToSave, SordC.mbLean, LockC.NO);
         }
