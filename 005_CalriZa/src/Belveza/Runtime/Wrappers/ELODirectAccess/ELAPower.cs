@@ -97,7 +97,7 @@ namespace Belveza.Runtime.Wrappers.ELODirectAccess
                 {
                     string pKey = (string)eTor.Current;
                     string pValue = parameters[pKey];
-                    paramArr[parCount++] = String.Format("{0}={1}", pKey, pValue);
+                    paramArr[parCount++] = String.Format("{0}={1}", Uri.EscapeDataString(pKey ?? ""), Uri.EscapeDataString(pValue ?? ""));
                 }
             }
             pStr = String.Join("&", paramArr);
@@ -123,17 +123,18 @@ namespace Belveza.Runtime.Wrappers.ELODirectAccess
             // Write the post data
             if (String.Compare(method, "POST") == 0)
             {
-                reqStream = req.GetRequestStream();
                 if (uploadStream == null)
                 {
                     req.ContentType = "application/x-www-form-urlencoded";
                     byte[] bparams = Encoding.Default.GetBytes(pStr);
                     req.ContentLength = bparams.Length;
+                    reqStream = req.GetRequestStream();
                     reqStream.Write(bparams, 0, bparams.Length);
                 }
                 else
                 {
                     req.ContentType = "application/octetstream";
+                    reqStream = req.GetRequestStream();
                     byte[] bstream = new byte[1024];
                     while (true)
                     {
@@ -147,6 +148,8 @@ namespace Belveza.Runtime.Wrappers.ELODirectAccess
 
             // Send request and get response
             HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
+            try
+            {
             result.ResponseURL = resp.ResponseUri.ToString();
 
             // Fill header information
@@ -172,8 +175,12 @@ namespace Belveza.Runtime.Wrappers.ELODirectAccess
             }
             respStream.Close();
 
-            result.ResponseText = Encoding.GetEncoding(resp.CharacterSet).GetString(ms.ToArray());
-            resp.Close();
+            result.ResponseText = (String.IsNullOrEmpty(resp.CharacterSet) ? Encoding.Default : Encoding.GetEncoding(resp.CharacterSet)).GetString(ms.ToArray());
+            }
+            finally
+            {
+                resp.Close();
+            }
 
             return result;
         }
@@ -472,10 +479,16 @@ namespace Belveza.Runtime.Wrappers.ELODirectAccess
                         }
                     }
 
+                    if (ticketNode == null)
+                        throw new Exception(String.Format("Login for user '{0}' failed", userName));
                     m_ticketNumber = ticketNode.InnerText;
                     m_ticketDuration = Convert.ToInt32(ticketNode.Attributes["dur"].InnerText);
                     m_userName = userName;
                 }
+            }
+            else
+            {
+                throw new Exception("No AccessManager challenge available.");
             }
         }
 
@@ -548,12 +561,19 @@ namespace Belveza.Runtime.Wrappers.ELODirectAccess
 
                 string[] parNameValueArr = new string[nvc.Keys.Count];
                 for (int i = 0; i < nvc.Keys.Count; i++)
-                    parNameValueArr[i] = nvc.Keys[i] + "=" + nvc[nvc.Keys[i]];
+                    parNameValueArr[i] = Uri.EscapeDataString(nvc.Keys[i]) + "=" + Uri.EscapeDataString(nvc[nvc.Keys[i]] ?? "");
 
                 Uri u = new Uri(m_amUrl + "?" + String.Join("&", parNameValueArr));
                 Stream fs = File.OpenRead(fileName);
-                HttpMatrix hm = HttpHelper.SendHttpCommand(u.ToString(), "POST", null, null, fs);
-                fs.Close();
+                HttpMatrix hm;
+                try
+                {
+                    hm = HttpHelper.SendHttpCommand(u.AbsoluteUri, "POST", null, null, fs);
+                }
+                finally
+                {
+                    fs.Close();
+                }
 
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(hm.ResponseText);
@@ -566,6 +586,7 @@ namespace Belveza.Runtime.Wrappers.ELODirectAccess
                     {
                         throw new Exception(messageNode.InnerText);
                     }
+                    throw new Exception("File upload failed.");
                 }
             }
             else
