@@ -68,10 +68,10 @@ namespace CalriZa
             bool direct = Direct.ToBool();
             string url = ELOAsURL + "?cmd=";
             if (direct) url += "get"; else url += "run";
-            url += "&name=" + RuleName;
-            if (!String.IsNullOrEmpty(Parameter1)) url += "&param1=" + Parameter1;
-            if (!String.IsNullOrEmpty(Parameter2)) url += "&param2=" + Parameter2;
-            if (!String.IsNullOrEmpty(Parameter3)) url += "&param3=" + Parameter3;
+            url += "&name=" + Uri.EscapeDataString(RuleName);
+            if (!String.IsNullOrEmpty(Parameter1)) url += "&param1=" + Uri.EscapeDataString(Parameter1);
+            if (!String.IsNullOrEmpty(Parameter2)) url += "&param2=" + Uri.EscapeDataString(Parameter2);
+            if (!String.IsNullOrEmpty(Parameter3)) url += "&param3=" + Uri.EscapeDataString(Parameter3);
             url += "&timestamp=" + Environment.TickCount;
             if (Connection.IXConnection != null)
             {
