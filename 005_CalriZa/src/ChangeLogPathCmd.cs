@@ -71,7 +71,7 @@ namespace CalriZa
                     string oldPath = lines[i].Substring(LOGPATH_LINE.Length);
                     string oldFile = Path.GetFileName(oldPath);
                     string path = patchPath(oldFile);
-                    lines[i] = lines[i].Substring(0, LOGPATH_LINE.Length) + path;                    
+                    lines[i] = lines[i].Substring(0, LOGPATH_LINE.Length) + path.Replace("\\", "\\\\");                    
                 }
                 buf.AppendLine(lines[i]);
 
@@ -122,7 +122,8 @@ namespace CalriZa
                 foreach (string file in files)
                 {
                     string newFileName = Path.Combine(Path.GetDirectoryName(file), Path.GetFileName(file) + ".bak");
-                    File.Copy(file, newFileName);
+                    if (!File.Exists(newFileName))
+                        File.Copy(file, newFileName);
                     base.WriteVerbose(String.Format("Modifying {0}...", file));
                     patchLog4jPropertiesFile(file);
                 }

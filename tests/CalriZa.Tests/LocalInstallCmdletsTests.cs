@@ -56,10 +56,10 @@ namespace CalriZa.Tests
 			Assert.True(Directory.Exists(Path.Combine(logs, "print")));
 			Assert.Equal(original, File.ReadAllText(props + ".bak"));
 
-			// a second run finds the backup and leaves the file as it is
-			host.RunWithErrors("Change-LogPath -ConfigPath $args[0] -LogPath /var/other", Path.GetDirectoryName(props));
-			Assert.Contains("log4j.properties.bak", host.Errors.Single().Exception.Message);
-			Assert.Equal(lines, File.ReadAllLines(props));
+			// a second run keeps the first backup and points the file to the new folder
+			host.Run("Change-LogPath -ConfigPath $args[0] -LogPath /var/other", Path.GetDirectoryName(props));
+			Assert.Equal("log4j.appender.FI.File=/var/other/print.log", File.ReadAllLines(props)[1]);
+			Assert.Equal(original, File.ReadAllText(props + ".bak"));
 		}
 
 		static string Logback(string name) => $@"<configuration>
