@@ -83,7 +83,7 @@ namespace CalriZa
                 rVal = ((JToken)rVal).SelectToken(Path);
             }
 
-            WriteVerbose("Token-Type: " + rVal.GetType().ToString());
+            WriteVerbose("Token-Type: " + (rVal == null ? "null" : rVal.GetType().ToString()));
 
             // convert toke
             if (AsHashtable.ToBool())
@@ -109,7 +109,12 @@ namespace CalriZa
                     ArrayList list = new ArrayList();                    
                     for (int i=0; i<arr.Count; i++)
                     {
-                        JObject obj = (JObject)arr[i];
+                        JObject obj = arr[i] as JObject;
+                        if (obj == null)
+                        {
+                            list.Add(arr[i] is JValue ? (object)arr[i].Value<string>() : arr[i]);
+                            continue;
+                        }
                         Hashtable h = new Hashtable();
                         foreach(var o in obj)
                         {
