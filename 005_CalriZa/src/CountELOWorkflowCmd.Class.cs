@@ -46,7 +46,16 @@ namespace CalriZa
             var res=this.Connection.IXConnection.Ix.findFirstWorkflows(findInfo, 200, WFDiagramC.mbLean);
             if (res != null&& res.workflows.Length>0)
             {
-                this.WriteObject(res.workflows.Length);
+                int count = res.workflows.Length;
+                string searchId = res.searchId;
+                while (res != null && res.moreResults)
+                {
+                    res = this.Connection.IXConnection.Ix.findNextWorkflows(searchId, count, 200);
+                    if (res != null && res.workflows != null)
+                        count += res.workflows.Length;
+                }
+                this.Connection.IXConnection.Ix.findClose(searchId);
+                this.WriteObject(count);
             }
             else
             {
