@@ -75,6 +75,8 @@ namespace CalriZa
                 WriteWarning("Cannot create IX Wrapper: " + e.ToString());
                 return;
             }
+            try
+            {
             if (SortOrders != null)
             {
                 for (Int32 i = 0; i < SortOrders.Length; i++)
@@ -182,6 +184,11 @@ namespace CalriZa
                     WriteObject(Convert.ToString(ids[ids.Length - 1]));
                 #endregion
 
+            }
+            }
+            finally
+            {
+                ((IDisposable)ew).Dispose();
             }
         }
     }
