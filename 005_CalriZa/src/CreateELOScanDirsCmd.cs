@@ -92,7 +92,7 @@ namespace CalriZa
             WriteDebug("Default domain: " + domain);
             WriteDebug("Right matrix: " + right.ToString());
 
-            UserInfo[] info = null;
+            UserInfo[] info = new UserInfo[0];
 
             if (!String.IsNullOrEmpty(UserId))
             {
