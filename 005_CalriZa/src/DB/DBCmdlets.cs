@@ -102,6 +102,7 @@ INNER JOIN
 
     where type_desc = 'LOG' and db.name = @dbName";
             string logName;
+            string recoveryModel;
             using (var cmd = Connection.CreateCommand())
             {
                cmd.CommandText = sql;
@@ -110,6 +111,8 @@ INNER JOIN
                dbNameParam.Value = (object)DBName ?? DBNull.Value;
                cmd.Parameters.Add(dbNameParam);
                logName = (string)cmd.ExecuteScalar();
+               cmd.CommandText = "SELECT recovery_model_desc FROM sys.databases WHERE name = @dbName";
+               recoveryModel = (string)cmd.ExecuteScalar();
                
             }
 
@@ -120,7 +123,7 @@ INNER JOIN
                lstSql.Add("USE " + quotedDBName);
                lstSql.Add("ALTER DATABASE " + quotedDBName + " SET RECOVERY SIMPLE");
                lstSql.Add("DBCC SHRINKFILE(" + QuoteName(logName) + ", 1)");
-               lstSql.Add("ALTER DATABASE " + quotedDBName + " SET RECOVERY FULL");
+               lstSql.Add("ALTER DATABASE " + quotedDBName + " SET RECOVERY " + recoveryModel);
                var helper = GetDBHelper();
                helper.Execute(lstSql.ToArray(), true);
 
