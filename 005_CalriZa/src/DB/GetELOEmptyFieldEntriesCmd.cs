@@ -151,17 +151,22 @@ namespace CalriZa.DB
                 f.findByType = fbt;
                 f.findOptions = fo;
 
-                var result = Connection.IXConnection.Ix.findFirstSords(f, MaxObjects.Value, SordC.mbLean);
+                var result = Connection.IXConnection.Ix.findFirstSords(f, MaxObjects ?? ids.Count, SordC.mbLean);
 
-                foreach( var sord in result.sords )
+                try
                 {
-                    if(SetVariables.ToBool())
-                        SordUtils.ApplyVariables(sord, this);
+                    foreach( var sord in result.sords )
+                    {
+                        if(SetVariables.ToBool())
+                            SordUtils.ApplyVariables(sord, this);
 
-                    WriteObject(sord);
+                        WriteObject(sord);
+                    }
                 }
-
-                Connection.IXConnection.Ix.findClose(result.searchId);
+                finally
+                {
+                    Connection.IXConnection.Ix.findClose(result.searchId);
+                }
 
             }
             else
