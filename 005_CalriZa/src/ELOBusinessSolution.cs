@@ -43,6 +43,8 @@ namespace CalriZa
         /// <param name="ixWrapper"></param>
         public ELOBusinessSolution(String name, PELRIRIOWrapper ixWrapper)
         {
+            this.Name = name;
+
             // find
             ELOFindOptions o = new ELOFindOptions();
             List<String> idFilter = new List<string>();
@@ -186,7 +188,7 @@ namespace CalriZa
                 if (rootNode != null)
                 {
                     // search all input nodes
-                    foreach (HtmlNode inpNode in rootNode.SelectNodes("//INPUT"))
+                    foreach (HtmlNode inpNode in rootNode.SelectNodes("//INPUT") ?? Enumerable.Empty<HtmlNode>())
                     {
                         // read name
                         String inpName = inpNode.GetAttributeValue("name", String.Empty);
