@@ -89,7 +89,7 @@ namespace CalriZa
             {
                 var exportTool = new ELOFileSystemExporter(wrap);
                 var export = new List<ELOFileSystemExportOptions>();
-                if (isZip && ZipPerObject)
+                if (isZip && ZipPerObject && ObjectId != null)
                 {
                     foreach (String oId in ObjectId)
                     {
@@ -115,10 +115,10 @@ namespace CalriZa
                             exp.ExcludeFilter = FilterExclude;
                             exp.NameFilterDocuments = FilterDocuments;
                             exp.NameFilterFolders = FilterFolders;
-                            if (System.IO.File.Exists(ImportScriptName))
-                            {
-                                exp.AdditionalFiles.Add(System.IO.Path.GetFileName(ImportScriptName), ImportScriptName);
-                            }
+                        }
+                        if (System.IO.File.Exists(ImportScriptName))
+                        {
+                            exp.AdditionalFiles.Add(System.IO.Path.GetFileName(ImportScriptName), ImportScriptName);
                         }
                         if (FilterFunction != null)
                             exp.FilterFunction = RepNodeFilterFunction;
