@@ -84,9 +84,15 @@ namespace CalriZa
                         break;
                     Thread.Sleep(10);
                 }
-                string url = (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).getExportZipUrl(exportId);
-                client.DownloadFile(url, FileName);
-                (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).finishExport(exportId);
+                try
+                {
+                    string url = (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).getExportZipUrl(exportId);
+                    client.DownloadFile(url, FileName);
+                }
+                finally
+                {
+                    (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).finishExport(exportId);
+                }
             }
         }
     }
