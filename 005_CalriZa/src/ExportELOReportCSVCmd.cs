@@ -30,7 +30,7 @@ namespace CalriZa
             {
                 for (int i = 0; i < data.Length; i++)
                 {
-                    data[i] = "\"" + data[i].Replace("\"", "\"\"") + "\"";
+                    data[i] = "\"" + (data[i] ?? String.Empty).Replace("\"", "\"\"") + "\"";
                 }
             }
 
