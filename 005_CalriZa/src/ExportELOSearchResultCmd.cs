@@ -165,7 +165,7 @@ namespace CalriZa
 			public override void PutData(string[] parts)
 			{
 				for (var n = 0; n < parts.Length; n++)
-					parts[n] = m_quote + parts[n] + m_quote;
+					parts[n] = m_quote + (string.IsNullOrEmpty(m_quote) || parts[n] == null ? parts[n] : parts[n].Replace(m_quote, m_quote + m_quote)) + m_quote;
 				m_streamWriter.WriteLine(string.Join(m_delimiter, parts));
 			}
 
@@ -224,6 +224,9 @@ namespace CalriZa
 
 			WriteVerbose($"Before opening output file {this.FileName}");
 
+			try
+			{
+
 			using (var doc = isExceldoc ? (ExportDoc)new ExportExcelDoc(this.FileName) : new ExportCSVDoc(this.FileName, this.Encoding, this.Quote, this.Delimiter))
 			{
 				WriteVerbose($"After opening output file ...");
@@ -258,7 +261,7 @@ namespace CalriZa
 							}
 
 							// transform to an array
-							parts = fieldCaptions.ToArray();
+							parts = fieldNames.Select((f, i) => i < fieldCaptions.Count ? fieldCaptions[i] : f).ToArray();
 							doc.PutData(parts);
 							gotFirstSord = true;
 						}
@@ -303,11 +306,14 @@ namespace CalriZa
 					}
 				}
 			}
-
+			}
+			finally
+			{
             if (!this.KeepSearchOpen.ToBool())
             {
                 Connection.IXConnection.Ix.findClose(SearchId);
             }
+			}
 		}
 	}
 }

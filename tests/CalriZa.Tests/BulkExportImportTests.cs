@@ -137,7 +137,7 @@ namespace CalriZa.Tests
 		{
 			using var host = new ModuleHost();
 			AddDoc(host, "Inv 1", "x", "ARCPATH:¶Invoices¶2024", "-MaskName Invoice -Metadata @{INVOICE_NO='1'; VENDOR='Acme'}");
-			AddDoc(host, "Inv 2", "y", "ARCPATH:¶Invoices¶2024", "-MaskName Invoice -Metadata @{INVOICE_NO='2'; VENDOR='Bolt'}");
+			AddDoc(host, "Inv 2", "y", "ARCPATH:¶Invoices¶2024", "-MaskName Invoice -Metadata @{INVOICE_NO='2'; VENDOR='Bolt \"B\"'}");
 			const string search = "$fi = New-Object JalteTia.IndexServer.FindInfo; $fi.findChildren = New-Object JalteTia.IndexServer.FindChildren -Property @{ parentId = 'ARCPATH:¶Invoices¶2024' }; " +
 				"$id = $IXConnection.IXConnection.Ix.findFirstSords($fi, 1, [JalteTia.IndexServer.SordC]::mbAll).searchId; ";
 
@@ -146,11 +146,11 @@ namespace CalriZa.Tests
 
 			var lines = File.ReadAllLines(P("r.csv"));
 			Assert.Equal("\"Kurzbezeichnung\";\"Invoice number\";\"Vendor\";\"Amount\";\"Status\";\"File name\"", lines[0]);
-			Assert.Equal(new[] { "\"Inv 1\";\"1\";\"Acme\";\"\";\"Open\";\"Inv_1.txt\"", "\"Inv 2\";\"2\";\"Bolt\";\"\";\"Open\";\"Inv_2.txt\"" }, lines.Skip(1));
+			Assert.Equal(new[] { "\"Inv 1\";\"1\";\"Acme\";\"\";\"Open\";\"Inv_1.txt\"", "\"Inv 2\";\"2\";\"Bolt \"\"B\"\"\";\"\";\"Open\";\"Inv_2.txt\"" }, lines.Skip(1));
 			using (var fs = File.OpenRead(P("r.xlsx")))
 			{
 				var sheet = new XSSFWorkbook(fs).GetSheetAt(0);
-				Assert.Equal(new[] { "Vendor", "Acme", "Bolt" }, Enumerable.Range(0, 3).Select(i => sheet.GetRow(i).GetCell(0).StringCellValue));
+				Assert.Equal(new[] { "Vendor", "Acme", "Bolt \"B\"" }, Enumerable.Range(0, 3).Select(i => sheet.GetRow(i).GetCell(0).StringCellValue));
 			}
 			Assert.Throws<InvalidOperationException>(() => host.Run("Export-ELOSearchResult -SearchId nope -FileName $args[0]", P("x.csv")));
 		}
