@@ -27,6 +27,11 @@ namespace CalriZa
             List<int> ids = new List<int>();
             foreach (var node in wfDiag.nodes)
             {
+                if (node == null)
+                {
+                    continue;
+                }
+
                 if (node.userId >= 0 && !ids.Contains(node.userId))
                     ids.Add(node.userId);
                 if (node.designDepartment >= 0 && !ids.Contains(node.designDepartment))
@@ -88,6 +93,8 @@ namespace CalriZa
                 if (!String.IsNullOrEmpty(TemplateID))
                     findInfo.templateId = TemplateID;
                 ExID.FindResult fRes = (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).findFirstWorkflows(findInfo, 200, ExID.WFDiagramC.mbAll);
+                try
+                {
                 for (int n = 0; ; )
                 {
                     if (fRes.workflows != null)
@@ -115,7 +122,11 @@ namespace CalriZa
                         break;
                     fRes = (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).findNextWorkflows(fRes.searchId, n, 200);
                 }
+                }
+                finally
+                {
                 (Connection.IXConnection.Ix as ExID.IXServicePortIFAuth).findClose(fRes.searchId);
+                }
             }
         }
     }
