@@ -50,6 +50,13 @@ namespace CalriZa
 
 
             Dictionary<string, string> subgrids = new Dictionary<string, string>();
+            if (this.SubClasses != null)
+            {
+                foreach (DictionaryEntry entry in this.SubClasses)
+                {
+                    subgrids[entry.Key.ToString()] = entry.Value?.ToString();
+                }
+            }
 
 
             EditInfo ei = ((IXServicePortIFAuth)Connection.IXConnection.Ix).checkoutSord(this.ObjectID, EditInfoC.mbAll, LockC.NO);
