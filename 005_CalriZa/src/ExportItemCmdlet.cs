@@ -68,6 +68,8 @@ namespace CalriZa
             if (obj != null)
             {
                 var prop = obj.GetType().GetProperty(useProperty, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase);
+                if (prop == null)
+                    throw new ArgumentException(String.Format("Property '{0}' not found on type '{1}'.", useProperty, obj.GetType().Name), "NamingProperty");
                 object propValue = prop.GetValue(obj, null);
 
                 if (propValue != null)
@@ -78,6 +80,8 @@ namespace CalriZa
 
             var invalids = System.IO.Path.GetInvalidFileNameChars();
             // strip invalid chars
+            if (result == null)
+                throw new ArgumentException(String.Format("Property '{0}' has no value.", useProperty), "NamingProperty");
             foreach (char c in invalids)
             {
                 result = result.Replace (c, '_');
@@ -160,6 +164,11 @@ namespace CalriZa
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.Formatting = Newtonsoft.Json.Formatting.Indented;
             
+
+            if (!Path.IsPathRooted (fileName) && fileName == FileName)
+            {
+                fileName = Path.Combine(ExportPath, fileName);
+            }
 
             string content = JsonConvert.SerializeObject(obj, settings);
             File.WriteAllText(fileName, content, System.Text.Encoding.UTF8);
