@@ -127,10 +127,10 @@ namespace CalriZa
             string res = null;
             if (m_data is string[])
             {
-                string[] split = (string[])m_data;
+                string[] split = (string[])((string[])m_data).Clone();
                 for (int n = 0; n < split.Length; n++)
                 {
-                    split[n] = m_quotes + split[n] + m_quotes;
+                    split[n] = m_quotes + (string.IsNullOrEmpty(m_quotes) || split[n] == null ? split[n] : split[n].Replace(m_quotes, m_quotes + m_quotes)) + m_quotes;
                 }
                 res = string.Join(m_delimiter, split);
             }
@@ -165,7 +165,7 @@ namespace CalriZa
                     {
                         string val = resolveSingleTerm(fName);
                         if (!string.IsNullOrEmpty(m_quotes))
-                            val = m_quotes + val + m_quotes;
+                            val = m_quotes + (val == null ? val : val.Replace(m_quotes, m_quotes + m_quotes)) + m_quotes;
                         strvals[r] = val;
                     }
                 }
