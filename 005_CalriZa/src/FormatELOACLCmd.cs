@@ -15,7 +15,7 @@ namespace CalriZa
         [Parameter(Mandatory = true, HelpMessage = "ELO ACL")]
         public String ACL { get; set; }
         [Parameter(Mandatory = false, HelpMessage = "Delimiter")]
-        public String Delimiter { get; set; }
+        public String Delimiter { get; set; } = ",";
         [Parameter(Mandatory = false, HelpMessage = "Place holder for invalid user info")]
         public String InvalidUserPlaceholder { get; set; } = "INVALID_USER";
         [Parameter(Mandatory = false, HelpMessage = "Place holder for invalid key info")]
