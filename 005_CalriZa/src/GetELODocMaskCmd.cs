@@ -50,12 +50,12 @@ namespace CalriZa
             IEnumerable<DocMask> enu = maskList;
             string sysGuidPrefix = "(E10E1000-E100-E100-E100-E10E10";
 
-            if (MaskType.HasFlag(ELOMaskType.System))
+            if (MaskType.HasFlag(ELOMaskType.System) && !MaskType.HasFlag(ELOMaskType.Custom))
             {
                 enu = maskList.Where(i => i.guid.StartsWith(sysGuidPrefix));
 
             }
-            else if (MaskType.HasFlag(ELOMaskType.Custom))
+            else if (MaskType.HasFlag(ELOMaskType.Custom) && !MaskType.HasFlag(ELOMaskType.System))
             {
                 enu = maskList.Where(i => !i.guid.StartsWith(sysGuidPrefix));
                 
@@ -73,7 +73,7 @@ namespace CalriZa
 
             if (dorgs.Count > 0)
             {
-                enu = maskList.Where(i => dorgs.Contains(i.dataOrganisation));
+                enu = enu.Where(i => dorgs.Contains(i.dataOrganisation));
 
             }
 
