@@ -75,7 +75,7 @@ namespace CalriZa
                 MapData mapData = ixw.IndexServer.checkoutMap(DomainName, objectId, KeyNames, LockC.NO);
                 // evaluate prefix
                 IEnumerable<KeyValuePair<String, MapValue>> mapItems = mapData.mapItems;
-                if (!String.IsNullOrEmpty(KeyPrefix))
+                if (!String.IsNullOrEmpty(KeyPrefix) && mapItems != null)
                     mapItems = mapItems.Where(i => i.Key.StartsWith(KeyPrefix));
 
                 if (AsStringArray.ToBool())
