@@ -79,9 +79,10 @@ namespace CalriZa
 					}
 				}
 			}
-			catch (Exception )
+			catch (Exception ex)
 			{
 				// Unable to check out profile for user
+				WriteError(new ErrorRecord(ex, "CheckoutUserProfileFailed", ErrorCategory.NotSpecified, uProfile.userId));
 			}
 		}
 	}

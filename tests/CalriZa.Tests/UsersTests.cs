@@ -323,7 +323,8 @@ namespace CalriZa.Tests
 			Assert.Equal(new[] { "Client.Language", "Client.ShowHiddenFields" }, all.Select(o => o.Key));
 			Assert.All(all, o => Assert.Equal("2147483647", o.UserId));
 			Assert.Equal("Default", Assert.Single(one).Context);
-			Assert.Empty(host.Run("Get-ELOProfileOptions -UserId nobody"));
+			Assert.Empty(host.RunWithErrors("Get-ELOProfileOptions -UserId nobody"));
+			Assert.Contains("Entry not found", Assert.Single(host.Errors).Exception.Message);
 		}
 
 		[Fact]
