@@ -41,8 +41,15 @@ namespace CalriZa
                     if (this.Id != null && this.Id.Length > 0)
                     {
                         info.userIds = new List<int>();
+                        int uid;
+                        if (int.TryParse(id, out uid)) info.userIds.Add(uid);
                     }else if(this.SubstitutesId!=null && this.SubstitutesId.Length>0){
                         info.substituteIds = new List<int>();
+                        foreach (var sid in this.SubstitutesId)
+                        {
+                            int n;
+                            if (int.TryParse(sid, out n)) info.substituteIds.Add(n);
+                        }
                     }
 
                     var res = conn.Ix.checkoutSubstitutions(info, SubstitutionC.mbAll, LockC.NO);
