@@ -42,7 +42,7 @@ namespace CalriZa
                     throw new Exception("Invalid workflow type " + WorkflowType);
                 }
             }
-            WFDiagram diag = Connection.IXConnection.Ix.checkoutWorkFlow(FlowId, type, WFDiagramC.mbAll, LockC.YES);
+            WFDiagram diag = Connection.IXConnection.Ix.checkoutWorkFlow(FlowId, type, WFDiagramC.mbAll, LockC.NO);
 
 
             WFNode node = null;
@@ -83,7 +83,7 @@ namespace CalriZa
             if (NodeType.HasValue)
                 outNodes = outNodes.Where(i => i.type == (int)NodeType.Value).ToList();
 
-            if (nodes.Count == 0)
+            if (outNodes.Count == 0)
                 throw new Exception("Cannot find node " + NodeId + ", " + NodeType.ToString());
 
 

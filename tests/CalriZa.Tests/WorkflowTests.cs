@@ -65,9 +65,10 @@ namespace CalriZa.Tests
 			int con = Start(h, "Contract review", "7");
 			Assert.Equal(new[] { "Legal review", "Sales review" }, Objects<WFNode>(h.Run("Get-ELOWorkflowNode -FlowId $args[0] -NodeId -1", con.ToString())).Select(n => n.name));
 			Assert.Equal("Split", Objects<WFNode>(h.Run("Get-ELOWorkflowNode -FlowId $args[0] -NodeId 1 -NodeType SPLIT", con.ToString())).Single().name);
-			Assert.Empty(h.Run("Get-ELOWorkflowNode -FlowId $args[0] -NodeId 1 -NodeType END", con.ToString()));
+			Assert.Contains("Cannot find node 1, END", Assert.Throws<InvalidOperationException>(() => h.Run("Get-ELOWorkflowNode -FlowId $args[0] -NodeId 1 -NodeType END", con.ToString())).Message);
 			Assert.Contains("Cannot find node Review", Assert.Throws<InvalidOperationException>(() => h.Run("Get-ELOWorkflowNode -FlowId 1 -NodeId Review -WorkflowType TEMPLATE")).Message);
 			Assert.Contains("Entry not found", Assert.Throws<InvalidOperationException>(() => h.Run("Get-ELOWorkflowNode -FlowId 4711 -NodeId -1")).Message);
+			h.Connect("jdoe", "secret").IXConnection.Ix.checkoutWorkFlow("1", WFTypeC.TEMPLATE, WFDiagramC.mbAll, LockC.YES); // no lock is left behind
 		}
 
 		[Fact]
