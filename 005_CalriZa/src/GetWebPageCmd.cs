@@ -49,7 +49,7 @@ namespace CalriZa
                     }
 
                     var url = this.URL;
-                    if (!url.EndsWith("/")) url += "/";
+                    var baseUri = new Uri(url);
 
                     var data = wc.DownloadString(url);
                     if (!FollowRedirects.IsPresent || FollowRedirects.ToBool())
@@ -58,7 +58,7 @@ namespace CalriZa
                         if (!string.IsNullOrEmpty(forward))
                         {
                             if(!(forward.StartsWith("http:")||forward.StartsWith("https://")))
-                                forward = url + forward;
+                                forward = new Uri(baseUri, forward).ToString();
                             
                             data = wc.DownloadString(forward);
                         }
@@ -69,8 +69,7 @@ namespace CalriZa
             }
             catch (System.Exception ex)
             {
-                WriteError(new ErrorRecord(ex, "Error while retrieving web page", ErrorCategory.InvalidArgument, null));
-                throw ex;
+                ThrowTerminatingError(new ErrorRecord(ex, "Error while retrieving web page", ErrorCategory.InvalidArgument, null));
             }
         }
     }
