@@ -85,7 +85,7 @@ namespace CalriZa.HTML
                     for (int i = firstRow; i < tableRowNodes.Count; i++)
                     {
                         HtmlNode tr = tableRowNodes[i];
-                        _dt.Rows.Add(tr.SelectNodes("td").Select(td => td.InnerText).ToArray());
+                        _dt.Rows.Add(tr.SelectNodes("td").Select(td => td.InnerText).Take(_dt.Columns.Count).ToArray());
                     }
 
                     _ds.Tables.Add(_dt);
