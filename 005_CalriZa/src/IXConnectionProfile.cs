@@ -230,7 +230,15 @@ namespace CalriZa
             List<IXConnectionProfile> profileList = new List<IXConnectionProfile>();
             foreach (string f in Directory.GetFiles(getProfilePath(configPath)))
             {
-                IXConnectionProfile profile = IXConnectionProfile.FromFile(f);
+                IXConnectionProfile profile;
+                try
+                {
+                    profile = IXConnectionProfile.FromFile(f);
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
                 profileList.Add(profile);
             }
             return profileList.ToArray();
