@@ -23,7 +23,7 @@ namespace CalriZa
             {
                 String content = File.ReadAllText(FileName);
                 Dictionary<String, Object> d = JsonConvert.DeserializeObject<Dictionary<String, Object>>(content);
-                foreach (var entry in d)
+                foreach (var entry in d ?? new Dictionary<String, Object>())
                 {
                     WriteVerbose("Settings " + entry.Key + " --> " + entry.Value?.ToString());
                     SessionState.PSVariable.Set(entry.Key, entry.Value);
