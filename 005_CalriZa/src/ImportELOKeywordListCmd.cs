@@ -35,6 +35,8 @@ namespace CalriZa
                     {
                         kwd.text = items[0].ToString();
                         kwd.id = thisLevelId;
+                        kwd.enabled = true;
+                        kwd.raw = true;
                         var children = new List<object>();
                         for (var j = 1; j < items.Count; j++)
                         {
