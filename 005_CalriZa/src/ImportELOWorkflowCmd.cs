@@ -194,6 +194,11 @@ public class ImportELOWorkflowCmd : ImportItemCmdlet
         var usedIDList = new List<int>();
         foreach (var wfNode in wfDiagram.nodes)
         {
+            if (wfNode == null)
+            {
+                continue;
+            }
+
             if (!(wfNode.userId < 0))
             {
                 usedIDList.Add(wfNode.userId);
