@@ -34,7 +34,7 @@ namespace CalriZa
                 var files = Directory.GetFiles(ImportPath,  "*.xml");
                 foreach (var file in files)
                 {
-                    ProcessFile(file, false);
+                    ProcessFile(Path.GetFullPath(file), false);
                 }
             }
 
@@ -69,7 +69,7 @@ namespace CalriZa
                     type = typeof(ImportExportItemPackage);
             }
 
-            if (!Path.IsPathRooted(fileName))
+            if (!Path.IsPathRooted(fileName) && !string.IsNullOrEmpty(this.ImportPath))
             {
                 fileName = Path.Combine(this.ImportPath, fileName);
             }
