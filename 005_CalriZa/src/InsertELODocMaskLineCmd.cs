@@ -374,7 +374,7 @@ namespace CalriZa
                                 bool ok = any.anyArray[0].booleanValue;
                                 if (!ok)
                                 {
-                                    WriteWarning($"Error: {any.anyArray[1].stringValue}");
+                                    WriteError(new ErrorRecord(new Exception(any.anyArray[1].stringValue), $"Error calling {rf}", ErrorCategory.InvalidOperation, null));
                                 }
                                 else
                                 {
@@ -386,9 +386,9 @@ namespace CalriZa
                                 Connection.IXConnection.Ix.invalidateCache(EIXCacheObject.ixcDocMask);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
-                            WriteWarning($"Error calling {rf}");
+                            WriteError(new ErrorRecord(ex, $"Error calling {rf}", ErrorCategory.InvalidOperation, null));
                         }
                     }
                     else
@@ -400,6 +400,11 @@ namespace CalriZa
                         if (50 <= id && id <= 59)
                         {
                             id = 60;
+                        }
+                        while (lines.Any(l => l.id == id))
+                        {
+                            id++;
+                            if (50 <= id && id <= 59) id = 60;
                         }
                         
                         DocMaskLine line = new DocMaskLine();
