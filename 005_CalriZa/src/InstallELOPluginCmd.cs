@@ -58,6 +58,7 @@ namespace CalriZa
                 {
 
                     if (ParameterSetName == "ByUrl") throw new Exception("Direct installation does not support URLs");
+                    if (ParameterSetName == "ByStream") throw new Exception("Direct installation does not support streams");
 
                     var md = Connection.IXConnection.Ix.checkoutMap("eloixopt", null, null, LockC.NO);
 
@@ -80,7 +81,9 @@ namespace CalriZa
 
                         if (Hotfix.ToBool())
                         {
-                            var files = System.IO.Directory.GetFiles(pluginFolder, symbName + "*.jar");
+                            var files = System.IO.Directory.GetFiles(pluginFolder, symbName + "*.jar")
+                                .Where(f => String.Compare(System.IO.Path.GetFileNameWithoutExtension(f).Split('_')[0], symbName, true) == 0)
+                                .ToArray();
 
                             if (files.Length > 0)
                             {
