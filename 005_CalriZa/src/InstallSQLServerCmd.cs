@@ -150,7 +150,7 @@ namespace CalriZa
                         else
                             Features = "SQLENGINE,CONN,IS,SSMS,ADV_SSMS";
                     }
-                    if (SQL2017)
+                    if (SQL2016 || SQL2017 || SQL2019 || SQL2022)
                         sqlArgs.Add(@"/ISSVCACCOUNT=""NT AUTHORITY\Network Service""");
                     else
                         sqlArgs.Add(@"/ISSVCACCOUNT=""NT Service\MsDtsServer120""");
