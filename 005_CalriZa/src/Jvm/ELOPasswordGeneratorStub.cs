@@ -116,9 +116,9 @@ namespace CalriZa.Jvm
 
             string dllPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             if (string.IsNullOrEmpty(libPath))
-                libPath = Path.Combine(Path.GetDirectoryName(dllPath), "jarFiles");
+                libPath = Path.Combine(dllPath, "jarFiles");
 
-            string libDir = System.IO.Path.Combine(dllPath, "jarFiles");
+            string libDir = libPath;
 
             string[] libFiles = Directory.GetFiles(libDir);
 
@@ -146,14 +146,16 @@ namespace CalriZa.Jvm
 
             using (Process proc = Process.Start(info))
             {
+                var errTask = proc.StandardError.ReadToEndAsync();
+                string output = proc.StandardOutput.ReadToEnd();
                 proc.WaitForExit();
                 if (proc.ExitCode == 0)
                 {
-                    result = proc.StandardOutput.ReadToEnd().Trim();
+                    result = output.Trim();
                 }
                 else
                 {
-                    string errText = proc.StandardError.ReadToEnd();
+                    string errText = errTask.Result;
                     throw new Exception("Unexpected exit code: " + proc.ExitCode + ", command line " + maskedCommand + ", error text " + errText);
                 }
             }
@@ -172,9 +174,9 @@ namespace CalriZa.Jvm
 
             string dllPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             if (string.IsNullOrEmpty(libPath))
-                libPath = Path.Combine(Path.GetDirectoryName(dllPath), "jarFiles");
+                libPath = Path.Combine(dllPath, "jarFiles");
 
-            string libDir = System.IO.Path.Combine(dllPath, "jarFiles");
+            string libDir = libPath;
 
             string[] libFiles = Directory.GetFiles(libDir);
 
@@ -224,14 +226,16 @@ namespace CalriZa.Jvm
 
             using (Process proc = Process.Start(info))
             {
+                var errTask = proc.StandardError.ReadToEndAsync();
+                string output = proc.StandardOutput.ReadToEnd();
                 proc.WaitForExit();
                 if (proc.ExitCode == 0)
                 {
-                    result = proc.StandardOutput.ReadToEnd().Trim();
+                    result = output.Trim();
                 }
                 else
                 {
-                    string errText = proc.StandardError.ReadToEnd();
+                    string errText = errTask.Result;
                     throw new Exception("Unexpected exit code: " + proc.ExitCode + ", command line " + maskedCommand + ", error text " + errText);
                 }
             }
