@@ -70,13 +70,15 @@ namespace CalriZa
 
                 if (p.ExitCode == 0)
                 {
-                    MSIContext ctx = OpenMSI(msiFileName, false);
+                    using (MSIContext ctx = OpenMSI(msiFileName, false))
+                    {
 
                     Dictionary<string, object> updateFields = new Dictionary<string, object>();
                     updateFields.Add("Cabinet", "#" + Path.GetFileName(cabFileName));
                     UpdateTable(ctx.Database, "Media", "`Cabinet` = ?", updateFields, false, Path.GetFileName(cabFileName));
 
                     ctx.Update();
+                    }
                 }
                 else
                 {
@@ -118,6 +120,8 @@ namespace CalriZa
 
             View msiView = database.OpenView(sql);
             Record record = null;
+            try
+            {
 
             if (whereValue != null)
             {
@@ -166,7 +170,11 @@ namespace CalriZa
                 ret = true;
             }
 
-            msiView.Close();
+            }
+            finally
+            {
+                msiView.Close();
+            }
 
             return ret;
         }
