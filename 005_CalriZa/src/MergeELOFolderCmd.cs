@@ -34,6 +34,8 @@ namespace CalriZa
             var findResult = Connection.IXConnection.Ix.findFirstSords(findInfo, maxResults, IndexServer.SordC.mbLean);
             int total = 0;
 
+            try
+            {
             while (true)
             {
                 if (findResult.sords != null && findResult.sords.Length > 0)
@@ -57,6 +59,11 @@ namespace CalriZa
                     break;
 
                 findResult = Connection.IXConnection.Ix.findNextSords(findResult.searchId, total, maxResults, IndexServer.SordC.mbLean);
+            }
+            }
+            finally
+            {
+                Connection.IXConnection.Ix.findClose(findResult.searchId);
             }
 
             if (folders.Count > 0)
