@@ -49,6 +49,10 @@ namespace CalriZa
                 if (useMSIDB)
                 {
                     MSIHelper.MergeCABFile(InputFile, CABFile);
+                    if (!string.IsNullOrEmpty(this.PFXFileName) && !SignTool.SignWithCert(InputFile, PFXFileName, PFXPassword, TimestampServerURL, false))
+                    {
+                        WriteWarning("Error while signing MSI file " + InputFile);
+                    }
                 }
                 else
                 {
