@@ -63,7 +63,7 @@ namespace CalriZa.Navision
                 if (xmlTable != null)
                 {
                     string name = xmlTable.GetAttribute("name" + this.TableLangName.ToUpper());
-                    if (name != null) tableName = name;
+                    if (!String.IsNullOrEmpty(name)) tableName = name;
                 }
             }
 
@@ -81,7 +81,7 @@ namespace CalriZa.Navision
                 if (xmlTable != null)
                 {
                     string name = xmlTable.GetAttribute("name" + this.TableLangName.ToUpper());
-                    if (name != null) fieldName = name;
+                    if (!String.IsNullOrEmpty(name)) fieldName = name;
                 }
             }
 
