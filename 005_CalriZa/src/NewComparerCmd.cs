@@ -57,7 +57,9 @@ namespace CalriZa
         public Int32 Compare(object x, object y)
         {
             Collection<PSObject> results = CompareScript.Invoke(x, y);
-            return (Int32) results[0].BaseObject;
+            if (results.Count == 0 || results[0] == null)
+                return 0;
+            return Math.Sign(Convert.ToDouble(results[0].BaseObject));
         }
 
     }
