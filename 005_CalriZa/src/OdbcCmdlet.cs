@@ -10,7 +10,7 @@ namespace CalriZa
     /// <summary>
     /// odbc cmdlet base
     /// </summary>
-    public class OdbcCmdlet : Cmdlet
+    public class OdbcCmdlet : Cmdlet, IDisposable
     {
         #region parameters
 
@@ -69,7 +69,11 @@ namespace CalriZa
             {
                 // Setup ODBC connection
                 base.WriteObject(String.Format("Setup ODBC connection for data source {0} with user {1} ...", DSN, UserName, Password));
-                String connectionString = String.Format("DSN={0};UID={1};PWD={2}", DSN, UserName, Password);
+                OdbcConnectionStringBuilder builder = new OdbcConnectionStringBuilder();
+                builder["DSN"] = DSN;
+                builder["UID"] = UserName;
+                builder["PWD"] = Password;
+                String connectionString = builder.ConnectionString;
 
                 // create
                 try
@@ -80,7 +84,13 @@ namespace CalriZa
                 }
                 catch (Exception error)
                 {
-                    base.WriteError(new ErrorRecord(error, "Error connecting to database", ErrorCategory.InvalidArgument, DSN));
+                    try
+                    {
+                        if (m_connection != null) m_connection.Dispose();
+                    }
+                    catch (Exception) { }
+                    m_connection = null;
+                    base.ThrowTerminatingError(new ErrorRecord(error, "Error connecting to database", ErrorCategory.InvalidArgument, DSN));
                 }
 
                 // mark
@@ -161,6 +171,22 @@ namespace CalriZa
             if (m_connection != null && m_ownsConnection)
             {
                 base.WriteObject("Closing ODBC connection");
+                try
+                {
+                    m_connection.Dispose();
+                    m_connection = null;
+                }
+                catch (Exception) { }
+            }
+        }
+
+        /// <summary>
+        /// release an owned connection left open
+        /// </summary>
+        public void Dispose()
+        {
+            if (m_connection != null && m_ownsConnection)
+            {
                 try
                 {
                     m_connection.Dispose();
