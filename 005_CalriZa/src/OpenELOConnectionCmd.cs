@@ -130,6 +130,8 @@ namespace CalriZa
                             allProfiles = IXConnectionProfile.LoadAll(this.ConfigPath);
                             profile = allProfiles.Where(i => i.MatchNameOrAliasOrId(this.Profile)).FirstOrDefault();
                         }
+                        if (profile == null)
+                            throw new ArgumentException("Profile not found: " + this.Profile);
                         parameterDone = true;
                     }
                     catch (Exception ex)
