@@ -109,7 +109,10 @@ namespace CalriZa
                             }
                             else if (String.Compare(key, "database", true) == 0)
                             {
-                                this.Database = entry.InnerText;
+                                if (String.IsNullOrEmpty(this.Database))
+                                {
+                                    this.Database = entry.InnerText;
+                                }
                             }
                             else if (String.Compare(key, "dbpwd", true) == 0)
                             {
@@ -151,6 +154,8 @@ namespace CalriZa
                 connectionString = "Data Source=" + this.ServerName + ";";
             else
             {
+                if (String.IsNullOrEmpty(jdbcUrl))
+                    throw new ArgumentException("No server name, connection string or jdbc url in the configuration given");
                 Regex regex = new Regex(@"jdbc\:(sqlserver|oracle)\:(thin\:@|\/\/)(?<HostAndPort>(.+))");
                 Match m = regex.Match(jdbcUrl);
 
