@@ -64,6 +64,7 @@ namespace CalriZa.Tests
 			Assert.Equal(new[] { "p1", "p2" }, host.Run("Get-ELOConnectionProfile -ConfigPath $args[0] | ForEach-Object Name | Sort-Object", cp).Select(o => o.ToString()));
 			Assert.Equal("p1", ((IXConnectionProfile)host.Run("Get-ELOConnectionProfile -Name A2 -ConfigPath $args[0]", cp).Single().BaseObject).Name);
 			Assert.Equal("asmith", ((IXConnectionProfile)host.Run("Get-ELOConnectionProfile -Name prof-2 -ConfigPath $args[0]", cp).Single().BaseObject).UserName);
+			Assert.True(((IXConnectionProfile)host.Run("Get-ELOConnectionProfile -Name p2 -ConfigPath $args[0]", cp).Single().BaseObject).Default);   // saved again without -Default
 			Assert.Empty(host.Run("Get-ELOConnectionProfile -Name nope -ConfigPath $args[0]", cp));
 		}
 

@@ -99,6 +99,7 @@ namespace CalriZa.Profiles
                 isPromptIfNeeded = true;
             }
 
+            bool nameGiven = !String.IsNullOrEmpty(Name);
             if (String.IsNullOrEmpty(Name))
             {
                 Name = "Default";
@@ -125,7 +126,7 @@ namespace CalriZa.Profiles
             }
 
             if (!String.IsNullOrEmpty(IndexServerURL)) profile.IndexServerURL = IndexServerURL;
-            if (!String.IsNullOrEmpty(Name)) profile.Name = Name;
+            if (!String.IsNullOrEmpty(Name) && (nameGiven || !profiles.Contains(profile))) profile.Name = Name;
             if (!String.IsNullOrEmpty(RunAs)) profile.RunAs = RunAs;
             if (!String.IsNullOrEmpty(Language)) profile.Language = Language;
 
@@ -136,7 +137,7 @@ namespace CalriZa.Profiles
 
             if (!String.IsNullOrEmpty(Id)) profile.Id = Id;
 
-            profile.Default = Default.ToBool();
+            if (Default.IsPresent) profile.Default = Default.ToBool();
 
             profile.SaveToDir(this.ConfigPath);
         }
