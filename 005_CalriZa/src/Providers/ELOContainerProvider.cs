@@ -22,7 +22,7 @@ namespace CalriZa.Providers
             String rtn = path;
             if (!String.IsNullOrEmpty(path))
             {
-                rtn = path.Replace("/", this.pathSeparator);
+                rtn = path.Replace("\\", this.pathSeparator);
             }
             return rtn;
         }
