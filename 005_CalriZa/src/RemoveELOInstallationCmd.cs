@@ -57,7 +57,7 @@ namespace CalriZa
                 {
                     deleteDirs.Add(Info.ServicesDir);
 
-                    var direcs = Directory.GetDirectories(Info.ServicesDir);
+                    var direcs = Directory.Exists(Info.ServicesDir) ? Directory.GetDirectories(Info.ServicesDir) : new string[0];
                     foreach (var direc in direcs)
                     {
                         string binDir = Path.Combine(direc, "bin");
