@@ -32,7 +32,9 @@ namespace CalriZa
                     if (psObj != null)
                         keepList = psObj.BaseObject as System.Collections.IList;
                     else 
-                        keepList = (System.Collections.IList) KeepList;
+                        keepList = KeepList as System.Collections.IList;
+                    if (keepList == null)
+                        keepList = new List<object> { psObj != null ? psObj.BaseObject : KeepList };
                     SordZ sz = new SordZ( SordC.LSSO_ARCPATH | SordC.LSS_REFPATHCHANGE);
                     Sord sord = Connection.IXConnection.Ix.checkoutSord(ObjectID, sz, LockC.NO);
                     if (sord.refPaths != null)
