@@ -53,7 +53,7 @@ namespace CalriZa
 
                         }
 
-                        File.AppendAllText(this.LogFile, "Deleted user with information " + userInfo);
+                        File.AppendAllText(this.LogFile, "Deleted user with information " + userInfo + Environment.NewLine);
                     }
                 }
                 catch (Exception ex)
