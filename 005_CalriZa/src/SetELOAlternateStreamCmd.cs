@@ -37,7 +37,7 @@ namespace CalriZa
             var ah = new ELOAlternateStreamInfo();
             ah.Guid = ObjectID;
             ah.MD5 = MD5;
-            ah.LastWriteTime = File.GetLastAccessTimeUtc(FileName);
+            ah.LastWriteTime = File.GetLastWriteTimeUtc(FileName);
             ah.Type = 0;
 
             using (FileStream outStream = stream.OpenWrite())
