@@ -216,7 +216,7 @@ namespace CalriZa
 				if (!string.IsNullOrEmpty(this.AddKeys))
                 {
 					var addkeyparts = this.AddKeys.Split('¶');
-					for (var i = 0; i < addkeyparts.Length; i += 2)
+					for (var i = 0; i + 1 < addkeyparts.Length; i += 2)
                     {
 						SordUtils.SetKey(sord, addkeyparts[i], addkeyparts[i + 1], overwrite);
                     }
@@ -227,8 +227,9 @@ namespace CalriZa
 
 				WriteObject(path);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				WriteWarning("Error setting SAP keywording for " + guid + " --> " + ex.Message);
 			}
 			finally
 			{

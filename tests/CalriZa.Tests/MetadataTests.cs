@@ -286,7 +286,8 @@ namespace CalriZa.Tests
 			Assert.Equal("A1/ELO1/data", Key(host, a, "SAPPATH"));
 			host.Run("Set-ELOKeywordingForSAP -ObjectID $args[0] -SAPRepository A3 -DocID 3 -Overwrite", a);
 			Assert.Equal("A3/ELO3/data", Key(host, a, "SAPPATH"));
-			Assert.Empty(host.Run("Set-ELOKeywordingForSAP -ObjectID 99999 -SAPRepository A3")); // an unknown object is passed over
+			Assert.Empty(host.Run("Set-ELOKeywordingForSAP -ObjectID 99999 -SAPRepository A3"));
+			Assert.Contains("Entry not found", Assert.Single(host.Shell.Streams.Warning).Message);
 		}
 
 		[Fact]
