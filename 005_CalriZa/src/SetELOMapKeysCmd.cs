@@ -53,6 +53,7 @@ namespace CalriZa
         /// <summary>
         /// Create domain if not existing
         /// </summary>
+        [Parameter(Mandatory = false, HelpMessage = "Create domain if not existing")]
         public SwitchParameter CreateDomain { get; set; }
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -136,6 +136,8 @@ namespace CalriZa.Tests
 
 			host.Run("Set-ELOMapDomain -Name mydomain; Set-ELOMapKeys -DomainName mydomain -TargetId x1 -KeyNames A -KeyValues 1");
 			Assert.Equal("1", Ix(host).checkoutMap("mydomain", "x1", null, LockC.NO).mapItems["A"].value);
+			host.Run("Set-ELOMapKeys -DomainName other -TargetId x1 -KeyNames B -KeyValues 2 -CreateDomain");
+			Assert.Equal("2", Ix(host).checkoutMap("other", "x1", null, LockC.NO).mapItems["B"].value);
 		}
 
 		[Fact]
