@@ -144,10 +144,12 @@ namespace CalriZa
                             try
                             {
                                 sordObj.SetMetaData(parts[1], data2[key], parts[0], null, true);
+                                sucess = false;
                             }
                             catch (Exception exc)
                             {
                                 WriteVerbose(exc.ToString());
+                                WriteWarning(string.Format("Cannot set aspect key {0}: {1}", key, exc.Message));
                             }
                         }
                         else
@@ -190,7 +192,7 @@ namespace CalriZa
                     sord.name = this.ShortName;
                 }
 
-                if (!string.IsNullOrEmpty(this.Memo))
+                if (this.Memo != null)
                 {
                     sord.desc = this.Memo;
                 }
