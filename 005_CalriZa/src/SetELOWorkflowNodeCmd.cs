@@ -139,6 +139,8 @@ namespace CalriZa
 
             WFNode wfNode = null;
 
+            try
+            {
             int nodeId = -1;
             if (!int.TryParse(NodeId, out nodeId))
             {
@@ -221,6 +223,12 @@ namespace CalriZa
             }
 
             Connection.IXConnection.Ix.checkinWorkFlow(wfDiag, WFDiagramC.mbAll, LockC.YES);
+            }
+            catch
+            {
+                Connection.IXConnection.Ix.checkinWorkFlow(wfDiag, WFDiagramC.mbOnlyLock, LockC.YES);
+                throw;
+            }
             WriteObject(wfNode);
 		}
 	}

@@ -87,6 +87,7 @@ namespace CalriZa.Tests
 			var added = Ix(h).checkoutWorkFlow("1", WFTypeC.TEMPLATE, WFDiagramC.mbAll, LockC.NO).nodes.Single(n => n.name == "Decide");
 			Assert.Equal((4, WFNodeC.TYPE_DECISION, "AMOUNT>100"), (added.id, added.type, added.yesNoCondition));
 			Assert.Contains("Cannot find node Missing", Assert.Throws<InvalidOperationException>(() => h.Run("Set-ELOWorkflowNode -FlowId 1 -WorkflowType TEMPLATE -NodeId Missing -IconId x")).Message);
+			h.Connect("jdoe", "secret").IXConnection.Ix.checkoutWorkFlow("1", WFTypeC.TEMPLATE, WFDiagramC.mbAll, LockC.YES); // no lock is left behind
 		}
 
 		[Fact]
