@@ -49,6 +49,8 @@ namespace CalriZa
         public static string GetKey(this Sord sord, string key)
         {
             string ret = null;
+            if (sord.objKeys == null)
+                return ret;
             foreach (ObjKey k in sord.objKeys)
                 if (String.Compare(k.name, key, true) == 0)
                 {
