@@ -109,6 +109,8 @@ namespace CalriZa
                 // Offset 0
                 var searchId = Connection.IXConnection.Ix.findFirstSords(fi, pageCount, SordC.mbLean);
 
+                try
+                {
                 while (true)
                 {
                     if (searchId.sords != null)
@@ -164,8 +166,12 @@ namespace CalriZa
                     searchId = Connection.IXConnection.Ix.findNextSords(searchId.searchId, itemIdx, pageCount, SordC.mbLean);
                 }
 
-                // Close search
-                Connection.IXConnection.Ix.findClose(searchId.searchId);
+                }
+                finally
+                {
+                    // Close search
+                    Connection.IXConnection.Ix.findClose(searchId.searchId);
+                }
             }
         }
     }
