@@ -34,9 +34,11 @@ namespace CalriZa
             try
             {
                 string escapedName = serviceName.Replace("\\", "\\\\").Replace("'", "\\'");
-                var service = new System.Management.ManagementObject("Win32_service.Name='"+escapedName+"'");
-                Object o = service.GetPropertyValue("ProcessId");
-                ret = (int)((UInt32)o);
+                using (var service = new System.Management.ManagementObject("Win32_service.Name='"+escapedName+"'"))
+                {
+                    Object o = service.GetPropertyValue("ProcessId");
+                    ret = (int)((UInt32)o);
+                }
             }
             catch (Exception)
             {
@@ -68,7 +70,11 @@ namespace CalriZa
                             // Stop the service if its currently running.
                             serviceController.Stop();
                         }
-                        catch { }
+                        catch (Exception ex)
+                        {
+                            if (!serviceController.Status.Equals(ServiceControllerStatus.StopPending))
+                                WriteWarning("Failed to stop service " + servName + ": " + ex.Message);
+                        }
                         if (Wait.ToBool())
                         {
                             int? pid = null;
