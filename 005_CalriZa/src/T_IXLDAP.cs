@@ -72,6 +72,7 @@ namespace CalriZa
         public string SearchFilterForMail { get; set; } = "(&(objectclass=person)(mail={0}))";
         public string SearchFilterForPerson { get; set; } = "(&(objectclass=person)(sAMAccountName={0}))";
 
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public List<string> AttributesToRead { get; set; } = new List<string>();
 
 
