@@ -32,7 +32,7 @@ namespace CalriZa
     }
     public class MultipleIdiotException : Exception
     {
-        public MultipleIdiotException(string message)
+        public MultipleIdiotException(string message) : base(message)
         {
 
         }
