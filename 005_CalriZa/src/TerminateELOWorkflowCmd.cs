@@ -46,9 +46,16 @@ namespace CalriZa
                     fwInfo.objId = strId;
 
                     JalteTia.IndexServer.FindResult res = Connection.IXConnection.Ix.findFirstWorkflows(fwInfo, 200, new JalteTia.IndexServer.WFDiagramZ(1L));
-                    foreach (JalteTia.IndexServer.WFDiagram wf in res.workflows)
+                    int idx = 0;
+                    while (true)
                     {
-                        wfIds.Add(wf.id.ToString());
+                        foreach (JalteTia.IndexServer.WFDiagram wf in res.workflows)
+                        {
+                            wfIds.Add(wf.id.ToString());
+                        }
+                        idx += res.workflows.Length;
+                        if (!res.moreResults) break;
+                        res = Connection.IXConnection.Ix.findNextWorkflows(res.searchId, idx, 200);
                     }
                     Connection.IXConnection.Ix.findClose(res.searchId);
                 }
@@ -59,9 +66,9 @@ namespace CalriZa
                 wfIds.Add(WorkflowID);
             }
 
-            try
+            foreach (string strWfId in wfIds)
             {
-                foreach (string strWfId in wfIds)
+                try
                 {
                     string templateName = "";
                     string wfName="";
@@ -91,11 +98,11 @@ namespace CalriZa
                         WriteVerbose("Starting new workflow " + templateName + " --> " + objId);
                         Connection.IXConnection.Ix.startWorkFlow(templateName, wfName, objId);
                     }
+                } 
+                catch (Exception ex)
+                {
+                    WriteError(new ErrorRecord(ex, "Error terminating workflow " + strWfId, ErrorCategory.ObjectNotFound, strWfId));
                 }
-            } 
-            catch (Exception ex)
-            {
-                WriteError(new ErrorRecord(ex, "Error terminating workflow " + WorkflowID, ErrorCategory.ObjectNotFound, WorkflowID));
             }
         }
     }
