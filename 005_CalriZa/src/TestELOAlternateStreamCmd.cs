@@ -43,6 +43,10 @@ namespace CalriZa
                         WriteObject(true);
                 }
             }
+            else if (!ReturnGuid.ToBool())
+            {
+                WriteObject(false);
+            }
         }
     }
 }
