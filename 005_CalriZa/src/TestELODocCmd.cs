@@ -92,6 +92,9 @@ namespace CalriZa
                 WriteVerbose("No doc version member filled for object " + ObjectID);
             }
 
+            if (rc == null && !ReturnResult.ToBool())
+                rc = false;
+
             if (rc != null)
                 WriteObject(rc);
         }

@@ -146,7 +146,7 @@ namespace CalriZa.Tests
 			var v = Sord(host, id).docVersion;
 			Assert.Equal((true, v.id, v.md5, 1, int.Parse(id)), (res.Success, res.DocID, res.DocMD5, res.PathID, res.ObjectID));
 			Assert.Equal("content", File.ReadAllText(res.PhysicalPath));
-			Assert.Empty(host.Run("Test-ELODoc -ObjectID 6"));
+			Assert.False((bool)host.Run("Test-ELODoc -ObjectID 6").Single().BaseObject);
 		}
 
 		[Fact]
