@@ -38,7 +38,7 @@ namespace CalriZa
                         ret = null;
                         using (var ifl = Registry.ClassesRoot.OpenSubKey("CLSID\\" + sGUID + "\\LocalServer32"))
                         {
-                            string path = ifl.GetValue(string.Empty) as string;
+                            string path = ifl?.GetValue(string.Empty) as string;
                             if (!String.IsNullOrEmpty(path))
                             {
                                 string[] commandParts = CommandLineHelper.SplitArgs(path);
