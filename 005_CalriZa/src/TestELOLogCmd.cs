@@ -87,7 +87,10 @@ namespace CalriZa
                         }
                     }
                 }
-                catch (Exception) { }
+                catch (Exception ex)
+                {
+                    this.WriteError(new ErrorRecord(ex, "LogFileReadFailed", ErrorCategory.ReadError, logfile));
+                }
             }
         }
     }
