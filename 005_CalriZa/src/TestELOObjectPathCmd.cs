@@ -40,6 +40,7 @@ namespace CalriZa
             var path = ObjectID;
 
             var exists = false;
+            var checkedOut = false;
 
             if (ParameterSetName == "ArcPath")
             {
@@ -50,6 +51,7 @@ namespace CalriZa
             {
                 var sord = Connection.IXConnection.Ix.checkoutSord(path, SordC.mbLean, LockC.NO);
                 exists = true;
+                checkedOut = true;
 
                 if (ContainsDocuments.ToBool())
                 {                    
@@ -61,6 +63,10 @@ namespace CalriZa
             }
             catch (Exception)
             {
+                if (checkedOut)
+                {
+                    throw;
+                }
             }
 
             WriteObject(exists);
