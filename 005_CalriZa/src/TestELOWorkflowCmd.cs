@@ -93,10 +93,13 @@ namespace CalriZa
                             }
                         }
 
-                        if (result.workflows.Length > 0)
+                        var matching = resolveMultiple
+                            ? result.workflows.Where(w => TemplateName.Any(t => string.Equals(t, w.templateName, StringComparison.OrdinalIgnoreCase) || t == w.templateId.ToString())).ToArray()
+                            : result.workflows;
+                        if (matching.Length > 0)
                         {
                             WriteVerbose("Found active workflows of type " + wftype);
-                            foreach (var wf in result.workflows)
+                            foreach (var wf in matching)
                                 PrintInfo(wf);
                             ret = true;
                         }

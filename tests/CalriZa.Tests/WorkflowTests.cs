@@ -338,6 +338,8 @@ namespace CalriZa.Tests
 			Assert.True(Test("-ObjectID 6"));
 			Assert.False(Test("-ObjectID 7"));
 			Assert.False(Test("-ObjectID 6 -TemplateName 'Contract review'"));
+			Assert.False(Test("-ObjectID 6 -TemplateName 'Contract review','Payroll'"));
+			Assert.True(Test("-ObjectID 6 -TemplateName 'invoice approval','Payroll'"));
 			Assert.False(Test("-ObjectID 6 -WorkflowType FINISHED"));
 			Forward(h, inv, "1");
 			Forward(h, inv, "2");
