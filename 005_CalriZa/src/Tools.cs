@@ -32,7 +32,7 @@ namespace CalriZa
             foreach (PropertyInfo p in typeClass.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetProperty))
             {
                 bool bSkip = skipList != null && skipList.Contains(p.Name);
-                if (bSkip) continue;
+                if (bSkip || !p.CanWrite) continue;
 
                 object value = p.GetValue(src);
                 p.SetValue(dst, value);
