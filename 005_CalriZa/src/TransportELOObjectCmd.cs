@@ -56,7 +56,7 @@ namespace CalriZa
                 ELOTransportContext context = elo.NewTransportContext(eloTarget);
                 context.AllVersions = AllVersions.ToBool();
                 context.Metadata = this.Metadata;
-                var result = elo.TransportObject(ObjectID, eloTarget, null, false, ParentID, context);
+                var result = elo.TransportObject(ObjectID, eloTarget, MaskId, NewGuids.ToBool(), ParentID, context);
 
                 WriteObject(result);
             }

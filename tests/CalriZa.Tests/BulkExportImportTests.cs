@@ -202,6 +202,9 @@ namespace CalriZa.Tests
 
 			host.Run("Transport-ELOObject -TargetConnection $args[0] -ObjectID 'ARCPATH:¶Contracts' -ParentID 'ARCPATH:¶Public'", target.Connection);
 			Assert.Equal(8, Sord(target, "ARCPATH:¶Public¶Contracts").parentId);
+			res = host.Run("Transport-ELOObject -TargetConnection $args[0] -ObjectID $args[1] -MaskId Contract -NewGuids", target.Connection, b).Single();
+			Assert.Equal("Created", res.Properties["Action"].Value.ToString());
+			Assert.Equal("Contract", Sord(target, res.Properties["TargetId"].Value.ToString()).maskName);
 			Assert.Throws<InvalidOperationException>(() => host.Run("Transport-ELOObject -TargetConnection $args[0] -ObjectID 99999", target.Connection));
 		}
 
