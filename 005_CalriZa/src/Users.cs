@@ -87,6 +87,8 @@ namespace CalriZa
             int raster = 200; // standard raster is set to 200
             int fetchSize = 0;
 
+            try
+            {
             do
             {
                 // Using search or checkout
@@ -184,9 +186,12 @@ namespace CalriZa
                 }
 
             } while (findResult != null && findResult.moreResults);
-
+            }
+            finally
+            {
             if (findResult != null)
                 Connection.IXConnection.Ix.findClose(findResult.searchId);
+            }
 
             // Time to write the due results to file, if we have a file name
             if (!string.IsNullOrEmpty(FileName))
@@ -228,7 +233,7 @@ namespace CalriZa
                 return;
             }
 
-            if (UseServerFunction.ToBool())
+            if (UseServerFunction.ToBool() && doLock)
             {
                 for (int i = 0; i < Id.Length; i++)
                 {
@@ -622,15 +627,22 @@ namespace CalriZa
 
             if (Rights.HasValue)
             {
+                if (ui.flags != (int)Rights.Value)
+                    isChanged = true;
                 ui.flags = (int)Rights.Value;
             }
 
 
-            if (Unlock.IsPresent && Unlock.ToBool())
+            if (Unlock.IsPresent && Unlock.ToBool() && (ui.flags & 134217728) != 0)
+            {
                 ui.flags &= ~134217728;
+                isChanged = true;
+            }
 
             if (Flags.HasValue)
             {
+                if (ui.flags2 != (int)Flags.Value)
+                    isChanged = true;
                 ui.flags2 = (int)Flags.Value;
             }
 
@@ -719,7 +731,7 @@ namespace CalriZa
                 if (Force.ToBool())
                 {
                     WriteVerbose("Force switch has been set");
-                    var gl = string.Join(", ", ui.groupList.Select(i => i.ToString()).ToArray());
+                    var gl = string.Join(", ", (ui.groupList ?? new int[0]).Select(i => i.ToString()).ToArray());
                     WriteVerbose("User groups [" + gl + "]");
                 }
                 rv = Connection.IXConnection.Ix.checkinUsers(new JalteTia.IndexServer.UserInfo[] { ui }, checkinFlag, JalteTia.IndexServer.LockC.NO);

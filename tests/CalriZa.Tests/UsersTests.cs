@@ -92,6 +92,11 @@ namespace CalriZa.Tests
 			host.Run("Unlock-ELOUser -Id locked.user");
 
 			Assert.False(new IXUserInfo(User(host, "locked.user"), null).IsLocked);
+
+			// through the server function, and by Set-ELOUser -Unlock alone
+			host.Run("Lock-ELOUser -Id jdoe,asmith; Unlock-ELOUser -Id jdoe -UseServerFunction; Set-ELOUser -Id asmith -Unlock");
+			Assert.False(new IXUserInfo(User(host, "jdoe"), null).IsLocked);
+			Assert.False(new IXUserInfo(User(host, "asmith"), null).IsLocked);
 			Assert.Equal("locked.user", host.Connect("locked.user", "secret3").ActiveUserName);
 		}
 
