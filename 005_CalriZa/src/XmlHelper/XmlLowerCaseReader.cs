@@ -11,14 +11,37 @@ namespace CalriZa.XmlHelper
 
         public override bool MoveToAttribute(string name, string ns)
         {
-            return base.MoveToAttribute(this.NameTable.Add(name).ToLower(), ns);
+            int index = FindAttributeIndex(name, ns ?? string.Empty);
+            if (index < 0)
+                return false;
+            base.MoveToAttribute(index);
+            return true;
+        }
+
+        private int FindAttributeIndex(string name, string ns)
+        {
+            string current = (base.NodeType == XmlNodeType.Attribute) ? base.Name : null;
+            int found = -1;
+            for (int i = 0; i < base.AttributeCount && found < 0; i++)
+            {
+                base.MoveToAttribute(i);
+                if (ns == null ? string.Equals(base.Name, name, StringComparison.OrdinalIgnoreCase)
+                    : (string.Equals(base.LocalName, name, StringComparison.OrdinalIgnoreCase) && base.NamespaceURI == ns))
+                    found = i;
+            }
+            if (current != null)
+                base.MoveToAttribute(current);
+            else
+                base.MoveToElement();
+            return found;
         }
 
         public override string this[string name]
         {
             get
             {
-                return this[name, string.Empty];
+                int index = FindAttributeIndex(name, null);
+                return index < 0 ? null : base[index];
             }
         }
 
@@ -26,7 +49,8 @@ namespace CalriZa.XmlHelper
         {
             get
             {
-                return base[this.NameTable.Add(name.ToLower()), namespaceURI];
+                int index = FindAttributeIndex(name, namespaceURI ?? string.Empty);
+                return index < 0 ? null : base[index];
             }
         }
 
