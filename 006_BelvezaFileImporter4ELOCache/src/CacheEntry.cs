@@ -51,9 +51,9 @@ namespace Belveza.FileImporter4ELO.Cache
             get { return m_name; }
             set
             {
-                // Unlike the other two setters, this assigns the field directly without
+                // Like the other two setters, this stores the value through
                 // SetPropertyValue.
-                m_name = value;
+                base.SetPropertyValue<string>(nameof(Name), ref m_name, value);
 
                 if (this.PropertyChanged != null)
                     this.PropertyChanged(this, new PropertyChangedEventArgs(nameof(Name)));
