@@ -65,6 +65,7 @@ namespace Belveza.Imaging.Barcode
 				g.DrawString(displayText, barFont, Brushes.Black, textRect, stringFormat);
 
 				barBitmap.Dispose();
+				stringFormat.Dispose();
 			} 
 			else 
 			{
@@ -95,10 +96,12 @@ namespace Belveza.Imaging.Barcode
 						g.DrawString(displayText, barFont, Brushes.Black, textRect, stringFormat);
 
 						barBitmap.Dispose();
+						stringFormat.Dispose();
 					}
 				}
 			}
 			g.Dispose();
+			barFont.Dispose();
 
 			return retBitmap;
 		}
