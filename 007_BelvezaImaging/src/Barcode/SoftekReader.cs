@@ -64,6 +64,7 @@ namespace Belveza.Imaging.Barcode
 			} 
 			else 
 			{
+				reader.Dispose();
 				switch(barcodeCount)
 				{
 					case -6: // raScanEvaluation
