@@ -33,10 +33,6 @@ namespace Belveza.Imaging.Controls
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
 		}
 
-		~ImageControl() {
-			Unload();
-		}
-
 		/// <summary> 
 		/// Clean up any resources being used.
 		/// </summary>
@@ -44,6 +40,7 @@ namespace Belveza.Imaging.Controls
 		{
 			if( disposing )
 			{
+				Unload();
 				if(components != null)
 				{
 					components.Dispose();
@@ -270,16 +267,21 @@ namespace Belveza.Imaging.Controls
 
 			if(System.IO.File.Exists(filename)) 
 			{
-				if(m_image != null) 
-				{
-					m_image.Unload();
-					m_image		= null;
-				}
 				image			= new ImageDocument(filename);
 				retValue		= image.Load();
-				m_image			= image;
+				if(retValue) 
+				{
+					if(m_image != null) 
+					{
+						m_image.Unload();
+						m_image		= null;
+					}
+					m_image			= image;
 
-				RefreshParameters(true);
+					RefreshParameters(true);
+				} else {
+					image.Dispose();
+				}
 			}
 
 			return retValue;
