@@ -385,6 +385,7 @@ namespace Toolbox4ELO.Tests
         [InlineData("de-DE", "Summe 1.234,56 EUR am 01.02.2024, Menge 12", "Decimal:1.234,56|DateTime:01.02.2024|Int64:12")]
         [InlineData("en-US", "Total 1,234.56 USD on 02/01/2024, count 12", "Decimal:1,234.56|DateTime:02/01/2024|Int64:12")]
         [InlineData("de-DE", "Kapitel 3.1 und 5", "String:3.1|Int64:5")]
+        [InlineData("de-DE", "Preis 12,50 EUR", "Decimal:12,50")]
         [InlineData("de-DE", "Zeile eins 7\r\nZeile zwei 8\r\nZeile drei 9", "Int64:8")]
         public void RecognizesFragmentsWithTheParameterOptionsOfTheLocale(string locale, string text, string expected)
         {

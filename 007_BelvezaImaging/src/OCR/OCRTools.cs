@@ -147,7 +147,7 @@ namespace Belveza.Imaging.OCR
             OCRTextFragmentCollection resp = new OCRTextFragmentCollection();
 
             // 1. In Zeilen zerlegen
-            string[] texLines = inputText.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] texLines = inputText.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
             if (startLine == -1)
                 startLine = texLines.GetLowerBound(0);
             if (endLine == -1)
@@ -246,7 +246,7 @@ namespace Belveza.Imaging.OCR
                         {
                             if (num.Length > 0)
                             {
-                                bool hasdecimaldelimiter = num.Contains(m_options.ThousandsDelimiter) && num.Contains(m_options.DecimalDelimiter);
+                                bool hasdecimaldelimiter = num.Contains(m_options.DecimalDelimiter) && (decimals > 0 || num.Contains(m_options.ThousandsDelimiter));
                                 string peeknext = peekNextChar(line, i);
                                 // 2.1 Fließkommazahl
                                 if (hasdecimaldelimiter && decimals > 0)
