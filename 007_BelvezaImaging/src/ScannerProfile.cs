@@ -67,7 +67,18 @@ namespace Belveza.Imaging
                 if (name_att == null) return "";
                 return name_att.InnerText;
             }
-            set { m_name = value; }
+            set
+            {
+                m_name = value;
+                if (m_xmlnode == null) return;
+                XmlAttribute name_att = m_xmlnode.Attributes["name"];
+                if (name_att == null)
+                {
+                    name_att = m_xmlnode.OwnerDocument.CreateAttribute("name");
+                    m_xmlnode.Attributes.Append(name_att);
+                }
+                name_att.Value = value;
+            }
         }
 
         /// <summary>Implements the page size of the scanned image</summary>
