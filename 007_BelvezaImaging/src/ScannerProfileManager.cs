@@ -42,7 +42,7 @@ namespace Belveza.Imaging
 					// find device in configuration
 					foreach(XmlNode n in m_rootnode.ChildNodes)
 					{
-						if (n.Attributes["name"].InnerText.ToLower()==profile_name)
+						if (n.Attributes!=null && n.Attributes["name"]!=null && n.Attributes["name"].InnerText.ToLower()==profile_name)
 						{
 							profile=new TWAINProfile();
 							profile.XmlNode=n;
@@ -116,7 +116,7 @@ namespace Belveza.Imaging
 			{
 				DataRow dr =dt.NewRow();
 				dr["id"]=Convert.ToInt32(n.Attributes["id"].InnerText);
-				dr["name"]=n.Attributes["name"].InnerText;
+				dr["name"]=n.Attributes["name"]!=null ? n.Attributes["name"].InnerText : "";
 				dr["node"]=n;
 				dt.Rows.Add(dr);
 			}
