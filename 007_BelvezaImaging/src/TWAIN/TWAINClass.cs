@@ -115,6 +115,7 @@ namespace Belveza.Imaging.TWAIN
 				}
 				TwainDLL.TW_Stop();
 			}
+			f.Dispose();
 			
 			// convert the arraylist to a TWAINSource array and return it
 			return (TWAINSource[])al.ToArray(typeof(TWAINSource));
@@ -216,7 +217,7 @@ namespace Belveza.Imaging.TWAIN
 			{
 				if(m_profilemanager == null)
 				{
-					string profiles = Path.Combine(Path.GetTempPath(), "profile.xml");
+					string profiles = ProfileFileName;
 					XmlDocument profdoc = new XmlDocument();
                     
 					if(File.Exists(profiles))
@@ -256,9 +257,9 @@ namespace Belveza.Imaging.TWAIN
 						if(resnames[i].ToLower().EndsWith("twain.xml"))
 						{
 							// found the resource
-							Stream xset = Assembly.GetExecutingAssembly().GetManifestResourceStream(resnames[i]);
 							doc = new XmlDocument();
-							doc.Load(xset);
+							using(Stream xset = Assembly.GetExecutingAssembly().GetManifestResourceStream(resnames[i]))
+								doc.Load(xset);
 							AppDomain.CurrentDomain.SetData("twainxml", doc);
 							break;
 						}
