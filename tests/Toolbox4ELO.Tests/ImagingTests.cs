@@ -447,6 +447,7 @@ namespace Toolbox4ELO.Tests
                 Assert.Equal(TwainDLL.SCANNER_PIXELTYPES.TWPT_GRAY, source.PixelType);
                 Assert.Equal(new[] { "TWPT_BW", "TWPT_GRAY", "TWPT_RGB" }, source.GetValueList("ICAP_PIXELTYPE").Rows.Cast<DataRow>().Select(r => (string)r["name"]));
                 Assert.Equal(new[] { 50, 75, 100, 200, 300, 400, 500, 600 }, source.GetResolutionList().Rows.Cast<DataRow>().Select(r => (int)r["id"]));
+                Assert.Equal(200f, source.Resolution);
                 device.TargetDir = target;
                 Assert.True(device.Scan());
                 Assert.True(device.Stop());

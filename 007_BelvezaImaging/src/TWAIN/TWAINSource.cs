@@ -96,8 +96,8 @@ namespace Belveza.Imaging.TWAIN
             TwainDLL.TW_Test(Convert.ToInt32(capid), 2, ref twain_enum);
             if (twain_enum.Fixed == 1)
             {
-                var buf = Convert.ToString(twain_enum.Elements[0]) + "," + Convert.ToString(twain_enum.Elements[1]);
-                val = (float)Convert.ToDouble(buf);
+                var buf = Convert.ToString(twain_enum.Elements[0]) + "." + Convert.ToString(twain_enum.Elements[1]);
+                val = (float)Convert.ToDouble(buf, System.Globalization.CultureInfo.InvariantCulture);
             }
             else
                 val = twain_enum.Elements[0];
@@ -283,7 +283,7 @@ namespace Belveza.Imaging.TWAIN
                         Int32 maximum = twainValues.Elements[1];
                         Int32 stepWidth = twainValues.Elements[2];
                         Int32 idx = 0;
-                        for (Int32 val = minimum; val <= maximum; )
+                        for (Int32 val = minimum; val <= maximum && idx < twainValues.Elements.Length; )
                         {
                             twainValues.Elements[idx++] = val;
                             if (val < 100)
