@@ -70,7 +70,7 @@ namespace Belveza.Management.Services
         /// <summary>
         /// When set, EnsureUser translates this SID to an account name, which replaces any name
         /// built from m_userName. EnsureUser also sets it for the built-in account names, and the
-        /// value stays on the instance for later calls.
+        /// value stays on the instance for later calls until ChangeConfig receives a new user name.
         /// </summary>
         private WellKnownSidType? m_wellKnownUserSid = null;
 
@@ -184,10 +184,10 @@ namespace Belveza.Management.Services
                 // Either branch leaves serversKey positioned at the Services key, either on the
                 // remote machine or locally.
                 if (!string.IsNullOrEmpty(computerName))
-                    serversKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(
+                    using (var remoteBaseKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(
                        Microsoft.Win32.RegistryHive.LocalMachine,
-                       computerName)
-                       .OpenSubKey(registryPath);
+                       computerName))
+                        serversKey = remoteBaseKey.OpenSubKey(registryPath);
                 else
                     serversKey = Microsoft.Win32.Registry.LocalMachine
                        .OpenSubKey(registryPath);
@@ -197,7 +197,7 @@ namespace Belveza.Management.Services
                     // GetServiceUserName opens its own base key for each subkey. An empty string
                     // or null, meaning no ObjectName or no such key, drops the name.
                     string userName2 = GetServiceUserName(servKeyName, computerName);
-                    var servKey = serversKey.OpenSubKey("\\" + servKeyName);
+                    using var servKey = serversKey.OpenSubKey("\\" + servKeyName);
 
                     if (!string.IsNullOrEmpty(userName2))
                     {
@@ -240,10 +240,10 @@ namespace Belveza.Management.Services
             Microsoft.Win32.RegistryKey serversKey = null;
 
             if (!string.IsNullOrEmpty(computerName))
-                serversKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(
+                using (var remoteBaseKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(
                    Microsoft.Win32.RegistryHive.LocalMachine, 
-                   computerName)
-                   .OpenSubKey(registryPath);
+                   computerName))
+                    serversKey = remoteBaseKey.OpenSubKey(registryPath);
             else 
                 serversKey = Microsoft.Win32.Registry.LocalMachine
                    .OpenSubKey(registryPath);
@@ -259,7 +259,7 @@ namespace Belveza.Management.Services
                 foreach (string servKeyName in serversKey.GetSubKeyNames())
                 {
                     string userName = GetServiceUserName(servKeyName, computerName);
-                    var servKey = serversKey.OpenSubKey("\\" + servKeyName);
+                    using var servKey = serversKey.OpenSubKey("\\" + servKeyName);
 
                     if (!string.IsNullOrEmpty(userName))
                     {
@@ -529,20 +529,22 @@ namespace Belveza.Management.Services
         /// <summary>
         /// Writes a three-slot failure-action list: each action has zero delay, and the reset
         /// period is zero. The manager is opened with full access, and the method returns silently
-        /// if that open fails. When the change call fails with error 5, access denied, the
-        /// exception surfaces; other errors from that call return without one. Every exception
+        /// if that open fails. When the change call fails, an exception surfaces. Every exception
         /// inside is rethrown as a generic "Unable to set service recovery options".
         /// </summary>
         public void ChangeRecoveryOption(RecoverAction firstFailureAction, RecoverAction secondFailureAction, RecoverAction thirdFailureAction)
         {
+            IntPtr manager = IntPtr.Zero;
+            IntPtr intPtr = IntPtr.Zero;
+            IntPtr destination = IntPtr.Zero;
             try
             {
-                IntPtr manager = APIWrapper.OpenSCManager(m_machineName, null, APIWrapper.SC_MANAGER_ACCESS.ALL_ACCESS);
-                if (manager.ToInt32() <= 0)
+                manager = APIWrapper.OpenSCManager(m_machineName, null, APIWrapper.SC_MANAGER_ACCESS.ALL_ACCESS);
+                if (manager == IntPtr.Zero)
                     return;
-                IntPtr intPtr = APIWrapper.OpenService(manager, m_servicename, SERVICE_ALL_ACCESS);
+                intPtr = APIWrapper.OpenService(manager, m_servicename, SERVICE_ALL_ACCESS);
 
-                if (intPtr.ToInt32() > 0)
+                if (intPtr != IntPtr.Zero)
                 {
                     ArrayList arrayList = new ArrayList()
                     {
@@ -564,7 +566,7 @@ namespace Belveza.Management.Services
                     }
                     // count * 8 bytes holds count pairs of 4-byte ints; for three actions that is
                     // 24 bytes, matching the six ints copied.
-                    IntPtr destination = Marshal.AllocHGlobal(count * 8);
+                    destination = Marshal.AllocHGlobal(count * 8);
                     Marshal.Copy(array, 0, destination, count * 2);
                     // cActions must match the three type and delay pairs copied into the unmanaged
                     // block that lpsaActions points to.
@@ -574,7 +576,7 @@ namespace Belveza.Management.Services
                         dwResetPeriod = 0,
                         lpCommand = null,
                         lpRebootMsg = null,
-                        lpsaActions = new IntPtr(destination.ToInt32())
+                        lpsaActions = destination
                     };
                     bool flag = APIWrapper.ChangeServiceFailureActions(intPtr, SERVICE_CONFIG_FAILURE_ACTIONS, ref failureActions);
                     if (!flag)
@@ -584,13 +586,22 @@ namespace Belveza.Management.Services
                         {
                             throw new Exception("Access Denied while setting Failure Actions");
                         }
-                        Marshal.FreeHGlobal(destination);
+                        throw new Exception("Error " + lastWin32Error + " while setting Failure Actions");
                     }
                 }
             }
             catch (Exception ex)
             {
                 throw new Exception("Unable to set service recovery options");
+            }
+            finally
+            {
+                if (destination != IntPtr.Zero)
+                    Marshal.FreeHGlobal(destination);
+                if (intPtr != IntPtr.Zero)
+                    APIWrapper.CloseServiceHandle(intPtr);
+                if (manager != IntPtr.Zero)
+                    APIWrapper.CloseServiceHandle(manager);
             }
         }
         /// <summary>
@@ -623,7 +634,10 @@ namespace Belveza.Management.Services
                 Marshal.FreeHGlobal(ptr);
 
                 if (!string.IsNullOrEmpty(userName))
+                {
                     m_userName = userName;
+                    m_wellKnownUserSid = wksid;
+                }
                 if (!string.IsNullOrEmpty(password))
                     m_password = password;
                 if (wksid.HasValue)
@@ -834,9 +848,10 @@ namespace Belveza.Management.Services
             bool result = false;
 
             if (log.IsDebugEnabled) log.DebugFormat("ServiceInstaller::Install() begin");
+            IntPtr SCM = IntPtr.Zero;
             try
             {
-                IntPtr SCM = APIWrapper.OpenSCManager(m_machineName, null, APIWrapper.SC_MANAGER_ACCESS.CREATE_SERVICE);
+                SCM = APIWrapper.OpenSCManager(m_machineName, null, APIWrapper.SC_MANAGER_ACCESS.CREATE_SERVICE);
                 if (SCM != IntPtr.Zero)
                 {
                     string imagePath = m_imagepath;
@@ -878,8 +893,12 @@ namespace Belveza.Management.Services
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                result = false;
+                if (SCM != IntPtr.Zero)
+                    APIWrapper.CloseServiceHandle(SCM);
+                log.Error("error installing service, ServiceName:=" + m_servicename, ex);
             }
             if (log.IsDebugEnabled) log.DebugFormat("ServiceInstaller::Install() end");
             return result;
@@ -916,7 +935,7 @@ namespace Belveza.Management.Services
                             log.InfoFormat("delete of service successful, ServiceName:={0}", m_servicename);
                         }
                         else
-                            log.ErrorFormat("delete of service failed, ServiceName:={0}, LastError:={1}", m_servicename, APIWrapper.GetLastError());
+                            log.ErrorFormat("delete of service failed, ServiceName:={0}, LastError:={1}", m_servicename, m_lastErrorCode = Marshal.GetLastWin32Error());
 
                         APIWrapper.CloseServiceHandle(service);
                     }
