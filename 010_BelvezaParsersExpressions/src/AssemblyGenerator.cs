@@ -108,6 +108,7 @@ namespace Belveza.Parsers.Expressions {
 			// exact strings, so a reference given as a full path does not count and the bare name
 			// is added as well.
 			CompilerResults results = provider.CompileAssemblyFromSource(options, m_script.SourceCode);
+			provider.Dispose();
 
 			// Errors also holds warnings, so a script that raises only warnings is still rejected;
 			// every entry is logged before null is returned.
