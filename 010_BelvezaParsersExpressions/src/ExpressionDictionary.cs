@@ -67,6 +67,12 @@ namespace Belveza.Parsers.Expressions {
 
             if (paranthesis == "{")
                 endParanthesis = "}";
+            else if (paranthesis == "(")
+                endParanthesis = ")";
+            else if (paranthesis == "[")
+                endParanthesis = "]";
+            else if (paranthesis == "<")
+                endParanthesis = ">";
 
 			foreach (PropertyInfo info in obj.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
 			{
