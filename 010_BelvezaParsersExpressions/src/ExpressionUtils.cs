@@ -595,7 +595,7 @@ namespace Belveza.Parsers.Expressions
                 }
                 else
                 {
-                    if (inarray[i].Equals(find))
+                    if (object.Equals(inarray[i], find))
                     {
                         result = true;
                         break;
@@ -642,7 +642,7 @@ namespace Belveza.Parsers.Expressions
                 if (IsNumberType(param2))
                 {
                     decimal p2 = Convert.ToDecimal(param2);
-                    if (p2 != decimal.Zero) param2 = true;
+                    param2 = p2 != decimal.Zero;
                 }
                 else if (param2 is string)
                 {
@@ -807,7 +807,7 @@ namespace Belveza.Parsers.Expressions
         {
             offset -= 1;
             if (!string.IsNullOrEmpty(val) && length == -1) length = val.Length;
-            if (val.Length < offset) return val;
+            if (val.Length < offset) return string.Empty;
             else if (val.Length < offset + length) return val.Substring(offset, val.Length - offset);
             else return val.Substring(offset, length);
         }
@@ -939,6 +939,7 @@ namespace Belveza.Parsers.Expressions
                     if (start > 1) text = text.Substring(start - 1);
                     result = text.IndexOf(find, lowerCase ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture);
                     result += 1;
+                    if (result > 0 && start > 1) result += start - 1;
                 }
             }
             return result;
@@ -993,6 +994,7 @@ namespace Belveza.Parsers.Expressions
             {
                 using (WebClient client = new WebClient())
                 {
+                    if (userName != null) client.Credentials = new NetworkCredential(userName, password);
                     return client.DownloadString(fileOrUrl);
                 }
             }
@@ -1007,6 +1009,8 @@ namespace Belveza.Parsers.Expressions
         }
         public static string Replace(string str, string name, string rep, bool ignoreCase)
         {
+            if (ignoreCase)
+                return System.Text.RegularExpressions.Regex.Replace(str, System.Text.RegularExpressions.Regex.Escape(name), rep.Replace("$", "$$"), RegexOptions.IgnoreCase);
             return str.Replace(name, rep);
         }
         /// <summary>
@@ -1021,7 +1025,7 @@ namespace Belveza.Parsers.Expressions
             {
                 object v1 = find.GetValue(i);
                 object v2 = rep.GetValue(i);
-                result = result.Replace(v1.ToString(), v2.ToString());
+                result = Replace(result, v1.ToString(), v2.ToString(), ignoreCase);
             }
 
             return result;

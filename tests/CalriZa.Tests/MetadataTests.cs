@@ -211,6 +211,8 @@ namespace CalriZa.Tests
 			Assert.Equal(true, Eval("Get-ELOExpression -Expression '[INVOICE_ID] = 42' -Variables @{'[INVOICE_ID]'=42}"));
 			Assert.Equal("big", Eval("Get-ELOExpression -Expression \"IIf({amount} > 100, 'big', 'small')\" -Variables @{'{amount}'=150}"));
 			Assert.Equal("Acme in Bonn", Eval("[pscustomobject]@{Name='Acme'; City='Bonn'} | Get-ELOExpression -Expression \"{name} & ' in ' & {city}\""));
+			Assert.Equal(3, Convert.ToInt32(Eval("Get-ELOExpression -Expression \"InStr(3, 'abcabc', 'c', False)\"")));
+			Assert.Equal("Hello There", Eval("Get-ELOExpression -Expression \"Replace('Hello World', 'WORLD', 'There', True)\""));
 		}
 
 		[Fact]
