@@ -24,8 +24,8 @@ namespace Belveza.Parsers.Expressions
         /// </summary>
         public void Add(string paramName, System.Type t)
         {
-            m_parameterNames.Add(paramName);
             InnerHashtable.Add(paramName, t);
+            m_parameterNames.Add(paramName);
         }
 
         /// <summary>
@@ -48,6 +48,7 @@ namespace Belveza.Parsers.Expressions
         public void Remove(string paramName)
         {
             InnerHashtable.Remove(paramName);
+            m_parameterNames.Remove(paramName);
         }
     }
 }
