@@ -33,7 +33,12 @@ namespace Belveza.Runtime.COMInterop
     // Kernel 32 API
 		[DllImport("kernel32.dll", EntryPoint="RtlMoveMemory", SetLastError=false, CharSet = CharSet.None, ExactSpelling = true, 
        CallingConvention = CallingConvention.StdCall)] 
-    public static extern void CopyMemory(System.IntPtr src, System.IntPtr dst, int size);
+    private static extern void RtlMoveMemory(System.IntPtr dst, System.IntPtr src, int size);
+
+    public static void CopyMemory(System.IntPtr src, System.IntPtr dst, int size)
+    {
+      RtlMoveMemory(dst, src, size);
+    }
 
     // OLE32 API
     [DllImport("Ole32.dll", EntryPoint="CoCreateInstance", SetLastError=false , CharSet = CharSet.None, ExactSpelling = true, 
