@@ -104,14 +104,14 @@ namespace Belveza.Runtime.COMInterop
     {
       object ret=null;
       if(variant.vt == VARENUM.VT_I2)
-        ret = Convert.ToInt16(((System.IntPtr)variant.Data).ToInt32());
+        ret = unchecked((short)((System.IntPtr)variant.Data).ToInt64());
       else if(variant.vt == VARENUM.VT_I4)
-        ret = ((System.IntPtr)variant.Data).ToInt32();
+        ret = unchecked((int)((System.IntPtr)variant.Data).ToInt64());
       else if(variant.vt == VARENUM.VT_R4)
       {
         // float
         System.IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(4);
-        Marshal.WriteInt32(ptr,((System.IntPtr) variant.Data).ToInt32());
+        Marshal.WriteInt32(ptr,unchecked((int)((System.IntPtr) variant.Data).ToInt64()));
         FLOATWrapper data = (FLOATWrapper)System.Runtime.InteropServices.Marshal.PtrToStructure(ptr,typeof(FLOATWrapper));
         Marshal.FreeHGlobal(ptr);
         ret = data.Floater;
@@ -133,11 +133,11 @@ namespace Belveza.Runtime.COMInterop
 			int ret=0;
 			object varRetVariable=null;
 			
+			memberID = this.LookupMemberID(propertyName);
+
 			// alloc space für structs
 			System.IntPtr ptrDesc = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(DISPPARAMS)));
 			System.IntPtr ptrData = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(VARIANT)));
-
-			memberID = this.LookupMemberID(propertyName);
       DISPPARAMS	paramDesc   = new DISPPARAMS();
       VARIANT     paramData = new VARIANT();
       paramData.vt    = VARENUM.VT_EMPTY;
@@ -169,6 +169,8 @@ namespace Belveza.Runtime.COMInterop
       {
         paramData = (VARIANT)Marshal.PtrToStructure(ptrData,typeof(VARIANT));
         varRetVariable = convertVariant(paramData);
+        if(paramData.vt == VARENUM.VT_BSTR)
+          Marshal.FreeBSTR((System.IntPtr)paramData.Data);
       }
 			//Free unmanaged memory
 			Marshal.FreeCoTaskMem(ptrDesc );
@@ -268,7 +270,8 @@ namespace Belveza.Runtime.COMInterop
 				Marshal.FreeCoTaskMem(ptrNamedArgs);
 				Marshal.FreeCoTaskMem(ptrNamedArgs2);
         for(int i=0;i<v.Length;i++)
-          v[i].Dispose();
+          if(v[i]!=null)
+            v[i].Dispose();
 
       }
 			return varRetVariable;
@@ -325,6 +328,7 @@ namespace Belveza.Runtime.COMInterop
       IntPtr ptrData=Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(VARIANT)));
       IntPtr ptrIndex=IntPtr.Zero;
       VARIANTWrapper v=null;
+      VARIANTWrapper vIndex=null;
       try
       {
         // Int-Ptr
@@ -339,6 +343,16 @@ namespace Belveza.Runtime.COMInterop
         dispparams.cNamedArgs=1;
         dispparams.rgdispidNamedArgs =ptrNamedArgs2;
         dispparams.rgvarg = ptrData;
+        if(index>=0)
+        {
+          int sizeVariant = Marshal.SizeOf(typeof(VARIANT));
+          ptrIndex = Marshal.AllocCoTaskMem(2*sizeVariant);
+          vIndex = new VARIANTWrapper(index);
+          Marshal.StructureToPtr(v.InnerVariant,ptrIndex,false);
+          Marshal.StructureToPtr(vIndex.InnerVariant,new IntPtr(ptrIndex.ToInt64()+sizeVariant),false);
+          dispparams.cArgs=2;
+          dispparams.rgvarg = ptrIndex;
+        }
 
         Marshal.StructureToPtr(dispparams, ptrDisparams, false);
         int ret = this.Invoke(memberId,
@@ -361,6 +375,11 @@ namespace Belveza.Runtime.COMInterop
 				if (v != null) {
 					v.Dispose ();
 				}
+				if (vIndex != null) {
+					vIndex.Dispose ();
+				}
+        if(ptrIndex!=IntPtr.Zero)
+          Marshal.FreeCoTaskMem(ptrIndex);
         Marshal.FreeCoTaskMem(ptrNamedArgs);
         Marshal.FreeCoTaskMem(ptrNamedArgs2);
         Marshal.FreeCoTaskMem(ptrDisparams);
