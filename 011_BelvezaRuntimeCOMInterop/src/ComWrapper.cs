@@ -123,6 +123,21 @@ namespace Belveza.Runtime.COMInterop
 						throw new Exception(String.Format("Error executing QueryInterface for IClassFactory2: {0}", m_result));
 					}
 				}
+				if (classFactory2 != null)
+				{
+					classFactory2.Release();
+					classFactory2 = null;
+				}
+				if (classFactory != null)
+				{
+					classFactory.Release();
+					classFactory = null;
+				}
+				if (bstrKey != IntPtr.Zero)
+				{
+					Marshal.FreeBSTR(bstrKey);
+					bstrKey = IntPtr.Zero;
+				}
 				// Fields are written only after every step has succeeded, so a failure leaves
 				// their earlier values as they were.
 				m_unknown = unknown;
@@ -195,7 +210,8 @@ namespace Belveza.Runtime.COMInterop
 					oleControl = new ComUnkInterface(oleControlPtr);
 
 					// init new component
-					m_result = persistStreamInit.InitNew();
+					if ((m_result = persistStreamInit.InitNew()) != ComAPI.S_OK)
+						throw new Exception(String.Format("Error executing IPersistStreamInit::InitNew(): {0}", m_result));
 
 					// get IDispatch
 					if ((m_result = m_unknown.QueryInterface(ref ComAPI.IID_IDispatch, ref dispPtr)) != ComAPI.S_OK)
@@ -210,6 +226,8 @@ namespace Belveza.Runtime.COMInterop
 
 				// As in Init, the fields are replaced only once all queries have succeeded;
 				// m_dispatch now holds the pointer queried just above.
+				if (m_dispatch != null)
+					m_dispatch.Release();
 				m_dispatch = dispatch;
 				m_oleControl = oleControl;
 				m_oleObject = oleObject;
@@ -227,6 +245,7 @@ namespace Belveza.Runtime.COMInterop
 					persistStreamInit.Release();
 				if (dispatch != null)
 					dispatch.Release();
+				throw;
 			}
 		}
 
