@@ -108,12 +108,12 @@ namespace Belveza.Runtime.COMInterop
           else if(value is bool)
           {
             variant.vt = VARENUM.VT_BOOL;
-            variant.Data = new IntPtr(((bool)value)?1:0);
+            variant.Data = new IntPtr(((bool)value)?-1:0);
           }
           else if(value is float)
           {
             variant.vt = VARENUM.VT_R4;
-            variant.Data = m_dataHandle.AddrOfPinnedObject();
+            variant.Data = new IntPtr(BitConverter.ToInt32(BitConverter.GetBytes((float)value),0));
             freeme = false;
           }
           this.m_innerVariant = variant;

@@ -242,10 +242,10 @@ namespace Toolbox4ELO.Tests
             Assert.Equal(2, e.InnerVariant.Data.ToInt32());
             VARIANTWrapper b = (VARIANTWrapper)true;
             Assert.Equal(VARENUM.VT_BOOL, b.InnerVariant.vt);
-            Assert.Equal(1, b.InnerVariant.Data.ToInt32());
-            VARIANTWrapper f = new VARIANTWrapper(2.5f);         // a float is passed by the address of the pinned value
+            Assert.Equal(-1, b.InnerVariant.Data.ToInt32());
+            VARIANTWrapper f = new VARIANTWrapper(2.5f);         // a float is held in the variant itself
             Assert.Equal(VARENUM.VT_R4, f.InnerVariant.vt);
-            Assert.Equal(2.5f, (float)Marshal.PtrToStructure(f.InnerVariant.Data, typeof(float)));
+            Assert.Equal(2.5f, BitConverter.ToSingle(BitConverter.GetBytes(f.InnerVariant.Data.ToInt32()), 0));
             f.Dispose();
             Assert.Equal(VARENUM.VT_EMPTY, f.InnerVariant.vt);
         }
