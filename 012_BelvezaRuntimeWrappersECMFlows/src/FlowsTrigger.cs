@@ -266,9 +266,9 @@ namespace Belveza.Runtime.Wrappers.ECM.Flows
                     {
                         foreach (var position in client.Ribbon.Positions)
                         {
-                            if (position.Group != null)
+                            if (position.Group != null && position.Group.Id != null && !result.Contains(position.Group.Id))
                                 result.Add(position.Group.Id);
-                            if (position.Tab != null)
+                            if (position.Tab != null && position.Tab.Id != null && !result.Contains(position.Tab.Id))
                                 result.Add(position.Tab.Id);
                         }
                     }
