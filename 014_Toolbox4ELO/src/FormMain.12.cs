@@ -147,7 +147,7 @@ namespace Toolbox4ELO {
                     }
                 }
 
-                File.WriteAllLines(_path, lines, Encoding.UTF8);
+                File.WriteAllLines(_path, lines, new UTF8Encoding(false));
             }
 
             private void Read()

@@ -167,6 +167,7 @@ namespace Toolbox4ELO.Tests
 
                     string[] lines = File.ReadAllLines(m_ini);
                     Assert.Equal("[Directories]", lines[0]);
+                    Assert.Equal((byte)'[', File.ReadAllBytes(m_ini)[0]);   // no byte-order mark before the first section
                     foreach (string line in new[] { "AdministratorPassword=" + Md5("secret"), "Type=MYSQL", "Server=" + s_host, "Port=0", "Database=" + s_database, "Username=" + s_user, "Password=" + s_password, "PasswordEncryption=0" })
                         Assert.Contains(line, lines);
 
