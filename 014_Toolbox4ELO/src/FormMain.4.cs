@@ -406,7 +406,7 @@ namespace Toolbox4ELO
         {
           try
           {
-            ReplaceCertificateInTomcat(target, pfxFile, txtServerCertAuthorityPassword.Text ?? "changeit");
+            ReplaceCertificateInTomcat(target, pfxFile, string.IsNullOrWhiteSpace(txtServerCertAuthorityPassword.Text) ? "changeit" : txtServerCertAuthorityPassword.Text);
             updated++;
           }
           catch (Exception ex)

@@ -633,7 +633,7 @@ namespace Toolbox4ELO.Tests
                         row.GetProperty("Status").SetValue(tomcat, File.Exists(file) ? "Detected" : "server.xml missing");
                         tomcats.Add(tomcat);
                     }
-                    SetText(form, "txtServerCertAuthorityPassword", "changeit");
+                    SetText(form, "txtServerCertAuthorityPassword", string.Empty);   // left empty: the pfx has the default password
                     Field<BaseEdit>(form, "txtServerCertGeneratedPfx").Text = pfx;
 
                     Assert.Equal(new[] { "Information|Updated 2 Tomcat instance(s)." }, CollectMessages(() => Call(form, "BtnReplaceTomcatCerts_Click", null, EventArgs.Empty)));
