@@ -24,7 +24,7 @@ namespace Toolbox4ELO
         private int GetOrCreateTomcatHttpConnectorPort(EloTomcatTargetRow target, bool createIfMissing)
         {
             XDocument doc = XDocument.Load(target.ServerXmlPath, LoadOptions.PreserveWhitespace);
-            XElement connector = doc.Descendants("Connector").FirstOrDefault(x => !string.Equals((string)x.Attribute("SSLEnabled"), "true", StringComparison.OrdinalIgnoreCase) && !x.Descendants("SSLHostConfig").Any());
+            XElement connector = doc.Descendants("Connector").FirstOrDefault(x => !string.Equals((string)x.Attribute("SSLEnabled"), "true", StringComparison.OrdinalIgnoreCase) && !x.Descendants("SSLHostConfig").Any() && ((string)x.Attribute("protocol") ?? string.Empty).IndexOf("AJP", StringComparison.OrdinalIgnoreCase) < 0);
             int port;
             if(connector != null && int.TryParse((string)connector.Attribute("port"), out port))
             {
@@ -91,34 +91,38 @@ namespace Toolbox4ELO
 
         private void StopServiceIfPresent(string serviceName)
         {
-            ServiceController service = TryGetService(serviceName);
-            if(service == null)
+            using(ServiceController service = TryGetService(serviceName))
             {
-                return;
-            }
+                if(service == null)
+                {
+                    return;
+                }
 
-            if(service.Status != System.ServiceProcess.ServiceControllerStatus.Stopped && service.Status != System.ServiceProcess.ServiceControllerStatus.StopPending)
-            {
-                service.Stop();
-            }
+                if(service.Status != System.ServiceProcess.ServiceControllerStatus.Stopped && service.Status != System.ServiceProcess.ServiceControllerStatus.StopPending)
+                {
+                    service.Stop();
+                }
 
-            service.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(60));
+                service.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(60));
+            }
         }
 
         private void StartServiceIfPresent(string serviceName)
         {
-            ServiceController service = TryGetService(serviceName);
-            if(service == null)
+            using(ServiceController service = TryGetService(serviceName))
             {
-                return;
-            }
+                if(service == null)
+                {
+                    return;
+                }
 
-            if(service.Status != System.ServiceProcess.ServiceControllerStatus.Running && service.Status != System.ServiceProcess.ServiceControllerStatus.StartPending)
-            {
-                service.Start();
-            }
+                if(service.Status != System.ServiceProcess.ServiceControllerStatus.Running && service.Status != System.ServiceProcess.ServiceControllerStatus.StartPending)
+                {
+                    service.Start();
+                }
 
-            service.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+                service.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+            }
         }
 
         private void RunProcessOrThrow(string fileName, string arguments, string workingDirectory)
@@ -699,7 +703,7 @@ namespace Toolbox4ELO
             string content = File.ReadAllText(httpd, Encoding.UTF8);
             foreach(string module in modules)
             {
-                content = Regex.Replace(content, @"^\s*#\s*(LoadModule\s+" + Regex.Escape(module) + @"\s+modules/[^\r\n]+)$", "$1", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                content = Regex.Replace(content, @"^\s*#\s*(LoadModule\s+" + Regex.Escape(module) + @"\s+modules/[^\r\n]+)(\r?)$", "$1$2", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             }
             File.WriteAllText(httpd, content, Encoding.UTF8);
         }

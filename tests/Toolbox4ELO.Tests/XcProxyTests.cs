@@ -404,6 +404,9 @@ namespace Toolbox4ELO.Tests
                     Assert.Contains("LoadModule proxy_http_module modules/mod_proxy_http.so", conf);
                     Assert.Contains("#LoadModule ssl_module modules/mod_ssl.so", conf);
                     Assert.Contains("#LoadModule status_module modules/mod_status.so", conf);
+                    File.WriteAllText(Path.Combine(apache, "conf", "httpd.conf"), "#LoadModule rewrite_module modules/mod_rewrite.so\r\nListen 80\r\n");   // Windows line ends
+                    Call(form, "EnableApacheModules", apache, new[] { "rewrite_module" });
+                    Assert.Equal("LoadModule rewrite_module modules/mod_rewrite.so\r\nListen 80\r\n", File.ReadAllText(Path.Combine(apache, "conf", "httpd.conf")));
                     Assert.Empty(Directory.GetDirectories(Path.GetTempPath(), "Toolbox4ELO_Apache_*"));
                     // the service is installed by running httpd.exe -k install (Windows); here it cannot run
                     Assert.StartsWith("Proxy|Apache install/update failed: ", Assert.Single(messages));
