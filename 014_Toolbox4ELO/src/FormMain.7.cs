@@ -499,9 +499,10 @@ namespace Toolbox4ELO
         private void AddOracleParents(HashSet<string> result, string path)
         {
             string current = NormalizeExistingDirectory(path);
+            List<string> parents = new List<string>();
             while (!string.IsNullOrWhiteSpace(current))
             {
-                result.Add(current);
+                parents.Add(current);
                 DirectoryInfo parent = Directory.GetParent(current);
                 if (parent == null || string.Equals(parent.FullName, current, StringComparison.OrdinalIgnoreCase))
                     break;
@@ -509,6 +510,7 @@ namespace Toolbox4ELO
                 current = parent.FullName;
                 if (Path.GetFileName(current).Equals("oracle", StringComparison.OrdinalIgnoreCase))
                 {
+                    result.UnionWith(parents);
                     result.Add(current);
                     break;
                 }
@@ -548,7 +550,7 @@ namespace Toolbox4ELO
                 candidates.Add(Path.Combine(root, "network", "admin"));
                 try
                 {
-                    candidates.AddRange(Directory.GetDirectories(root, "*", SearchOption.AllDirectories)
+                    candidates.AddRange(GetDirectoriesSafe(root)
                                                  .Where(x => x.EndsWith(Path.Combine("network", "admin"), StringComparison.OrdinalIgnoreCase)));
                 }
                 catch
@@ -557,6 +559,26 @@ namespace Toolbox4ELO
             }
 
             return candidates.Where(Directory.Exists).FirstOrDefault(x => File.Exists(Path.Combine(x, "tnsnames.ora")));
+        }
+
+        private static List<string> GetDirectoriesSafe(string root)
+        {
+            List<string> found = new List<string>();
+            Queue<string> pending = new Queue<string>();
+            pending.Enqueue(root);
+            while (pending.Count > 0)
+            {
+                string dir = pending.Dequeue();
+                string[] children;
+                try { children = Directory.GetDirectories(dir); }
+                catch { continue; }
+                foreach (string child in children)
+                {
+                    found.Add(child);
+                    pending.Enqueue(child);
+                }
+            }
+            return found;
         }
 
         #endregion
