@@ -23,7 +23,7 @@ namespace Toolbox4ELO
         private IxEventAnalysisResult AnalyzeIxEvents(IList<string> enabledDirectories, DateTime from, DateTime to, IProgress<IxAnalysisProgress> progress)
         {
             var logFiles = FindIxLogFiles(enabledDirectories)
-                .Where(path => File.GetLastWriteTime(path) >= from && File.GetLastWriteTime(path) <= to)
+                .Where(path => File.GetLastWriteTime(path) >= from)
                 .OrderBy(path => File.GetLastWriteTime(path))
                 .ThenBy(path => path, StringComparer.OrdinalIgnoreCase)
                 .ToList();
@@ -70,7 +70,7 @@ namespace Toolbox4ELO
                     var isIxEvent = TryParseIxEvent(parsedLine.Message, out var eventName, out var scriptName);
                     if (pendingByWorker.TryGetValue(parsedLine.WorkerThread, out var pending))
                     {
-                        if (!isIxEvent)
+                        if (!isIxEvent && pending.Timestamp >= from && pending.Timestamp <= to)
                         {
                             var duration = parsedLine.Timestamp - pending.Timestamp;
                             if (duration < TimeSpan.Zero)

@@ -380,7 +380,8 @@ namespace Toolbox4ELO.Tests
             string logsA = Path.Combine(dir, "ixA");
             string logsB = Path.Combine(dir, "ixB");
             string logsOff = Path.Combine(dir, "ixOff");
-            WriteFile(Path.Combine(logsA, "2024", "ix-elo-2024-05-02.log"),
+            string dated = "ix-elo-" + DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + ".log";
+            WriteFile(Path.Combine(logsA, "2024", dated),
                 "10:00:00.000 INFO http-nio-1 R1 (ScriptEngine) - [JS] checkin.js: [onBeforeCheckinSordEnd] start\n" +
                 "10:00:00.250 INFO http-nio-1 R1 (IXServiceImpl) - checkinSord done\n" +
                 "10:00:01.000 INFO http-nio-2 R2 (ScriptEngine) - [JS] checkin.js: [onBeforeCheckinSordEnd] start\n" +
@@ -392,6 +393,8 @@ namespace Toolbox4ELO.Tests
                 "23:59:59.900 INFO worker-7 R9 (ScriptEngine) - [JS] sord.js: [onBeforeCheckoutSord] a\n" +
                 "23:59:59.950 INFO worker-7 R9 (ScriptEngine) - [JS] sord.js: [onAfterCheckoutSord] b\n" +
                 "00:00:00.250 INFO worker-7 R9 (IXServiceImpl) - checkoutSord done\n");
+            File.SetLastWriteTime(Path.Combine(logsB, "ix-elo.txt"), DateTime.Now.AddDays(-1));
+            File.SetLastWriteTime(Path.Combine(logsA, "2024", dated), DateTime.Now.AddHours(1));   // still written after the range's end
             WriteFile(Path.Combine(logsB, "server.log"), "10:00:00.000 INFO w R (S) - [JS] x.js: [onBeforeX] a\n10:00:09.000 INFO w R (S) - b\n");
             WriteFile(Path.Combine(logsB, "ix-old.log"), "10:00:00.000 INFO w R (S) - [JS] x.js: [onBeforeOld] a\n10:00:09.000 INFO w R (S) - b\n");
             File.SetLastWriteTime(Path.Combine(logsB, "ix-old.log"), DateTime.Now.AddDays(-10));
@@ -422,8 +425,8 @@ namespace Toolbox4ELO.Tests
                     GridView view = Field<GridView>(form, "viewIxAnalysis");
                     Assert.Equal(new[]
                     {
-                        "onAfterTakeWorkFlowNode|wf.js|1|4,500|4,500|1|4.500 s|ix-elo-2024-05-02.log|http-nio-3 R3",
-                        "onBeforeCheckinSordEnd|checkin.js|2|1,175|2,100|0|2.100 s|ix-elo-2024-05-02.log|http-nio-2 R2",
+                        "onAfterTakeWorkFlowNode|wf.js|1|4,500|4,500|1|4.500 s|" + dated + "|http-nio-3 R3",
+                        "onBeforeCheckinSordEnd|checkin.js|2|1,175|2,100|0|2.100 s|" + dated + "|http-nio-2 R2",
                         "onAfterCheckoutSord|sord.js|1|300|300|0|300 ms|ix-elo.txt|worker-7 R9"
                     }, GridRows(view));
                     Assert.Equal(new[] { Color.MistyRose, Color.LightYellow, Color.Empty }, RowColours(view));
@@ -440,7 +443,7 @@ namespace Toolbox4ELO.Tests
                     // the details of the focused event: its occurrences, longest first
                     view.FocusedRowHandle = 1;
                     GridView details = Field<GridView>(form, "viewIxAnalysisDetails");
-                    string file = Path.Combine(logsA, "2024", "ix-elo-2024-05-02.log");
+                    string file = Path.Combine(logsA, "2024", dated);
                     Assert.Equal(new[]
                     {
                         "onBeforeCheckinSordEnd|checkin.js|2,100|2.100 s|http-nio-2 R2|" + file + "|3 -> 6|checkinSord done",
