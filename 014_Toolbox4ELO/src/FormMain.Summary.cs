@@ -189,7 +189,11 @@ namespace Toolbox4ELO
             {
                 string versionLine = SafeReadLines(releaseNotesFile).FirstOrDefault(x => x.IndexOf("Apache Tomcat Version", StringComparison.OrdinalIgnoreCase) >= 0);
                 if (!string.IsNullOrWhiteSpace(versionLine))
-                    return versionLine.Trim();
+                {
+                    Match lineMatch = Regex.Match(versionLine, @"\d+(?:\.\d+)+");
+                    if (lineMatch.Success)
+                        return lineMatch.Value;
+                }
             }
 
             string catalinaJar = Path.Combine(tomcatDirectory, "lib", "catalina.jar");

@@ -111,7 +111,7 @@ namespace Toolbox4ELO.Tests
                 using (FormMain form = Open())
                 {
                     Assert.Equal("9.0.85", Call(form, "ResolveTomcatVersion", named));
-                    Assert.Equal("Apache Tomcat Version 10.1.19", Call(form, "ResolveTomcatVersion", plain));
+                    Assert.Equal("10.1.19", Call(form, "ResolveTomcatVersion", plain));
                     Assert.Equal("n/a", Call(form, "ResolveTomcatVersion", empty));
 
                     var webApps = ((IEnumerable)Call(form, "FindWebAppVersions", plain)).Cast<object>()
