@@ -106,6 +106,8 @@ namespace CalriZa
 
                 int offset = 0;
 
+                try
+                {
                 while (true)
                 {
                     if (result.workflows != null)
@@ -138,8 +140,11 @@ namespace CalriZa
                     result = Connection.IXConnection.Ix.findNextWorkflows(result.searchId, offset, 200);
 
                 }
-
-                Connection.IXConnection.Ix.findClose(result.searchId);
+                }
+                finally
+                {
+                    Connection.IXConnection.Ix.findClose(result.searchId);
+                }
 
             }
 
