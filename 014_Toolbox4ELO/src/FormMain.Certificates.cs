@@ -83,7 +83,8 @@ namespace Toolbox4ELO
             };
             using (Process process = Process.Start(startInfo))
             {
-                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                var error = process.StandardError.ReadToEndAsync();
+                string output = process.StandardOutput.ReadToEnd() + error.Result;
                 process.WaitForExit();
                 return Tuple.Create(process.ExitCode, output);
             }
