@@ -307,7 +307,7 @@ namespace CalriZa
             catch (Exception ex)
             {
                 WriteVerbose(ex.ToString());
-                throw ex;
+                throw;
             }
         }
 
