@@ -55,7 +55,7 @@ namespace CalriZa.Navision
                     xmlElementName += this.TableLangName.ToUpper();
                 }
                 string prefix = MandatoryName + "$";
-                string tableName = prefix + xmlTable.GetAttribute(xmlElementName);
+                string tableName = prefix + (xmlTable.HasAttribute(xmlElementName) ? xmlTable.GetAttribute(xmlElementName) : xmlTable.GetAttribute("name"));
                 string matchField = xmlTable.GetAttribute("matchField");
                 string schemaSql = "SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = '" + tableName.Replace("'", "''") + "'";
 
@@ -79,7 +79,7 @@ namespace CalriZa.Navision
                 foreach (var xField in xmlTable.SelectNodes("field"))
                 {
                     XmlElement xmlField = (XmlElement)xField;
-                    string colName = xmlField.GetAttribute(xmlElementName);
+                    string colName = xmlField.HasAttribute(xmlElementName) ? xmlField.GetAttribute(xmlElementName) : xmlField.GetAttribute("name");
                     lstColumns.Add(colName);
                 }
 
