@@ -141,6 +141,8 @@ namespace CalriZa
 
             // build map fields
             MapData map = ((IXServicePortIFAuth)this.Connection.IXConnection.Ix).checkoutMap("objekte", sord.id.ToString(), null, LockC.NO);
+            if (map.mapItems == null)
+                map.mapItems = new Dictionary<string, MapValue>();
             foreach (KeyValuePair<string, MapValue> kvp in map.mapItems)
             {
                 string rowName = kvp.Key;
