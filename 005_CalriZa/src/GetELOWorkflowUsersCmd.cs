@@ -42,7 +42,7 @@ namespace CalriZa
         protected override void ProcessRecord()
         {
             base.ProcessRecord();
-            PELRIRIOWrapper wrapper = new PELRIRIOWrapper(Connection.IXConnection.Ix);
+            using PELRIRIOWrapper wrapper = new PELRIRIOWrapper(Connection.IXConnection.Ix);
             bool activeFlows = IncludeActive;
             bool history = IncludeHistory;
             bool finished = IncludeFinished;
