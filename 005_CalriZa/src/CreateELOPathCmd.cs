@@ -188,7 +188,7 @@ namespace CalriZa
             }
             finally
             {
-                ((IDisposable)ew).Dispose();
+                ew.Dispose();
             }
         }
     }

@@ -40,7 +40,6 @@ namespace CalriZa
             var path = ObjectID;
 
             var exists = false;
-            var checkedOut = false;
 
             if (ParameterSetName == "ArcPath")
             {
@@ -51,7 +50,6 @@ namespace CalriZa
             {
                 var sord = Connection.IXConnection.Ix.checkoutSord(path, SordC.mbLean, LockC.NO);
                 exists = true;
-                checkedOut = true;
 
                 if (ContainsDocuments.ToBool())
                 {                    
@@ -63,7 +61,7 @@ namespace CalriZa
             }
             catch (Exception)
             {
-                if (checkedOut)
+                if (exists)
                 {
                     throw;
                 }
