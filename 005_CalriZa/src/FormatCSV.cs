@@ -73,6 +73,11 @@ namespace CalriZa
             }
         }
 
+        string quote(string val)
+        {
+            return m_quotes + (string.IsNullOrEmpty(m_quotes) || val == null ? val : val.Replace(m_quotes, m_quotes + m_quotes)) + m_quotes;
+        }
+
         string resolveSingleTerm(string term)
         {
             string res = null;
@@ -130,7 +135,7 @@ namespace CalriZa
                 string[] split = (string[])((string[])m_data).Clone();
                 for (int n = 0; n < split.Length; n++)
                 {
-                    split[n] = m_quotes + (string.IsNullOrEmpty(m_quotes) || split[n] == null ? split[n] : split[n].Replace(m_quotes, m_quotes + m_quotes)) + m_quotes;
+                    split[n] = quote(split[n]);
                 }
                 res = string.Join(m_delimiter, split);
             }
@@ -165,7 +170,7 @@ namespace CalriZa
                     {
                         string val = resolveSingleTerm(fName);
                         if (!string.IsNullOrEmpty(m_quotes))
-                            val = m_quotes + (val == null ? val : val.Replace(m_quotes, m_quotes + m_quotes)) + m_quotes;
+                            val = quote(val);
                         strvals[r] = val;
                     }
                 }
