@@ -70,14 +70,8 @@ namespace Belveza.Imaging
             set
             {
                 m_name = value;
-                if (m_xmlnode == null) return;
-                XmlAttribute name_att = m_xmlnode.Attributes["name"];
-                if (name_att == null)
-                {
-                    name_att = m_xmlnode.OwnerDocument.CreateAttribute("name");
-                    m_xmlnode.Attributes.Append(name_att);
-                }
-                name_att.Value = value;
+                if (m_xmlnode != null)
+                    m_xmlnode.Attributes.SetNamedItem(m_xmlnode.OwnerDocument.CreateAttribute("name")).InnerText = value;
             }
         }
 
