@@ -44,6 +44,10 @@ namespace Belveza.Net.WebClient
             {
                 return m_container;
             }
+            set
+            {
+                m_container = value;
+            }
         }
 
         public bool UseCookies { get; set; }

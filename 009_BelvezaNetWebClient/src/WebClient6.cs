@@ -95,6 +95,8 @@ namespace Belveza.Net.WebClient
             set
             {
                 m_cookieContainer = value;
+                if (_webClient != null)
+                    _webClient.Cookies = value;
             }
         }
 
@@ -208,6 +210,11 @@ namespace Belveza.Net.WebClient
                 if (m_disableCertCheck)
                     request.ServerCertificateValidationCallback = AcceptAnyCertificate;
                 request.UseDefaultCredentials = UseDefaultCredentials;
+                request.Credentials = Credentials;
+                if (UseCookies)
+                    request.CookieContainer = m_cookieContainer;
+                if (Timeout.HasValue)
+                    request.ReadWriteTimeout = Timeout.Value;
                 foreach (var kvp in _headers)
                 {
                     request.Headers.Add(kvp.Key, kvp.Value);
@@ -271,6 +278,18 @@ namespace Belveza.Net.WebClient
             _webClient.QueryString.Clear();
             _webClient.UseCookies = UseCookies;
             _webClient.Timeout = Timeout;
+            foreach (var kvp in _headers)
+            {
+                _webClient.Headers.Add(kvp.Key, kvp.Value);
+            }
+            foreach (var kvp in _queryString)
+            {
+                _webClient.QueryString.Add(kvp.Key, kvp.Value);
+            }
+            if (nc != null)
+                _webClient.QueryString.Add(nc);
+            if (!string.IsNullOrEmpty(contentType))
+                _webClient.Headers[HttpRequestHeader.ContentType] = contentType;
 
             response = _webClient.UploadFile(url, fileName);
 
@@ -287,7 +306,7 @@ namespace Belveza.Net.WebClient
         {
             byte[] result = null;
 
-            var request = (HttpWebRequest)WebRequest.Create(url);
+            var request = (HttpWebRequest)WebRequest.Create(UrlBuilder.BuildUrl(url, null, _queryString));
             HttpWebResponse response = null;
             try
             {
@@ -298,6 +317,14 @@ namespace Belveza.Net.WebClient
                 byte[] block = new byte[16384];
                 if (m_disableCertCheck)
                     request.ServerCertificateValidationCallback = AcceptAnyCertificate;
+                if (UseCookies)
+                    request.CookieContainer = m_cookieContainer;
+                if (Timeout.HasValue)
+                    request.ReadWriteTimeout = Timeout.Value;
+                foreach (var kvp in _headers)
+                {
+                    request.Headers.Add(kvp.Key, kvp.Value);
+                }
                 if (WebRequest.DefaultWebProxy != null)
                 {
                     request.Proxy = WebRequest.DefaultWebProxy;

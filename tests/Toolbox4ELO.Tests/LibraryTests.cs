@@ -49,6 +49,9 @@ namespace Toolbox4ELO.Tests
                     body = s_pdf;
                 else if (request.Url.AbsolutePath == "/files/readme.txt")
                     body = Encoding.UTF8.GetBytes("read me");
+                else if (request.Url.AbsolutePath == "/cookie")
+                    body = Encoding.UTF8.GetBytes("cookie=" + request.Headers["Cookie"]);
+                request.InputStream.CopyTo(System.IO.Stream.Null);
                 try
                 {
                     context.Response.StatusCode = body == null ? 404 : 200;
@@ -85,7 +88,30 @@ namespace Toolbox4ELO.Tests
             {
                 Assert.Equal("<html>GET name=a b token=t2</html>", client.DownloadString(m_url + "page.html", "GET"));
                 Assert.Equal(m_url + "files?name=a+b", client.BuildUrl(m_url, "files"));
+
+                // a cookie container assigned later is the one that both kinds of request send
+                client.CookieContainer = new CookieContainer();
+                client.CookieContainer.Add(new Cookie("session", "s1", "/", "127.0.0.1"));
+                client.UseCookies = true;
+                Assert.Equal("cookie=session=s1", client.DownloadString(m_url + "cookie", "GET"));
+                Assert.Equal("cookie=session=s1", client.DownloadString(m_url + "cookie"));
             }
+        }
+
+        [Fact]
+        public void UploadingAFileSendsTheHeadersAndTheValuesInTheQuery()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "scan");
+            using (WebClient6 client = new WebClient6(new Dictionary<string, string> { { "X-Token", "t3" } }))
+            {
+                Assert.Equal("<html>POST name=scan token=t3</html>",
+                    client.UploadFileString(m_url + "page.html", file, new System.Collections.Specialized.NameValueCollection { { "name", "scan" } }));
+                client.QueryString["name"] = "stream";
+                Assert.Equal("<html>POST name=stream token=t3</html>",
+                    Encoding.UTF8.GetString(client.UploadStream(m_url + "page.html", new System.IO.MemoryStream(s_pdf))));
+            }
+            System.IO.File.Delete(file);
         }
 
         [Fact]
