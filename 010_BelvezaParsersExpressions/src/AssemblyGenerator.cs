@@ -110,9 +110,9 @@ namespace Belveza.Parsers.Expressions {
 			CompilerResults results = provider.CompileAssemblyFromSource(options, m_script.SourceCode);
 			provider.Dispose();
 
-			// Errors also holds warnings, so a script that raises only warnings is still rejected;
-			// every entry is logged before null is returned.
-			if (results.Errors.Count > 0)
+			// Errors also holds warnings; only a script with errors is rejected, and every entry
+			// is logged before null is returned.
+			if (results.Errors.HasErrors)
 			{
 				foreach (CompilerError compileError in results.Errors)
 					log.ErrorFormat("Compile Error:  " + compileError.ErrorText);

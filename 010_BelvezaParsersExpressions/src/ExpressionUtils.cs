@@ -768,7 +768,8 @@ namespace Belveza.Parsers.Expressions
         }
         /// <summary>
         /// Turns a '*' wildcard into a regular expression in which each star becomes "(.+)?",
-        /// matching any run of characters including none. The start and end are anchored unless the
+        /// matching any run of characters including none, and every other character matches
+        /// itself (escaped through EscapeRegExChars). The start and end are anchored unless the
         /// expression begins or ends with a star, so "rep*" becomes "^rep(.+)?". With ignoreCase,
         /// both the pattern and the input are lowercased before matching.
         /// </summary>
@@ -779,7 +780,7 @@ namespace Belveza.Parsers.Expressions
             {
                 pattern = "^";
             }
-            pattern += expr.Replace("*", "(.+)?");
+            pattern += EscapeRegExChars(expr).Replace("\\*", "(.+)?");
             if (!expr.EndsWith("*"))
             {
                 pattern += "$";
