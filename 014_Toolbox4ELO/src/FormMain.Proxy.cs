@@ -256,7 +256,7 @@ public partial class FormMain
             var appendix = DownloadStringWithHttpClient("https://www.apachelounge.com/download/");
             var candidate = System.Text.RegularExpressions.Regex.Match(
                 appendix,
-                @"https?://[^\s""']*httpd-" + System.Text.RegularExpressions.Regex.Escape(version) + @"[^\s""']*win64[^\s""']*\.zip",
+                @"https://[^\s""']*httpd-" + System.Text.RegularExpressions.Regex.Escape(version) + @"[^\s""']*win64[^\s""']*\.zip",
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (candidate.Success)
             {
