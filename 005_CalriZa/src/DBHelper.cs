@@ -89,6 +89,8 @@ namespace CalriZa
                 // sql server?
                 if (this.Connection is System.Data.SqlClient.SqlConnection)
                     da = new SqlDataAdapter((SqlCommand)cmd);
+                else // another provider: its own data adapter beside the connection class
+                    da = (IDataAdapter)Activator.CreateInstance(Connection.GetType().Assembly.GetType(Connection.GetType().Namespace + "." + Connection.GetType().Name.Replace("Connection", string.Empty) + "DataAdapter"), cmd);
 
                 // fill table and return data table
                 DataSet ds = new DataSet();

@@ -82,6 +82,13 @@ INSERT INTO countinfo VALUES ('AM LAST NEW USER','7'),('OTHER','1')");
 		}
 
 		[Fact]
+		public void GetNAVMandatories_ReadsTheCompanyTableThroughTheConnectionsOwnAdapter()
+		{
+			Sql("CREATE TABLE company (name varchar(30), id varchar(10)); INSERT INTO company VALUES (NULL, '1')");
+			Assert.Empty(host.Run("Get-NAVMandatories -Connection $args[0]", conn));
+		}
+
+		[Fact]
 		public void CleanupAccessManager_DryRunKeepsEverything_CommitDeletesUsersRelationsAndResetsTheCounter()
 		{
 			SeedAccessManager();
