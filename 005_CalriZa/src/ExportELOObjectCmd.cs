@@ -115,12 +115,14 @@ namespace CalriZa
                     // No additional fields asked for, we just need the IDs
                     var result = conn.findFirstSords(findInfo, 200, SordC.mbOnlyGuid);
                     int cur = 0;
+                    List<string> childIds = new List<string>();
 
                     while (true)
                     {
                         if (result.sords != null && result.sords.Length > 0)
                         {
                             cur += result.sords.Length;
+                            childIds.AddRange(result.sords.Select(s => s.guid));
                         }
 
                         if (result.moreResults != true)
@@ -130,6 +132,13 @@ namespace CalriZa
                     }
 
                     conn.findClose(result.searchId);
+
+                    // each child is exported the same way, folders again with their children
+                    foreach (string childId in childIds)
+                    {
+                        ItemId = childId;
+                        ProcessRecord();
+                    }
                 }
             }
         }

@@ -43,6 +43,8 @@ namespace CalriZa
 
 
             // prepare parameter
+            if (string.IsNullOrEmpty(this.ExportPath))
+                this.ExportPath = SessionState.Path.CurrentFileSystemLocation.Path;
             if (!System.IO.Directory.Exists(this.ExportPath))
             {
                 System.IO.Directory.CreateDirectory(this.ExportPath);

@@ -222,7 +222,7 @@ namespace CalriZa
             {
                 // declare
                 String propName = xProp.Name;
-                String propType = xProp.Type.Name;
+                String propType = Nullable.GetUnderlyingType(xProp.Type) != null ? Nullable.GetUnderlyingType(xProp.Type).Name + "?" : xProp.Type.Name;
                 String localName = "m_" + xProp.Name;
 
                 // declaration

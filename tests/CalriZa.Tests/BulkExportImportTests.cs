@@ -87,6 +87,8 @@ namespace CalriZa.Tests
 
 			host.Run("Export-ELOObject -ItemId 'ARCPATH:¶Invoices' -ExportPath $args[0] -Recursive", dir);
 			Assert.True(File.Exists(P("Folder_" + Sord(host, "ARCPATH:¶Invoices").guid + ".xml")));
+			Assert.True(File.Exists(P("Folder_" + Sord(host, "ARCPATH:¶Invoices¶2024").guid + ".xml")));
+			Assert.True(File.Exists(P("Document_" + Sord(host, "ARCPATH:¶Invoices¶2024¶Doc A").guid + ".xml")));
 			Assert.Throws<InvalidOperationException>(() => host.Run("Export-ELOObject -ItemId 424242 -ExportPath $args[0]", dir));
 		}
 
@@ -234,12 +236,17 @@ namespace CalriZa.Tests
 		{
 			using var host = new ModuleHost();
 			string id = AddDoc(host, "Inv", "x", "ARCPATH:¶Invoices", "-MaskName Invoice");
-			host.Run("Export-ELOXpoClasses -ObjectID $args[0] -ExportPath $args[1]; Export-ELOXpoClasses -ObjectID $args[0] -ExportPath $args[1] -ClassName InvoiceEntity", id, P("xpo"));
+			var mask = host.Connection.IXConnection.Ix.checkoutDocMask("Invoice", DocMaskC.mbAll, LockC.NO);
+			mask.lines.Single(l => l.key == "AMOUNT").type = 3002; // a decimal field
+			host.Connection.IXConnection.Ix.checkinDocMask(mask, DocMaskC.mbAll, LockC.NO);
+			Directory.CreateDirectory(P("xpo"));
+			host.Run("Set-Location $args[1]; Export-ELOXpoClasses -ObjectID $args[0]; Export-ELOXpoClasses -ObjectID $args[0] -ExportPath $args[1] -ClassName InvoiceEntity", id, P("xpo"));
 
 			string src = File.ReadAllText(P("xpo/Invoice.cs"));
 			Assert.Contains("public class Invoice : XPObject", src);
-			foreach (string prop in new[] { "InvoiceNo", "Vendor", "Amount", "Status", "EloFname" })
+			foreach (string prop in new[] { "InvoiceNo", "Vendor", "Status", "EloFname" })
 				Assert.Contains("public String " + prop + "\n", src.Replace("\r", ""));
+			Assert.Contains("public Decimal? Amount\n", src.Replace("\r", ""));
 			Assert.Contains("public class InvoiceEntity : XPObject", File.ReadAllText(P("xpo/InvoiceEntity.cs")));
 			Assert.Throws<InvalidOperationException>(() => host.Run("Export-ELOXpoClasses -ObjectID 9999 -ExportPath $args[0]", P("xpo")));
 		}
