@@ -83,7 +83,10 @@ namespace CalriZa
                 {
                     m_indexValue= new JalteTia.IndexServer.IndexValue();
                     if (value is string)
+                    {
+                        m_indexValue.type=JalteTia.IndexServer.IndexValueTypeC.STRING;
                         m_indexValue.stringValue=Convert.ToString(value);
+                    }
                     else if (value is Int32 || value is Int64 || value is Int16)
                     {
                         m_indexValue.type=JalteTia.IndexServer.IndexValueTypeC.INT;

@@ -82,7 +82,7 @@ namespace CalriZa
                 }
                 else
                 {
-                    Console.WriteLine("Msidb.exe exit code " + p.ExitCode.ToString());
+                    throw new Exception("Msidb.exe exit code " + p.ExitCode.ToString());
                 }
             }
         }

@@ -41,11 +41,12 @@ namespace CalriZa
                 if (string.IsNullOrEmpty(Name))
                     Name = Id;
 
-                var aspectName = Package.BuildAspectName(Name);
+                var package = Package ?? new ELOPackage(); // without a package the aspect keeps its plain name
+                var aspectName = package.BuildAspectName(Name);
                 var aspect = conn.ReadAspect(aspectName);
                 if (aspect == null)
-                    aspect = Package.NewAspect(aspectName);
-                else
+                    aspect = package.NewAspect(aspectName);
+                else if (Package != null)
                     aspect.Package = Package;
 
                 aspect.PackageName = LevelId;

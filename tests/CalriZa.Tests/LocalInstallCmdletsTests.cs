@@ -265,6 +265,14 @@ namespace CalriZa.Tests
 			Assert.Equal("No action has been committed (no PFX file or CAB file specified)", host.Shell.Streams.Warning.Single().Message);
 			host.RunWithErrors("Merge-MSI -InputFile $args[0] -CABFile x.cab -PFXFileName $args[1]", msi, Path.Combine(dir, "nope.pfx"));
 			Assert.Equal("Cannot find PFX file name: " + Path.Combine(dir, "nope.pfx"), host.Errors.Single().Exception.Message);
+
+			// msidb.exe that fails: the merge fails with its exit code
+			string bin = Path.Combine(dir, "bin");
+			Directory.CreateDirectory(bin);
+			File.WriteAllText(Path.Combine(bin, "msidb.exe"), "#!/bin/sh\nexit 3\n");
+			File.SetUnixFileMode(Path.Combine(bin, "msidb.exe"), UnixFileMode.UserRead | UnixFileMode.UserExecute);
+			host.RunWithErrors("$env:PATH = $args[2] + [IO.Path]::PathSeparator + $env:PATH; Merge-MSI -InputFile $args[0] -CABFile $args[1] -UseMSIDB", msi, Path.Combine(dir, "x.cab"), bin);
+			Assert.Equal("Msidb.exe exit code 3", host.Errors.Single().Exception.Message);
 		}
 	}
 }

@@ -176,6 +176,9 @@ namespace CalriZa.Tests
 			Assert.Equal(new[] { "CUSTNO", "REGION", "RELATED" }, aspect.Lines.Keys);
 			Assert.Equal(("Invoice solution", "lvl", "Kunde"), (aspect.Package.Name, aspect.PackageName, aspect.LanguageCaptions["de"]));
 			Assert.Equal(AspectLineType.RELATION, aspect.Lines["RELATED"].Type);
+
+			host.Run("Set-ELOAspect -Name Plain -DisplayName 'Plain data' | Out-Null");
+			Assert.Equal("Plain data", new PELRIRIOWrapper(Ix(host)).ReadAspect("Plain").DisplayName);
 		}
 
 		[Fact]
@@ -213,6 +216,7 @@ namespace CalriZa.Tests
 			Assert.Equal("Acme in Bonn", Eval("[pscustomobject]@{Name='Acme'; City='Bonn'} | Get-ELOExpression -Expression \"{name} & ' in ' & {city}\""));
 			Assert.Equal(3, Convert.ToInt32(Eval("Get-ELOExpression -Expression \"InStr(3, 'abcabc', 'c', False)\"")));
 			Assert.Equal("Hello There", Eval("Get-ELOExpression -Expression \"Replace('Hello World', 'WORLD', 'There', True)\""));
+			Assert.Equal(new object[] { true, false }, host.Run("Get-ELOExpression -Expression \"'Invoice (1).pdf' Like 'Invoice (1)*'\"; Get-ELOExpression -Expression \"'axb' Like 'a.b'\"").Select(o => o.BaseObject));
 		}
 
 		[Fact]
