@@ -178,6 +178,21 @@ namespace Belveza.Net.WebClient
             }
         }
 
+        // certificate check, cookies, timeout and headers of this client on a request made directly
+        private void ApplySettings(HttpWebRequest request)
+        {
+            if (m_disableCertCheck)
+                request.ServerCertificateValidationCallback = AcceptAnyCertificate;
+            if (UseCookies)
+                request.CookieContainer = m_cookieContainer;
+            if (Timeout.HasValue)
+                request.ReadWriteTimeout = Timeout.Value;
+            foreach (var kvp in _headers)
+            {
+                request.Headers.Add(kvp.Key, kvp.Value);
+            }
+        }
+
         public byte[] DownloadData(string url)
         {
             byte[] ret = null;
@@ -207,18 +222,9 @@ namespace Belveza.Net.WebClient
                 var fullUrl = UrlBuilder.BuildUrl(url, null, _queryString);
                 HttpWebRequest request = WebRequest.CreateHttp(fullUrl);
                 request.Method = method;
-                if (m_disableCertCheck)
-                    request.ServerCertificateValidationCallback = AcceptAnyCertificate;
                 request.UseDefaultCredentials = UseDefaultCredentials;
                 request.Credentials = Credentials;
-                if (UseCookies)
-                    request.CookieContainer = m_cookieContainer;
-                if (Timeout.HasValue)
-                    request.ReadWriteTimeout = Timeout.Value;
-                foreach (var kvp in _headers)
-                {
-                    request.Headers.Add(kvp.Key, kvp.Value);
-                }
+                ApplySettings(request);
 
                 using (var response = request.GetResponse() as HttpWebResponse)
                 {
@@ -315,16 +321,7 @@ namespace Belveza.Net.WebClient
                 else
                     request.Method = "POST";
                 byte[] block = new byte[16384];
-                if (m_disableCertCheck)
-                    request.ServerCertificateValidationCallback = AcceptAnyCertificate;
-                if (UseCookies)
-                    request.CookieContainer = m_cookieContainer;
-                if (Timeout.HasValue)
-                    request.ReadWriteTimeout = Timeout.Value;
-                foreach (var kvp in _headers)
-                {
-                    request.Headers.Add(kvp.Key, kvp.Value);
-                }
+                ApplySettings(request);
                 if (WebRequest.DefaultWebProxy != null)
                 {
                     request.Proxy = WebRequest.DefaultWebProxy;

@@ -550,7 +550,7 @@ namespace Toolbox4ELO
                 candidates.Add(Path.Combine(root, "network", "admin"));
                 try
                 {
-                    candidates.AddRange(GetDirectoriesSafe(root)
+                    candidates.AddRange(SafeGetAllDirectories(root)
                                                  .Where(x => x.EndsWith(Path.Combine("network", "admin"), StringComparison.OrdinalIgnoreCase)));
                 }
                 catch
@@ -561,18 +561,14 @@ namespace Toolbox4ELO
             return candidates.Where(Directory.Exists).FirstOrDefault(x => File.Exists(Path.Combine(x, "tnsnames.ora")));
         }
 
-        private static List<string> GetDirectoriesSafe(string root)
+        private List<string> SafeGetAllDirectories(string root)
         {
             List<string> found = new List<string>();
             Queue<string> pending = new Queue<string>();
             pending.Enqueue(root);
             while (pending.Count > 0)
             {
-                string dir = pending.Dequeue();
-                string[] children;
-                try { children = Directory.GetDirectories(dir); }
-                catch { continue; }
-                foreach (string child in children)
+                foreach (string child in SafeGetDirectories(pending.Dequeue()))
                 {
                     found.Add(child);
                     pending.Enqueue(child);
