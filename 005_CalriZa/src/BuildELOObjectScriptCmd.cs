@@ -116,6 +116,7 @@ namespace CalriZa
             // build variables from sord (objekt id, name)
             script.AppendLine("$maskId = \"" + escapePowerShellString(sord.maskName) + "\"");
             script.AppendLine("$shortName = \"" + escapePowerShellString(sord.name) + "\"");
+            script.AppendLine("$memoText = \"" + escapePowerShellString(sord.desc ?? string.Empty) + "\"");
 
             // build object keys
             foreach (ObjKey ok in sord.objKeys)
@@ -195,6 +196,7 @@ namespace CalriZa
             script.AppendLine("" + commentSymbol + "Set-ELOMapKeys -TargetId $newObjectId -KeyTable $mapKeys -KnownDomain Object");
 
             // build filename 
+            this.Path = GetUnresolvedProviderPathFromPSPath(this.Path);
             if (!this.Path.ToLower().EndsWith(".ps1"))
             {
                 this.Path = System.IO.Path.Combine(this.Path, "ObjectScript-" + sord.guid + ".ps1");

@@ -719,7 +719,7 @@ namespace Belveza.Management.Services
                         sw.Start();
                         // With wait, the loop queries the status and sleeps 500 ms per pass until
                         // it sees running or waitTimeout seconds pass. Without wait, it exits
-                        // before any status query.
+                        // before any status query and the accepted start request is the result.
                         while (st.dwCurrentState != APIWrapper.SERVICE_STATE.SERVICE_RUNNING)
                         {
                             if (!wait)
@@ -735,7 +735,7 @@ namespace Belveza.Management.Services
                             APIWrapper.QueryServiceStatus(Service, ref st);
                             System.Threading.Thread.Sleep(500);
                         }
-                        result = (st.dwCurrentState == APIWrapper.SERVICE_STATE.SERVICE_RUNNING);
+                        result = !wait || (st.dwCurrentState == APIWrapper.SERVICE_STATE.SERVICE_RUNNING);
                     }
                     APIWrapper.CloseServiceHandle(Service);
                 }

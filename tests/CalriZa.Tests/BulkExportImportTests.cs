@@ -217,7 +217,7 @@ namespace CalriZa.Tests
 			using var target = Target();
 			string id = AddDoc(host, "Doc \"B\" $x", "b", "ARCPATH:¶Invoices¶2024", "-MaskName Invoice -Metadata @{INVOICE_NO='4711'; VENDOR='Acme'} -MapData @{PAID='no'}");
 			host.Run("Set-ELOMapKeys -TargetId $args[0] -KeyTable @{BLOB=[byte[]](1,2,3)} -KnownDomain Object", id);
-			host.Run("Build-ELOObjectScript -ObjectID $args[0] -Path $args[1]", id, P("obj.ps1"));
+			host.Run("Set-ELOObjectKey -ObjectID $args[0] -Memo 'memo text' -MetaData @{VENDOR='Acme'}; Set-Location $args[1]; Build-ELOObjectScript -ObjectID $args[0] -Path obj.ps1", id, dir);
 			host.Run("Build-ELOObjectScript -ObjectID 'ARCPATH:¶Contracts' -Path $args[0]", dir);
 			Assert.Single(Directory.GetFiles(dir, "ObjectScript-*.ps1"));
 
@@ -225,6 +225,7 @@ namespace CalriZa.Tests
 			var s = target.Connection.IXConnection.Ix.checkoutSord(newId, new SordZ(SordC.mbAll.bset | SordC.mbRefPaths), LockC.NO);
 			Assert.Equal(("Doc \"B\" $x", "Invoice", "¶Invoices¶2024"), (s.name, s.maskName, s.refPaths[0].pathAsString));
 			Assert.Equal(("4711", "Acme"), (Key(s, "INVOICE_NO"), Key(s, "VENDOR")));
+			Assert.Equal("memo text", s.desc);
 			var map = (System.Collections.Hashtable)target.Run("Get-ELOMapKeys -DomainName objekte -TargetId $args[0] -AsHashtable", newId).Single().BaseObject;
 			Assert.Equal("no", map["PAID"].ToString());
 			Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])map["BLOB"]);
