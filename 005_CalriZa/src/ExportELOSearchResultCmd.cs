@@ -165,7 +165,7 @@ namespace CalriZa
 			public override void PutData(string[] parts)
 			{
 				for (var n = 0; n < parts.Length; n++)
-					parts[n] = m_quote + (string.IsNullOrEmpty(m_quote) || parts[n] == null ? parts[n] : parts[n].Replace(m_quote, m_quote + m_quote)) + m_quote;
+					parts[n] = FormatCSV.Quote(parts[n], m_quote);
 				m_streamWriter.WriteLine(string.Join(m_delimiter, parts));
 			}
 

@@ -73,9 +73,10 @@ namespace CalriZa
             }
         }
 
-        string quote(string val)
+        // encloses a value in the quotes, doubling the quotes inside it (also used by Export-ELOSearchResult)
+        internal static string Quote(string val, string quotes)
         {
-            return m_quotes + (string.IsNullOrEmpty(m_quotes) || val == null ? val : val.Replace(m_quotes, m_quotes + m_quotes)) + m_quotes;
+            return quotes + (string.IsNullOrEmpty(quotes) || val == null ? val : val.Replace(quotes, quotes + quotes)) + quotes;
         }
 
         string resolveSingleTerm(string term)
@@ -135,7 +136,7 @@ namespace CalriZa
                 string[] split = (string[])((string[])m_data).Clone();
                 for (int n = 0; n < split.Length; n++)
                 {
-                    split[n] = quote(split[n]);
+                    split[n] = Quote(split[n], m_quotes);
                 }
                 res = string.Join(m_delimiter, split);
             }
@@ -170,7 +171,7 @@ namespace CalriZa
                     {
                         string val = resolveSingleTerm(fName);
                         if (!string.IsNullOrEmpty(m_quotes))
-                            val = quote(val);
+                            val = Quote(val, m_quotes);
                         strvals[r] = val;
                     }
                 }
